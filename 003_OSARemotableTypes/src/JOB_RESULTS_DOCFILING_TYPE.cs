@@ -1,0 +1,13 @@
+using System;
+using System.Xml.Serialization;
+
+namespace OSARemotableTypes {
+    /// <remarks/>
+    [Serializable]
+    [XmlTypeAttribute(Namespace = "urn:schemas-sc-jp:mfp:osa-1-1")]
+    public class JOB_RESULTS_DOCFILING_TYPE : OSARemotableTypes.JOB_RESULTS_BASE_TYPE {
+        
+        /// <remarks/>
+        public OSARemotableTypes.RESOURCE_LIST_DOCFILING_TYPE resources;
+    }
+}
