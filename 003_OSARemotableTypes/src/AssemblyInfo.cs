@@ -100,6 +100,12 @@ namespace OSARemotableTypes
 
 		/// <remarks/>
 		ON_FILE_TRANSFERRED,
+
+		/// <remarks/>
+		LONG_POLLING,
+
+		/// <remarks/>
+		MODEL_INFORMATION_CHANGE,
 	}
 
 	/// <remarks/>

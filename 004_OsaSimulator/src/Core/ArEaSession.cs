@@ -12,7 +12,6 @@ using System.Xml;
 using System.Xml.Serialization;
 
 using log4net;
-using SoapLogger;
 
 using OSARemotableTypes;
 using OsaSimulator.AppWS;
@@ -199,8 +198,8 @@ namespace OsaSimulator.Core
 			// at once, so the later build number is the one sent.
 			if (Device.UserInfo == null) 
 			{
-				WSDL_BUILD_NUMBER_TYPE tempVersion = WSDL_BUILD_NUMBER_TYPE.WSDL_AR1_02_00_22_00_00_00;
-				tempVersion = WSDL_BUILD_NUMBER_TYPE.WSDL_AR1_02_00_23_01_00_13;
+				WSDL_BUILD_NUMBER_TYPE tempVersion = WSDL_BUILD_NUMBER_TYPE.Item10022;
+				tempVersion = WSDL_BUILD_NUMBER_TYPE.Item10023;
 
 				string functionMetadata = null;
 				string eaInfoMetadata = null;
@@ -261,13 +260,13 @@ namespace OsaSimulator.Core
 				return false;
 			}
 
-			// Native jobs with no limits throw after being set to printing, and the native flag is
+			// Native jobs with no limits throw after being set to ERROR, and the native flag is
 			// cleared first; other jobs just return false.
 			if (merged == null) 
 			{	
 				if(Device.ControlPanel.isJobNativeJob) 
 				{
-					j.Status = E_JOB_STATUS_TYPE.JS_PRINTING;					
+					j.Status = E_JOB_STATUS_TYPE.ERROR;					
 					Device.ControlPanel.isJobNativeJob = false;
 					string faultMessage=Resource.ResourceManager.FormatMessage("AUTHORIZEREQFAILED", "");
 					throw new OsaException(faultMessage, SoapException.ServerFaultCode,Resource.ResourceManager.FormatMessage("AUTHORIZEREQFAILED", ""));				
@@ -287,16 +286,16 @@ namespace OsaSimulator.Core
 
 			switch (j.JobId.jobtype) 
 			{
-				case E_MFP_JOB_TYPE.MFP_COPY_JOB: 
+				case E_MFP_JOB_TYPE.COPY: 
 					jobElement = "COPY"; 
 					break;
-				case E_MFP_JOB_TYPE.MFP_PRINT_JOB: 
+				case E_MFP_JOB_TYPE.PRINT: 
 					jobElement = "PRINT"; 
 					break;
-				case E_MFP_JOB_TYPE.MFP_SCAN_JOB:
+				case E_MFP_JOB_TYPE.SCAN:
 					jobElement = "SCANNER"; 
 					break;
-				case E_MFP_JOB_TYPE.MFP_DOCFILING_JOB:
+				case E_MFP_JOB_TYPE.DOCFILING:
 					jobElement = "DOC-FILING-PRINT"; 
 					break;
 				default: 

@@ -975,12 +975,12 @@ namespace OsaSimulator.Core
 
 					res.resources.paperout[0].pagecount = new JOB_COUNT_TYPE[1];
 					res.resources.paperout[0].pagecount[0] = new JOB_COUNT_TYPE();
-					res.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.STOP;
+					res.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.completed;
 					res.resources.paperout[0].pagecount[0].Value = "1";
 
 					res.resources.paperout[0].copiescount = new JOB_COUNT_TYPE[1];
 					res.resources.paperout[0].copiescount[0] = new JOB_COUNT_TYPE();
-					res.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.STOP;
+					res.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.completed;
 					res.resources.paperout[0].copiescount[0].Value = "1";
 
 					res.resources.paperout[0].property = new PROPERTY_SET_TYPE[1];
@@ -1017,24 +1017,24 @@ namespace OsaSimulator.Core
 					res.resources.paperout[1] = new RESOURCE_PAPER_TYPE();
 					res.resources.paperout[1].copiescount = new JOB_COUNT_TYPE[2];
 					res.resources.paperout[1].copiescount[0] = new JOB_COUNT_TYPE();
-					res.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.START;
+					res.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.reserved;
 					res.resources.paperout[1].copiescount[0].Value = "1";
 					res.resources.paperout[1].copiescount[1] = new JOB_COUNT_TYPE();
-					res.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.STOP;
+					res.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.completed;
 					res.resources.paperout[1].copiescount[1].Value = "1";
 					res.resources.paperout[1].pagecount = new JOB_COUNT_TYPE[2];
 					res.resources.paperout[1].pagecount[0] = new JOB_COUNT_TYPE();
-					res.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.START;
+					res.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.reserved;
 					res.resources.paperout[1].pagecount[0].Value = "1";
 					res.resources.paperout[1].pagecount[1] = new JOB_COUNT_TYPE();
-					res.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.STOP;
+					res.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.completed;
 					res.resources.paperout[1].pagecount[1].Value = "1";
 
 					res.resources.paperout[2] = new RESOURCE_PAPER_TYPE();
 					res.resources.paperout[2].sheetcount = copies.ToString(CultureInfo.InvariantCulture);
 					res.resources.paperout[2].pagecount = new JOB_COUNT_TYPE[1];
 					res.resources.paperout[2].pagecount[0] = new JOB_COUNT_TYPE();
-					res.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.STOP;
+					res.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.completed;
 					res.resources.paperout[2].pagecount[0].Value = "1";
 					res.resources.paperout[2].property = new PROPERTY_SET_TYPE[3];
 					res.resources.paperout[2].property[0] = new PROPERTY_SET_TYPE();
@@ -1053,11 +1053,11 @@ namespace OsaSimulator.Core
 
 			res.timestamp = new TDSTAMP_TYPE[2];
 			res.timestamp[0] = new TDSTAMP_TYPE();
-			res.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.START;
+			res.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.JOB_START;
 			res.timestamp[0].Value = this.StartedAt;
 
 			res.timestamp[1] = new TDSTAMP_TYPE();
-			res.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.STOP;
+			res.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.JOB_END;
 			res.timestamp[1].Value = this.StoppedAt;
 
 			res.userinfo = new CREDENTIALS_BASE_TYPE();
@@ -1128,12 +1128,12 @@ namespace OsaSimulator.Core
 
 					res.resources.paperout[0].pagecount = new JOB_COUNT_TYPE[1];
 					res.resources.paperout[0].pagecount[0] = new JOB_COUNT_TYPE();
-					res.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.STOP;
+					res.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.completed;
 					res.resources.paperout[0].pagecount[0].Value = "1";
 
 					res.resources.paperout[0].copiescount = new JOB_COUNT_TYPE[1];
 					res.resources.paperout[0].copiescount[0] = new JOB_COUNT_TYPE();
-					res.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.STOP;
+					res.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.completed;
 					res.resources.paperout[0].copiescount[0].Value = "1";
 
 					res.resources.paperout[0].property = new PROPERTY_SET_TYPE[1];
@@ -1190,25 +1190,25 @@ namespace OsaSimulator.Core
 					{
 						res.resources.paperout[1].copiescount = new JOB_COUNT_TYPE[2];
 						res.resources.paperout[1].copiescount[0] = new JOB_COUNT_TYPE();
-						res.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.START;
+						res.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.reserved;
 						res.resources.paperout[1].copiescount[0].Value = copies;
 						res.resources.paperout[1].copiescount[1] = new JOB_COUNT_TYPE();
-						res.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.STOP;
+						res.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.completed;
 						res.resources.paperout[1].copiescount[1].Value = copies;
 					}
 					if (pageCount != null)
 					{
 						res.resources.paperout[1].pagecount = new JOB_COUNT_TYPE[2];
 						res.resources.paperout[1].pagecount[0] = new JOB_COUNT_TYPE();
-						res.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.START;
+						res.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.reserved;
 						res.resources.paperout[1].pagecount[0].Value = pageCount;
 						res.resources.paperout[1].pagecount[1] = new JOB_COUNT_TYPE();
-						res.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.STOP;
+						res.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.completed;
 						res.resources.paperout[1].pagecount[1].Value = pageCount;
 
 						res.resources.paperout[2].pagecount = new JOB_COUNT_TYPE[1];
 						res.resources.paperout[2].pagecount[0] = new JOB_COUNT_TYPE();
-						res.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.STOP;
+						res.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.completed;
 						res.resources.paperout[2].pagecount[0].Value = pageCount;
 					}
 					if (errorSheetCount != null)
@@ -1232,11 +1232,11 @@ namespace OsaSimulator.Core
 
 			res.timestamp = new TDSTAMP_TYPE[2];
 			res.timestamp[0] = new TDSTAMP_TYPE();
-			res.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.START;
+			res.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.JOB_START;
 			res.timestamp[0].Value = this.StartedAt;
 
 			res.timestamp[1] = new TDSTAMP_TYPE();
-			res.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.STOP;
+			res.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.JOB_END;
 			res.timestamp[1].Value = this.StoppedAt;
 
 			res.userinfo = new CREDENTIALS_BASE_TYPE();
@@ -1281,7 +1281,7 @@ namespace OsaSimulator.Core
 			// means completed or not simulated, 1 means scan again, 2 means stopped.
 			if (OSAJobStatus.ERROR == Device.ControlPanel.printJobSettingDetails.JobStatus)
 			{
-				base.Status = E_JOB_STATUS_TYPE.RETRYING;
+				base.Status = E_JOB_STATUS_TYPE.ERROR;
 				System.Threading.Thread.Sleep(jobProcessingTime);
 				return 2;
 			}
@@ -1295,10 +1295,10 @@ namespace OsaSimulator.Core
 
 			if (OSAJobResult.CANCELED == Device.ControlPanel.printJobSettingDetails.JobResult)
 			{
-				// The job is shown as PROCESSING before the cancel, so the cancel is seen coming
+				// The job is shown as STARTED before the cancel, so the cancel is seen coming
 				// from a running job. The pause afterwards gives the cancel time to take effect
 				// before returning.
-				base.Status = E_JOB_STATUS_TYPE.PROCESSING;
+				base.Status = E_JOB_STATUS_TYPE.STARTED;
 				System.Threading.Thread.Sleep(jobProcessingTime);
 				this.ProcessJobCancel();
 				System.Threading.Thread.Sleep(1000);
@@ -1357,7 +1357,7 @@ namespace OsaSimulator.Core
 						}
 						else
 						{
-							this.Status = E_JOB_STATUS_TYPE.INTERRUPTED;
+							this.Status = E_JOB_STATUS_TYPE.SCANNED;
 							return 2;
 						}
 					}
@@ -1386,7 +1386,7 @@ namespace OsaSimulator.Core
 							if (operation.Value.Contains("JOB_BUILD") || ("JOB_BUILD_MIXED_SOURCE" == operation.Value))
 							{
 								// This sets jobBuildEnabled, which makes the block further down
-								// skip the extra wait and the PROCESSING status before counting.
+								// skip the extra wait and the STARTED status before counting.
 								jobBuildEnabled = true;
 							}
 						}
@@ -1463,19 +1463,19 @@ namespace OsaSimulator.Core
 				this.ProcessJobCancel();
 				return 2;
 			}
-			// When job build is active the PROCESSING transition is skipped. The counters below
+			// When job build is active the STARTED transition is skipped. The counters below
 			// are still updated.
 			if (!jobBuildEnabled)
 			{
 				System.Threading.Thread.Sleep(Device.ControlPanel.printJobSettingDetails.secStateTrans);
-				this.Status = E_JOB_STATUS_TYPE.PROCESSING;
+				this.Status = E_JOB_STATUS_TYPE.STARTED;
 			}
 			// The counter is always charged with the Copies value before the final cancel check. A
 			// cancel detected after this point still leaves the count on the device.
 			this.UpdateJobCountToDeviceCounter(count);
 
 			// ProcessJobCancel may already have set CANCELED. Otherwise the job waits one more
-			// interval and ends COMPLETED, unless a late cancel arrives.
+			// interval and ends FINISHED, unless a late cancel arrives.
 			if (Status != E_JOB_STATUS_TYPE.CANCELED)
 			{
 				System.Threading.Thread.Sleep(Device.ControlPanel.printJobSettingDetails.secStateTrans);
@@ -1485,7 +1485,7 @@ namespace OsaSimulator.Core
 				}
 				else
 				{
-					this.Status = E_JOB_STATUS_TYPE.COMPLETED;
+					this.Status = E_JOB_STATUS_TYPE.FINISHED;
 				}
 			}
 			if (log.IsInfoEnabled)

@@ -314,7 +314,7 @@ namespace OsaSimulator.Core
             get
             {
                 OSA_JOB_ID_TYPE job_id = base.JobId;
-                job_id.jobtype = E_MFP_JOB_TYPE.JOB_TYPE_PRINT;
+                job_id.jobtype = E_MFP_JOB_TYPE.PRINT;
                 return job_id;
             }
         }
@@ -413,7 +413,7 @@ namespace OsaSimulator.Core
             }
             jobresult_Print_Results.resources = new RESOURCE_LIST_PRINT_TYPE();
             // A cancelled job gets an empty resources element with no paper-out entries.
-            if (Status != E_JOB_STATUS_TYPE.JOB_STATUS_CANCELED)
+            if (Status != E_JOB_STATUS_TYPE.CANCELED)
             {
                 // Defaults used when compatibility mode is on or no color setting exists: both the
                 // actual and page color are MONOCHROME.
@@ -486,18 +486,18 @@ namespace OsaSimulator.Core
                 // "3" gives start 1 and end 3.
                 jobresult_Print_Results.resources.paperout[2].copiescount = new JOB_COUNT_TYPE[2];
                 jobresult_Print_Results.resources.paperout[2].copiescount[0] = new JOB_COUNT_TYPE();
-                jobresult_Print_Results.resources.paperout[2].copiescount[0].at = E_JOB_MARK_TYPE.JOB_MARK_START;
+                jobresult_Print_Results.resources.paperout[2].copiescount[0].at = E_JOB_MARK_TYPE.reserved;
                 jobresult_Print_Results.resources.paperout[2].copiescount[0].Value = "1";
                 jobresult_Print_Results.resources.paperout[2].copiescount[1] = new JOB_COUNT_TYPE();
-                jobresult_Print_Results.resources.paperout[2].copiescount[1].at = E_JOB_MARK_TYPE.JOB_MARK_END;
+                jobresult_Print_Results.resources.paperout[2].copiescount[1].at = E_JOB_MARK_TYPE.completed;
                 jobresult_Print_Results.resources.paperout[2].copiescount[1].Value = copiesResults;
                 jobresult_Print_Results.resources.paperout[2].pagecount = new JOB_COUNT_TYPE[2];
                 jobresult_Print_Results.resources.paperout[2].pagecount[0] = new JOB_COUNT_TYPE();
-                jobresult_Print_Results.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_START;
+                jobresult_Print_Results.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.reserved;
                 // A single page is assumed at both the start and end marks, regardless of copies.
                 jobresult_Print_Results.resources.paperout[2].pagecount[0].Value = "1";
                 jobresult_Print_Results.resources.paperout[2].pagecount[1] = new JOB_COUNT_TYPE();
-                jobresult_Print_Results.resources.paperout[2].pagecount[1].at = E_JOB_MARK_TYPE.JOB_MARK_END;
+                jobresult_Print_Results.resources.paperout[2].pagecount[1].at = E_JOB_MARK_TYPE.completed;
                 jobresult_Print_Results.resources.paperout[2].pagecount[1].Value = "1";
 
                 jobresult_Print_Results.resources.paperout[3] = new RESOURCE_PAPER_TYPE();
@@ -505,7 +505,7 @@ namespace OsaSimulator.Core
 
                 jobresult_Print_Results.resources.paperout[3].pagecount = new JOB_COUNT_TYPE[1];
                 jobresult_Print_Results.resources.paperout[3].pagecount[0] = new JOB_COUNT_TYPE();
-                jobresult_Print_Results.resources.paperout[3].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_END;
+                jobresult_Print_Results.resources.paperout[3].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                 jobresult_Print_Results.resources.paperout[3].pagecount[0].Value = "1";
 
                 jobresult_Print_Results.resources.paperout[3].property = new PROPERTY_SET_TYPE[3];
@@ -524,7 +524,7 @@ namespace OsaSimulator.Core
                 jobresult_Print_Results.resources.paperout[4].sheetcount = copiesResults.ToString();
                 jobresult_Print_Results.resources.paperout[4].pagecount = new JOB_COUNT_TYPE[1];
                 jobresult_Print_Results.resources.paperout[4].pagecount[0] = new JOB_COUNT_TYPE();
-                jobresult_Print_Results.resources.paperout[4].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_END;
+                jobresult_Print_Results.resources.paperout[4].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                 jobresult_Print_Results.resources.paperout[4].pagecount[0].Value = "1";
 
                 jobresult_Print_Results.resources.paperout[4].property = new PROPERTY_SET_TYPE[3];
@@ -543,10 +543,10 @@ namespace OsaSimulator.Core
             // jobs.
             jobresult_Print_Results.timestamp = new TDSTAMP_TYPE[2];
             jobresult_Print_Results.timestamp[0] = new TDSTAMP_TYPE();
-            jobresult_Print_Results.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.TDSTAMP_MARK_START;
+            jobresult_Print_Results.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.JOB_START;
             jobresult_Print_Results.timestamp[0].Value = StartedAt;
             jobresult_Print_Results.timestamp[1] = new TDSTAMP_TYPE();
-            jobresult_Print_Results.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.TDSTAMP_MARK_END;
+            jobresult_Print_Results.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.JOB_END;
             jobresult_Print_Results.timestamp[1].Value = StoppedAt;
 
             jobresult_Print_Results.userinfo = new CREDENTIALS_BASE_TYPE();
@@ -647,7 +647,7 @@ namespace OsaSimulator.Core
             }
 
             modeResults.resources = new RESOURCE_LIST_PRINT_TYPE();
-            if (Status != E_JOB_STATUS_TYPE.JOB_STATUS_CANCELED)
+            if (Status != E_JOB_STATUS_TYPE.CANCELED)
             {
                 modeResults.resources.paperout = new RESOURCE_PAPER_TYPE[3];
                 modeResults.resources.paperout[0] = new RESOURCE_PAPER_TYPE();
@@ -699,12 +699,12 @@ namespace OsaSimulator.Core
                 {
                     modeResults.resources.paperout[1].copiescount = new JOB_COUNT_TYPE[2];
                     modeResults.resources.paperout[1].copiescount[0] = new JOB_COUNT_TYPE();
-                    modeResults.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.JOB_MARK_START;
+                    modeResults.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.reserved;
                     // The start and end copy counts are the same logged value, since the panel
                     // logs only the final figure.
                     modeResults.resources.paperout[1].copiescount[0].Value = copyCount;
                     modeResults.resources.paperout[1].copiescount[1] = new JOB_COUNT_TYPE();
-                    modeResults.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.JOB_MARK_END;
+                    modeResults.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.completed;
                     modeResults.resources.paperout[1].copiescount[1].Value = copyCount;
                 }
 
@@ -712,15 +712,15 @@ namespace OsaSimulator.Core
                 {
                     modeResults.resources.paperout[1].pagecount = new JOB_COUNT_TYPE[2];
                     modeResults.resources.paperout[1].pagecount[0] = new JOB_COUNT_TYPE();
-                    modeResults.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_START;
+                    modeResults.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.reserved;
                     modeResults.resources.paperout[1].pagecount[0].Value = pageCount;
                     modeResults.resources.paperout[1].pagecount[1] = new JOB_COUNT_TYPE();
-                    modeResults.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.JOB_MARK_END;
+                    modeResults.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.completed;
                     modeResults.resources.paperout[1].pagecount[1].Value = pageCount;
 
                     modeResults.resources.paperout[2].pagecount = new JOB_COUNT_TYPE[1];
                     modeResults.resources.paperout[2].pagecount[0] = new JOB_COUNT_TYPE();
-                    modeResults.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_END;
+                    modeResults.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                     modeResults.resources.paperout[2].pagecount[0].Value = pageCount;
                 }
 
@@ -746,10 +746,10 @@ namespace OsaSimulator.Core
 
             modeResults.timestamp = new TDSTAMP_TYPE[2];
             modeResults.timestamp[0] = new TDSTAMP_TYPE();
-            modeResults.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.TDSTAMP_MARK_START;
+            modeResults.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.JOB_START;
             modeResults.timestamp[0].Value = StartedAt;
             modeResults.timestamp[1] = new TDSTAMP_TYPE();
-            modeResults.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.TDSTAMP_MARK_END;
+            modeResults.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.JOB_END;
             modeResults.timestamp[1].Value = StoppedAt;
 
 
@@ -868,19 +868,19 @@ namespace OsaSimulator.Core
             // states are set and held for one delay. Counters are not touched.
             if (OSAJobStatus.ERROR == Device.ControlPanel.printJobSettingDetails.JobStatus)
             {
-                Status = E_JOB_STATUS_TYPE.JOB_STATUS_ERROR;
+                Status = E_JOB_STATUS_TYPE.ERROR;
                 System.Threading.Thread.Sleep(timebetweenJobState);
                 return 2;
             }
             else if (OSAJobStatus.SUSPENDED == Device.ControlPanel.printJobSettingDetails.JobStatus)
             {
-                Status = E_JOB_STATUS_TYPE.JOB_STATUS_SUSPENDED;
+                Status = E_JOB_STATUS_TYPE.SUSPENDED;
                 System.Threading.Thread.Sleep(timebetweenJobState);
                 return 2;
             }
             else if (OSAJobResult.CANCELED == Device.ControlPanel.printJobSettingDetails.JobResult)
             {
-                Status = E_JOB_STATUS_TYPE.JOB_STATUS_EXECUTING;
+                Status = E_JOB_STATUS_TYPE.STARTED;
                 
                 System.Threading.Thread.Sleep(timebetweenJobState);
 
@@ -959,13 +959,13 @@ namespace OsaSimulator.Core
             // The panel's state-transition time sets the delay before executing, which is separate
             // from the delay used above.
             Thread.Sleep(Device.ControlPanel.printJobSettingDetails.secStateTrans);
-            Status = E_JOB_STATUS_TYPE.JOB_STATUS_EXECUTING;
+            Status = E_JOB_STATUS_TYPE.STARTED;
             //Increment the respective counter based on the color mode
             UpdateJobCountToDeviceCounter(sheetCount - HardWiredSheetCount);
 
             // A cancel arriving during the second wait still turns the job into a cancellation,
             // but the counters have already been updated.
-            if (Status != E_JOB_STATUS_TYPE.JOB_STATUS_CANCELED)
+            if (Status != E_JOB_STATUS_TYPE.CANCELED)
             {
 
                 System.Threading.Thread.Sleep(Device.ControlPanel.printJobSettingDetails.secStateTrans);
@@ -976,7 +976,7 @@ namespace OsaSimulator.Core
                 }
                 else
                 {
-                    Status = E_JOB_STATUS_TYPE.JOB_STATUS_DONE;
+                    Status = E_JOB_STATUS_TYPE.FINISHED;
                 }
             }
             if (log.IsInfoEnabled)

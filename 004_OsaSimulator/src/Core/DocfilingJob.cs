@@ -17,7 +17,7 @@ namespace OsaSimulator.Core
                 OSA_JOB_ID_TYPE jobId = base.JobId;
                 // This works on the value the base property returns and only changes its job type.
                 // The change is returned and is not written back into the base job id.
-                jobId.jobtype = E_MFP_JOB_TYPE.JOB_TYPE_DOCFILING;
+                jobId.jobtype = E_MFP_JOB_TYPE.DOCFILING;
                 return jobId;
             }
         }
@@ -96,7 +96,7 @@ namespace OsaSimulator.Core
             docFilingResults.resources = new RESOURCE_LIST_DOCFILING_TYPE();
 
             // A failed job gets an empty resources object with no paper entries.
-            if (Status != E_JOB_STATUS_TYPE.JOB_STATUS_FAILURE)
+            if (Status != E_JOB_STATUS_TYPE.ERROR)
             {
                 // The "AR2 Series" report has a single paper entry, always MONOCHROME, with page
                 // and copy totals fixed at 1. Only the sheet count follows the job's copies.
@@ -107,11 +107,11 @@ namespace OsaSimulator.Core
                     docFilingResults.resources.paperout[0].sheetcount = copies.ToString(CultureInfo.InvariantCulture);
                     docFilingResults.resources.paperout[0].pagecount = new JOB_COUNT_TYPE[1];
                     docFilingResults.resources.paperout[0].pagecount[0] = new JOB_COUNT_TYPE();
-                    docFilingResults.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    docFilingResults.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                     docFilingResults.resources.paperout[0].pagecount[0].Value = "1";
                     docFilingResults.resources.paperout[0].copiescount = new JOB_COUNT_TYPE[1];
                     docFilingResults.resources.paperout[0].copiescount[0] = new JOB_COUNT_TYPE();
-                    docFilingResults.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    docFilingResults.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.completed;
                     docFilingResults.resources.paperout[0].copiescount[0].Value = "1";
                     docFilingResults.resources.paperout[0].property = new PROPERTY_SET_TYPE[1];
                     docFilingResults.resources.paperout[0].property[0] = new PROPERTY_SET_TYPE();
@@ -160,25 +160,25 @@ namespace OsaSimulator.Core
                     docFilingResults.resources.paperout[1] = new RESOURCE_PAPER_TYPE();
                     docFilingResults.resources.paperout[1].copiescount = new JOB_COUNT_TYPE[2];
                     docFilingResults.resources.paperout[1].copiescount[0] = new JOB_COUNT_TYPE();
-                    docFilingResults.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.JOB_MARK_START;
+                    docFilingResults.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.reserved;
                     docFilingResults.resources.paperout[1].copiescount[0].Value = "1";
                     docFilingResults.resources.paperout[1].copiescount[1] = new JOB_COUNT_TYPE();
-                    docFilingResults.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    docFilingResults.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.completed;
                     docFilingResults.resources.paperout[1].copiescount[1].Value = "1";
 
                     docFilingResults.resources.paperout[1].pagecount = new JOB_COUNT_TYPE[2];
                     docFilingResults.resources.paperout[1].pagecount[0] = new JOB_COUNT_TYPE();
-                    docFilingResults.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_START;
+                    docFilingResults.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.reserved;
                     docFilingResults.resources.paperout[1].pagecount[0].Value = "1";
                     docFilingResults.resources.paperout[1].pagecount[1] = new JOB_COUNT_TYPE();
-                    docFilingResults.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    docFilingResults.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.completed;
                     docFilingResults.resources.paperout[1].pagecount[1].Value = "1";
 
                     docFilingResults.resources.paperout[2] = new RESOURCE_PAPER_TYPE();
                     docFilingResults.resources.paperout[2].sheetcount = copies.ToString(CultureInfo.InvariantCulture);
                     docFilingResults.resources.paperout[2].pagecount = new JOB_COUNT_TYPE[1];
                     docFilingResults.resources.paperout[2].pagecount[0] = new JOB_COUNT_TYPE();
-                    docFilingResults.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    docFilingResults.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                     docFilingResults.resources.paperout[2].pagecount[0].Value = "1";
                     docFilingResults.resources.paperout[2].property = new PROPERTY_SET_TYPE[3];
                     docFilingResults.resources.paperout[2].property[0] = new PROPERTY_SET_TYPE();
@@ -196,10 +196,10 @@ namespace OsaSimulator.Core
             // more common sections
             docFilingResults.timestamp = new TDSTAMP_TYPE[2];
             docFilingResults.timestamp[0] = new TDSTAMP_TYPE();
-            docFilingResults.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.DS_MARK_START;
+            docFilingResults.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.JOB_START;
             docFilingResults.timestamp[0].Value = StartedAt;
             docFilingResults.timestamp[1] = new TDSTAMP_TYPE();
-            docFilingResults.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.DS_MARK_END;
+            docFilingResults.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.JOB_END;
             docFilingResults.timestamp[1].Value = StoppedAt;
 
             docFilingResults.userinfo = new CREDENTIALS_BASE_TYPE();
@@ -252,7 +252,7 @@ namespace OsaSimulator.Core
             /* If any Resource are found due to Resource Jobllog Item*/
             docFilingResults.resources = new RESOURCE_LIST_DOCFILING_TYPE();
 
-            if (Status != E_JOB_STATUS_TYPE.JOB_STATUS_FAILURE)
+            if (Status != E_JOB_STATUS_TYPE.ERROR)
             {
                 if (Device.SimulatorConfig.DeviceName == "AR2 Series")
                 {
@@ -263,11 +263,11 @@ namespace OsaSimulator.Core
                     docFilingResults.resources.paperout[0].sheetcount = Device.ControlPanel.ResourceJobLogItems.Get("Sheet Count");
                     docFilingResults.resources.paperout[0].pagecount = new JOB_COUNT_TYPE[1];
                     docFilingResults.resources.paperout[0].pagecount[0] = new JOB_COUNT_TYPE();
-                    docFilingResults.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    docFilingResults.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                     docFilingResults.resources.paperout[0].pagecount[0].Value = "1";
                     docFilingResults.resources.paperout[0].copiescount = new JOB_COUNT_TYPE[1];
                     docFilingResults.resources.paperout[0].copiescount[0] = new JOB_COUNT_TYPE();
-                    docFilingResults.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    docFilingResults.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.completed;
                     docFilingResults.resources.paperout[0].copiescount[0].Value = "1";
                     docFilingResults.resources.paperout[0].property = new PROPERTY_SET_TYPE[1];
                     docFilingResults.resources.paperout[0].property[0] = new PROPERTY_SET_TYPE();
@@ -334,8 +334,8 @@ namespace OsaSimulator.Core
                         // The sheet count written comes from ControlPanel.SheetCount, not from the
                         // logged "Sheet Count" string. That logged string only decides whether any
                         // sheet count is written at all.
-                        docFilingResults.resources.paperout[2].sheetcount = this.Device.ControlPanel.SheetCount.ToString(CultureInfo.InvariantCulture);
-                        docFilingResults.resources.paperout[0].sheetcount = this.Device.ControlPanel.SheetCount.ToString(CultureInfo.InvariantCulture);
+                        docFilingResults.resources.paperout[2].sheetcount = Device.ControlPanel.SheetCount.ToString(CultureInfo.InvariantCulture);
+                        docFilingResults.resources.paperout[0].sheetcount = Device.ControlPanel.SheetCount.ToString(CultureInfo.InvariantCulture);
                     }
                     if (copies_count != null)
                     {
@@ -343,27 +343,27 @@ namespace OsaSimulator.Core
                         // "Copies Count" logged, the second entry has no copy counts.
                         docFilingResults.resources.paperout[1].copiescount = new JOB_COUNT_TYPE[2];
                         docFilingResults.resources.paperout[1].copiescount[0] = new JOB_COUNT_TYPE();
-                        docFilingResults.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.JOB_MARK_START;
+                        docFilingResults.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.reserved;
                         docFilingResults.resources.paperout[1].copiescount[0].Value = copies_count;
                         docFilingResults.resources.paperout[1].copiescount[1] = new JOB_COUNT_TYPE();
-                        docFilingResults.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                        docFilingResults.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.completed;
                         docFilingResults.resources.paperout[1].copiescount[1].Value = copies_count;
                     }
                     if (page_count != null)
                     {
                         docFilingResults.resources.paperout[1].pagecount = new JOB_COUNT_TYPE[2];
                         docFilingResults.resources.paperout[1].pagecount[0] = new JOB_COUNT_TYPE();
-                        docFilingResults.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_START;
+                        docFilingResults.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.reserved;
                         docFilingResults.resources.paperout[1].pagecount[0].Value = page_count;
                         docFilingResults.resources.paperout[1].pagecount[1] = new JOB_COUNT_TYPE();
-                        docFilingResults.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                        docFilingResults.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.completed;
                         docFilingResults.resources.paperout[1].pagecount[1].Value = page_count;
                         // The logged page count fills the second entry's start and total counts
                         // and the third entry's total. With no "Page Count" logged, these are left
                         // unset.
                         docFilingResults.resources.paperout[2].pagecount = new JOB_COUNT_TYPE[1];
                         docFilingResults.resources.paperout[2].pagecount[0] = new JOB_COUNT_TYPE();
-                        docFilingResults.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                        docFilingResults.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                         docFilingResults.resources.paperout[2].pagecount[0].Value = page_count;
                     }
                     if (invalid_sheet_count != null)
@@ -390,10 +390,10 @@ namespace OsaSimulator.Core
 
             docFilingResults.timestamp = new TDSTAMP_TYPE[2];
             docFilingResults.timestamp[0] = new TDSTAMP_TYPE();
-            docFilingResults.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.DS_MARK_START;
+            docFilingResults.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.JOB_START;
             docFilingResults.timestamp[0].Value = StartedAt;
             docFilingResults.timestamp[1] = new TDSTAMP_TYPE();
-            docFilingResults.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.DS_MARK_END;
+            docFilingResults.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.JOB_END;
             docFilingResults.timestamp[1].Value = StoppedAt;
 
             docFilingResults.userinfo = new CREDENTIALS_BASE_TYPE();

@@ -164,12 +164,12 @@ namespace OsaSimulator.Core
                 if( e.JobId != null && _jobSubs.Contains( e.JobId.uid ) )
 				{
 					_sendEvent(e, (Hashtable)_jobSubs[e.JobId.uid], false);
-                    E_JOB_STATUS_TYPE jobResult = E_JOB_STATUS_TYPE.unknown;
+                    E_JOB_STATUS_TYPE jobResult = E_JOB_STATUS_TYPE.READY;
                     if( e.Details is DETAILS_ON_JOB_COMPLETED_TYPE )
                     {
-                        jobResult = ( ( DETAILS_ON_JOB_COMPLETED_TYPE ) e.Details ).JobResults.jobstatus.status;
+                        jobResult = ( (JOB_RESULTS_BASE_TYPE)( ( DETAILS_ON_JOB_COMPLETED_TYPE ) e.Details ).JobResults ).jobstatus.status;
                     }
-                    if( !( e.Details is DETAILS_ON_JOB_COMPLETED_TYPE ) || E_JOB_STATUS_TYPE.cancelled != jobResult )
+                    if( !( e.Details is DETAILS_ON_JOB_COMPLETED_TYPE ) || E_JOB_STATUS_TYPE.CANCELED != jobResult )
                     {
 					    _sendEvent( e, _eaSubs, true );
                     }

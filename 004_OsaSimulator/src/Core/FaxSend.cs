@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using OsaSimulator.Utility;
-using OsaSimulator.UI.Resource;
+using static OsaSimulator.Resource;
 using System.Windows.Forms;
 using log4net;
 using System.Reflection;
@@ -380,9 +380,9 @@ namespace OsaSimulator.Core
             get
             {
                 // Takes the base id and stamps it as a fax-send job, so every id this job hands
-                // out carries FAX_SEND.
+                // out carries SCAN.
                 OSARemotableTypes.OSA_JOB_ID_TYPE id = base.JobId;
-                id.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.FAX_SEND;
+                id.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.SCAN;
                 return id;
             }
         }
@@ -466,7 +466,7 @@ namespace OsaSimulator.Core
                     return true;
                 }
             }
-            catch (Exception)
+            catch (System.Exception)
             {
             }
             if (log.IsInfoEnabled)
@@ -642,19 +642,19 @@ namespace OsaSimulator.Core
                 jrpt.resources.paperout[1] = new OSARemotableTypes.RESOURCE_PAPER_TYPE();
                 jrpt.resources.paperout[1].copiescount = new OSARemotableTypes.JOB_COUNT_TYPE[2];
                 jrpt.resources.paperout[1].copiescount[0] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                jrpt.resources.paperout[1].copiescount[0].at = OSARemotableTypes.E_JOB_MARK_TYPE.OSA_JOB_PROGRESS_CURRENT;
+                jrpt.resources.paperout[1].copiescount[0].at = OSARemotableTypes.E_JOB_MARK_TYPE.completed;
                 jrpt.resources.paperout[1].copiescount[0].Value = jcs.noOfCopies;
                 jrpt.resources.paperout[1].copiescount[1] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                jrpt.resources.paperout[1].copiescount[1].at = OSARemotableTypes.E_JOB_MARK_TYPE.OSA_JOB_PROGRESS_SCHEDULED;
+                jrpt.resources.paperout[1].copiescount[1].at = OSARemotableTypes.E_JOB_MARK_TYPE.reserved;
                 // The scheduled copy count and both page counts are fixed at 1, to match the
                 // single page set in the constructor.
                 jrpt.resources.paperout[1].copiescount[1].Value = "1";
                 jrpt.resources.paperout[1].pagecount = new OSARemotableTypes.JOB_COUNT_TYPE[2];
                 jrpt.resources.paperout[1].pagecount[0] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                jrpt.resources.paperout[1].pagecount[0].at = OSARemotableTypes.E_JOB_MARK_TYPE.OSA_JOB_PROGRESS_CURRENT;
+                jrpt.resources.paperout[1].pagecount[0].at = OSARemotableTypes.E_JOB_MARK_TYPE.completed;
                 jrpt.resources.paperout[1].pagecount[0].Value = "1";
                 jrpt.resources.paperout[1].pagecount[1] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                jrpt.resources.paperout[1].pagecount[1].at = OSARemotableTypes.E_JOB_MARK_TYPE.OSA_JOB_PROGRESS_SCHEDULED;
+                jrpt.resources.paperout[1].pagecount[1].at = OSARemotableTypes.E_JOB_MARK_TYPE.reserved;
                 jrpt.resources.paperout[1].pagecount[1].Value = "1";
                 jrpt.resources.paperout[2] = new OSARemotableTypes.RESOURCE_PAPER_TYPE();
                 jrpt.resources.paperout[2].sheetcount = jcs.noOfCopies;
@@ -668,10 +668,10 @@ namespace OsaSimulator.Core
             }
             jrpt.timestamp = new OSARemotableTypes.TDSTAMP_TYPE[2];
             jrpt.timestamp[0] = new OSARemotableTypes.TDSTAMP_TYPE();
-            jrpt.timestamp[0].mark = OSARemotableTypes.E_TDSTAMP_MARK_TYPE.OSA_TIMESTAMP_STARTED;
+            jrpt.timestamp[0].mark = OSARemotableTypes.E_TDSTAMP_MARK_TYPE.JOB_START;
             jrpt.timestamp[0].Value = StartedAt;
             jrpt.timestamp[1] = new OSARemotableTypes.TDSTAMP_TYPE();
-            jrpt.timestamp[1].mark = OSARemotableTypes.E_TDSTAMP_MARK_TYPE.OSA_TIMESTAMP_STOPPED;
+            jrpt.timestamp[1].mark = OSARemotableTypes.E_TDSTAMP_MARK_TYPE.JOB_END;
             jrpt.timestamp[1].Value = StoppedAt;
             jrpt.userinfo = new OSARemotableTypes.CREDENTIALS_BASE_TYPE();
             // Application jobs take the account from the UI session. Native jobs read it from the
@@ -744,10 +744,10 @@ namespace OsaSimulator.Core
                     // The scheduled and current counts are both set to the same logged copy count.
                     jrpt.resources.paperout[1].copiescount = new OSARemotableTypes.JOB_COUNT_TYPE[2];
                     jrpt.resources.paperout[1].copiescount[0] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                    jrpt.resources.paperout[1].copiescount[0].at = OSARemotableTypes.E_JOB_MARK_TYPE.OSA_JOB_PROGRESS_SCHEDULED;
+                    jrpt.resources.paperout[1].copiescount[0].at = OSARemotableTypes.E_JOB_MARK_TYPE.reserved;
                     jrpt.resources.paperout[1].copiescount[0].Value = copyCount;
                     jrpt.resources.paperout[1].copiescount[1] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                    jrpt.resources.paperout[1].copiescount[1].at = OSARemotableTypes.E_JOB_MARK_TYPE.OSA_JOB_PROGRESS_CURRENT;
+                    jrpt.resources.paperout[1].copiescount[1].at = OSARemotableTypes.E_JOB_MARK_TYPE.completed;
                     jrpt.resources.paperout[1].copiescount[1].Value = copyCount;
                 }
                 if (pageCount != null)
@@ -756,14 +756,14 @@ namespace OsaSimulator.Core
                     // and as current on entry 2.
                     jrpt.resources.paperout[1].pagecount = new OSARemotableTypes.JOB_COUNT_TYPE[2];
                     jrpt.resources.paperout[1].pagecount[0] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                    jrpt.resources.paperout[1].pagecount[0].at = OSARemotableTypes.E_JOB_MARK_TYPE.OSA_JOB_PROGRESS_SCHEDULED;
+                    jrpt.resources.paperout[1].pagecount[0].at = OSARemotableTypes.E_JOB_MARK_TYPE.reserved;
                     jrpt.resources.paperout[1].pagecount[0].Value = pageCount;
                     jrpt.resources.paperout[1].pagecount[1] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                    jrpt.resources.paperout[1].pagecount[1].at = OSARemotableTypes.E_JOB_MARK_TYPE.OSA_JOB_PROGRESS_CURRENT;
+                    jrpt.resources.paperout[1].pagecount[1].at = OSARemotableTypes.E_JOB_MARK_TYPE.completed;
                     jrpt.resources.paperout[1].pagecount[1].Value = pageCount;
                     jrpt.resources.paperout[2].pagecount = new OSARemotableTypes.JOB_COUNT_TYPE[1];
                     jrpt.resources.paperout[2].pagecount[0] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                    jrpt.resources.paperout[2].pagecount[0].at = OSARemotableTypes.E_JOB_MARK_TYPE.OSA_JOB_PROGRESS_CURRENT;
+                    jrpt.resources.paperout[2].pagecount[0].at = OSARemotableTypes.E_JOB_MARK_TYPE.completed;
                     jrpt.resources.paperout[2].pagecount[0].Value = pageCount;
                 }
                 if (ispoiledpageCount != null)
@@ -783,10 +783,10 @@ namespace OsaSimulator.Core
             }
             jrpt.timestamp = new OSARemotableTypes.TDSTAMP_TYPE[2];
             jrpt.timestamp[0] = new OSARemotableTypes.TDSTAMP_TYPE();
-            jrpt.timestamp[0].mark = OSARemotableTypes.E_TDSTAMP_MARK_TYPE.OSA_TIMESTAMP_STARTED;
+            jrpt.timestamp[0].mark = OSARemotableTypes.E_TDSTAMP_MARK_TYPE.JOB_START;
             jrpt.timestamp[0].Value = StartedAt;
             jrpt.timestamp[1] = new OSARemotableTypes.TDSTAMP_TYPE();
-            jrpt.timestamp[1].mark = OSARemotableTypes.E_TDSTAMP_MARK_TYPE.OSA_TIMESTAMP_STOPPED;
+            jrpt.timestamp[1].mark = OSARemotableTypes.E_TDSTAMP_MARK_TYPE.JOB_END;
             jrpt.timestamp[1].Value = StoppedAt;
             jrpt.userinfo = new OSARemotableTypes.CREDENTIALS_BASE_TYPE();
             String userId = Device.ControlPanel.PropertyJobLogItems.Get("Account Id");
@@ -904,8 +904,8 @@ namespace OsaSimulator.Core
                     }
                     if (specialModeRep != null)
                     {
-                        // In job build mode the SCANNING stage is skipped later, and the job goes
-                        // straight to COMPLETED.
+                        // In job build mode the STARTED stage is skipped later, and the job goes
+                        // straight to FINISHED.
                         if (specialModeRep.Value.Contains("JOB_BUILD") || specialModeRep.Value.Contains("JOB_BUILD_MIXED_SOURCE"))
                         {
                             platenStateStep2stage = true;
@@ -968,14 +968,14 @@ namespace OsaSimulator.Core
             }
             else
             {
-                // The job only passes through SCANNING, with its delay, when it is not in job
-                // build mode and not cancelled. Either way it ends as COMPLETED.
+                // The job only passes through STARTED, with its delay, when it is not in job
+                // build mode and not cancelled. Either way it ends as FINISHED.
                 if (!platenStateStep2stage && !IsCanceled)
                 {
-                    Status = OSARemotableTypes.E_JOB_STATUS_TYPE.SCANNING;
+                    Status = OSARemotableTypes.E_JOB_STATUS_TYPE.STARTED;
                     Thread.Sleep(msSendJobStageExecutionTime);
                 }
-                Status = OSARemotableTypes.E_JOB_STATUS_TYPE.COMPLETED;
+                Status = OSARemotableTypes.E_JOB_STATUS_TYPE.FINISHED;
             }
             // The restart flag is consumed by the first job that sees it, so only this run returns
             // 2 for it.

@@ -5,10 +5,9 @@ using System.Windows.Forms;
 using OSARemotableTypes;
 using System.Globalization;
 using OsaSimulator.Utility;
-using OsaSimulator.UI.Resource;
+using static OsaSimulator.Resource;
 using System.Web.Services.Protocols;
 using OsaSimulator.UI;
-using OsaSimulator.UI.Job;
 
 namespace OsaSimulator.Core
 {
@@ -460,7 +459,7 @@ namespace OsaSimulator.Core
             get
             {
                 OSA_JOB_ID_TYPE id = base.JobId;
-                id.jobtype = E_MFP_JOB_TYPE.JOB_TYPE_FAX;
+                id.jobtype = E_MFP_JOB_TYPE.SCAN;
                 return id;
             }
         }
@@ -547,7 +546,7 @@ namespace OsaSimulator.Core
                     return true;
                 }
             }
-            catch (Exception) { } // otherwise process as usual
+            catch (System.Exception) { } // otherwise process as usual
             if (log.IsInfoEnabled)
             {
                 log.Info("JobExecutionEngine::CheckInvalidArguments() Begin");
@@ -699,17 +698,17 @@ namespace OsaSimulator.Core
                 scanJob.resources.paperout[1].copiescount = new JOB_COUNT_TYPE[2];
                 scanJob.resources.paperout[1].copiescount[0] = new JOB_COUNT_TYPE();
                 // The STOP entry carries the copy count, and the START entry is always "1".
-                scanJob.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.AT_STOP;
+                scanJob.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.completed;
                 scanJob.resources.paperout[1].copiescount[0].Value = job.noOfCopies;
                 scanJob.resources.paperout[1].copiescount[1] = new JOB_COUNT_TYPE();
-                scanJob.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.AT_START;
+                scanJob.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.reserved;
                 scanJob.resources.paperout[1].copiescount[1].Value = "1";
                 scanJob.resources.paperout[1].pagecount = new JOB_COUNT_TYPE[2];
                 scanJob.resources.paperout[1].pagecount[0] = new JOB_COUNT_TYPE();
-                scanJob.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.AT_STOP;
+                scanJob.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                 scanJob.resources.paperout[1].pagecount[0].Value = "1";
                 scanJob.resources.paperout[1].pagecount[1] = new JOB_COUNT_TYPE();
-                scanJob.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.AT_START;
+                scanJob.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.reserved;
                 scanJob.resources.paperout[1].pagecount[1].Value = "1";
                 scanJob.resources.paperout[2] = new RESOURCE_PAPER_TYPE();
                 scanJob.resources.paperout[2].sheetcount = job.noOfCopies;
@@ -725,10 +724,10 @@ namespace OsaSimulator.Core
             // jobs too.
             scanJob.timestamp = new TDSTAMP_TYPE[2];
             scanJob.timestamp[0] = new TDSTAMP_TYPE();
-            scanJob.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.AT_START;
+            scanJob.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.JOB_START;
             scanJob.timestamp[0].Value = StartedAt;
             scanJob.timestamp[1] = new TDSTAMP_TYPE();
-            scanJob.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.AT_STOP;
+            scanJob.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.JOB_END;
             scanJob.timestamp[1].Value = StoppedAt;
             scanJob.userinfo = new CREDENTIALS_BASE_TYPE();
             scanJob.userinfo.accountid = Device.UiSession.AccountId;
@@ -807,30 +806,30 @@ namespace OsaSimulator.Core
                 {
                     scanJob.resources.paperout[1].copiescount = new JOB_COUNT_TYPE[2];
                     scanJob.resources.paperout[1].copiescount[0] = new JOB_COUNT_TYPE();
-                    scanJob.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.AT_START;
+                    scanJob.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.reserved;
                     // The same logged copy count is used for both the START and STOP marks.
                     scanJob.resources.paperout[1].copiescount[0].Value = copieCount;
 
                     scanJob.resources.paperout[1].copiescount[1] = new JOB_COUNT_TYPE();
-                    scanJob.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.AT_STOP;
+                    scanJob.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.completed;
                     scanJob.resources.paperout[1].copiescount[1].Value = copieCount;
                 }
                 if (pageCount != null)
                 {
                     scanJob.resources.paperout[1].pagecount = new JOB_COUNT_TYPE[2];
                     scanJob.resources.paperout[1].pagecount[0] = new JOB_COUNT_TYPE();
-                    scanJob.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.AT_START;
+                    scanJob.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.reserved;
                     scanJob.resources.paperout[1].pagecount[0].Value = pageCount;
 
                     scanJob.resources.paperout[1].pagecount[1] = new JOB_COUNT_TYPE();
-                    scanJob.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.AT_STOP;
+                    scanJob.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.completed;
                     scanJob.resources.paperout[1].pagecount[1].Value = pageCount;
 
                     // The page count appears both in the per-copy slot, with START and STOP marks,
                     // and in the output slot, with a STOP mark only.
                     scanJob.resources.paperout[2].pagecount = new JOB_COUNT_TYPE[1];
                     scanJob.resources.paperout[2].pagecount[0] = new JOB_COUNT_TYPE();
-                    scanJob.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.AT_STOP;
+                    scanJob.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                     scanJob.resources.paperout[2].pagecount[0].Value = pageCount;
                 }
                 if (invalidSheetCount != null)
@@ -852,10 +851,10 @@ namespace OsaSimulator.Core
             }
             scanJob.timestamp = new TDSTAMP_TYPE[2];
             scanJob.timestamp[0] = new TDSTAMP_TYPE();
-            scanJob.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.AT_START;
+            scanJob.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.JOB_START;
             scanJob.timestamp[0].Value = StartedAt;
             scanJob.timestamp[1] = new TDSTAMP_TYPE();
-            scanJob.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.AT_STOP;
+            scanJob.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.JOB_END;
             scanJob.timestamp[1].Value = StoppedAt;
             scanJob.userinfo = new CREDENTIALS_BASE_TYPE();
             string accountID = Device.ControlPanel.PropertyJobLogItems.Get("Account Id");
@@ -933,7 +932,7 @@ namespace OsaSimulator.Core
             bool check = false;
 
             // With the next-scan dialog on and either a job-build mode or a platen source, the job
-            // waits in WAITING_FOR_COPYING until ReadEndNotified is set. Only after that does it
+            // waits in SCANNED until ReadEndNotified is set. Only after that does it
             // go on to the preview.
             if ((null != uiNextScanDlg) && (uiNextScanDlg.Value.ToUpper(CultureInfo.InvariantCulture).CompareTo("TRUE") == 0))
             {
@@ -952,7 +951,7 @@ namespace OsaSimulator.Core
                         }
                         else
                         {
-                            Status = E_JOB_STATUS_TYPE.WAITING_FOR_COPYING;
+                            Status = E_JOB_STATUS_TYPE.SCANNED;
                             ret = 2;
                             return ret;
                         }
@@ -982,8 +981,8 @@ namespace OsaSimulator.Core
                         if ((uiSpecialMode.Value.Contains("JOB_BUILD")) ||
                             (uiSpecialMode.Value.Contains("JOB_BUILD_MIXED_SOURCE")))
                         {
-                            // Job-build jobs skip the PROCESSING state below and go straight to
-                            // DONE.
+                            // Job-build jobs skip the STARTED state below and go straight to
+                            // FINISHED.
                             isJobBuild = true;
                         }
                     }
@@ -1048,7 +1047,7 @@ namespace OsaSimulator.Core
                 }
             }
 
-            // When the device has restarted, the job is not cancelled. It is marked DONE even if
+            // When the device has restarted, the job is not cancelled. It is marked FINISHED even if
             // it was cancelled, and the restart flag is consumed below so that only one job sees
             // it.
             if (!Device.DeviceRestarted && IsCanceled)
@@ -1061,11 +1060,11 @@ namespace OsaSimulator.Core
                 {
                     if (!IsCanceled)
                     {
-                        Status = E_JOB_STATUS_TYPE.PROCESSING;
+                        Status = E_JOB_STATUS_TYPE.STARTED;
                         System.Threading.Thread.Sleep(waittime);
                     }
                 }
-                Status = E_JOB_STATUS_TYPE.DONE;
+                Status = E_JOB_STATUS_TYPE.FINISHED;
             }
             if (Device.DeviceRestarted)
             {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using OSARemotableTypes;
-using OsaSimulator.Configuration;
 using OsaSimulator.Events;
 using OsaSimulator.Utility;
 using OsaSimulator.WS;
@@ -132,7 +131,7 @@ namespace OsaSimulator.Core
                 {
                     default:
                         break;
-                    case E_JOB_STATUS_TYPE.PREPARING:
+                    case E_JOB_STATUS_TYPE.STARTED:
                         //skip it
                         if (this is ScanJob && ((ScanJob)this).ReadEndNotified)
                         {
@@ -163,10 +162,11 @@ namespace OsaSimulator.Core
                         }
                         break;
                     case E_JOB_STATUS_TYPE.SCANNED:
+                        {
                         UI.UIProxy.JobStatus = "SCANNED";
                         // The first complex element is taken as the scan dialog settings. This
                         // needs Elements to hold at least one complex entry.
-                        XML_ELEM_TYPE scanDialogSettings = this.Elements.complex[0];
+                        COMPLEX_SET_TYPE scanDialogSettings = this.Elements.complex[0];
 
                         SuperDuperComplexNestedStructureNavigationHelper navHelper = new SuperDuperComplexNestedStructureNavigationHelper();
 
@@ -280,6 +280,7 @@ namespace OsaSimulator.Core
 
                                 }
                             }
+                        }
                         }
                         break;
                     case E_JOB_STATUS_TYPE.QUEUED:

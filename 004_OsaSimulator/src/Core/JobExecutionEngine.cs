@@ -9,7 +9,6 @@ using OsaSimulator.Utility;
 using OsaSimulator.WS;
 using OsaSimulator.UI;
 using OsaSimulator.Events;
-using OsaSimulator.Device;
 using OSARemotableTypes;
 using System.Windows.Forms;
 using System.IO;
@@ -96,7 +95,7 @@ namespace OsaSimulator.Core
                                 jobBuildEnabled = scanJob.IsJobBuildEnabled();
                             }
                         }
-                        else if (ExecutingJob != null && ExecutingJob.Status != E_JOB_STATUS_TYPE.SUSPENDED && ExecutingJob.Status != E_JOB_STATUS_TYPE.CANCELED && ExecutingJob.Status != E_JOB_STATUS_TYPE.ABORTED && ExecutingJob.Status != E_JOB_STATUS_TYPE.REQUEST)
+                        else if (ExecutingJob != null && ExecutingJob.Status != E_JOB_STATUS_TYPE.SUSPENDED && ExecutingJob.Status != E_JOB_STATUS_TYPE.CANCELED && ExecutingJob.Status != E_JOB_STATUS_TYPE.ERROR && ExecutingJob.Status != E_JOB_STATUS_TYPE.READY)
                         {
                             string message = Resource.ResourceManager.FormatMessage("RESOURCEUSE", "");
                             throw new OsaException(message, SoapException.ClientFaultCode, Resource.ResourceManager.FormatMessage("RESINUSE", ""));
@@ -264,17 +263,17 @@ namespace OsaSimulator.Core
 
                     if (currJob.IsCanceled) currJob.ProcessJobCancel();
                     int temp = OsaSimulator.Utility.Utils.WaitTimebetweenJobStateTranstition(currJob);
-                    while ((currJob.Status != E_JOB_STATUS_TYPE.COMPLETED) &&
-                        (currJob.Status != E_JOB_STATUS_TYPE.ABORTED) &&
+                    while ((currJob.Status != E_JOB_STATUS_TYPE.FINISHED) &&
+                        (currJob.Status != E_JOB_STATUS_TYPE.ERROR) &&
                         (currJob.Status != E_JOB_STATUS_TYPE.SUSPENDED) &&
                         (currJob.Status != E_JOB_STATUS_TYPE.CANCELED))
                     {
 
                         // During a job build, a job in packaging does not take the pre-transition
                         // sleep.
-                        if (!(jobBuildEnabled && currJob.Status == E_JOB_STATUS_TYPE.PACKAGING))
+                        if (!(jobBuildEnabled && currJob.Status == E_JOB_STATUS_TYPE.SCANNED))
                         {
-                            if (currJob.Status != E_JOB_STATUS_TYPE.REQUEST)
+                            if (currJob.Status != E_JOB_STATUS_TYPE.READY)
                             {
                                 Thread.Sleep(temp);
                             }
@@ -282,10 +281,10 @@ namespace OsaSimulator.Core
 
                         switch (currJob.Status)
                         {
-                            case E_JOB_STATUS_TYPE.REQUEST:
+                            case E_JOB_STATUS_TYPE.READY:
                                 currJob.Status = E_JOB_STATUS_TYPE.QUEUED;
                                 break;
-                            case E_JOB_STATUS_TYPE.PACKAGING:
+                            case E_JOB_STATUS_TYPE.SCANNED:
 
                                 // Fax, iFax, doc-filing fax and copy jobs stay in packaging here
                                 // and only sleep, so their state must be changed elsewhere to
@@ -305,7 +304,7 @@ namespace OsaSimulator.Core
                                     return;
                                 }
                                 break;
-                            case E_JOB_STATUS_TYPE.WAITING:
+                            case E_JOB_STATUS_TYPE.STARTED:
                                 break;
                             case E_JOB_STATUS_TYPE.CANCELED:
                                 break;
@@ -320,10 +319,10 @@ namespace OsaSimulator.Core
             {
                 // Cleanup runs only for terminal states; a non-terminal exit leaves Executing true
                 // but still signals the event.
-                if (currJob.Status == E_JOB_STATUS_TYPE.COMPLETED ||
+                if (currJob.Status == E_JOB_STATUS_TYPE.FINISHED ||
                         currJob.Status == E_JOB_STATUS_TYPE.CANCELED ||
                         currJob.Status == E_JOB_STATUS_TYPE.SUSPENDED ||
-                        currJob.Status == E_JOB_STATUS_TYPE.ABORTED)
+                        currJob.Status == E_JOB_STATUS_TYPE.ERROR)
                 {
                     currJob.Executing = false;
                     OSARemotableTypes.WSDL_BUILD_NUMBER_TYPE wsdlBuildNumber = 0;
@@ -415,10 +414,10 @@ namespace OsaSimulator.Core
                 nativeDeviceSettings = Device.ControlPanel.NativeJobSettingsMade;
             }
 
-            while ((currJob.Status != E_JOB_STATUS_TYPE.COMPLETED) 
+            while ((currJob.Status != E_JOB_STATUS_TYPE.FINISHED) 
                 && (currJob.Status != E_JOB_STATUS_TYPE.SUSPENDED) 
                 && (currJob.Status != E_JOB_STATUS_TYPE.CANCELED) 
-                && (currJob.Status != E_JOB_STATUS_TYPE.ABORTED)
+                && (currJob.Status != E_JOB_STATUS_TYPE.ERROR)
                 && (!cancelOperation) 
                 && (!errorOperation) 
                 && (!suspendedOperation))
@@ -427,7 +426,7 @@ namespace OsaSimulator.Core
                 Thread.Sleep(nativeDeviceSettings.secStateTrans);
                 switch (currJob.Status)
                 {
-                    case E_JOB_STATUS_TYPE.REQUEST:
+                    case E_JOB_STATUS_TYPE.READY:
                         currJob.Status = E_JOB_STATUS_TYPE.QUEUED;
                         break;
                     case E_JOB_STATUS_TYPE.QUEUED:
@@ -440,7 +439,7 @@ namespace OsaSimulator.Core
                             // modal box on the worker thread.
                             if ("ERROR" == jobStatus)
                             {
-                                currJob.Status = E_JOB_STATUS_TYPE.ABORTED;
+                                currJob.Status = E_JOB_STATUS_TYPE.ERROR;
                                 errorOperation = true;
                                 //Reseting the flag so that job can happen native way
                                 Device.ControlPanel.isJobNativeJob = false;
@@ -450,7 +449,7 @@ namespace OsaSimulator.Core
                             }
                             else if ((E_MFP_JOB_TYPE.PRINT == currJob.JobId.jobtype) && ("QUEUED" == jobStatus))
                             {
-                                currJob.Status = E_JOB_STATUS_TYPE.WAITING; 
+                                currJob.Status = E_JOB_STATUS_TYPE.STARTED; 
                             }
                             else if ("SUSPENDED" == jobStatus)
                             {
@@ -467,7 +466,7 @@ namespace OsaSimulator.Core
                                 // running QUEUED with the same settings.
                                 if ("FINISHED" == jobResult)
                                 {
-                                    currJob.Status = E_JOB_STATUS_TYPE.COMPLETED;
+                                    currJob.Status = E_JOB_STATUS_TYPE.FINISHED;
                                 }
                                 else if ("CANCELED" == jobResult)
                                 {
@@ -479,13 +478,13 @@ namespace OsaSimulator.Core
                             }
                         }
                         break;
-                    case E_JOB_STATUS_TYPE.WAITING:
+                    case E_JOB_STATUS_TYPE.STARTED:
                         // The same result handling as above, used for print jobs that passed
-                        // through WAITING.
+                        // through STARTED.
                         string jobResult1 = nativeDeviceSettings.JobResult.ToString();
                         if ("FINISHED" == jobResult1)
                         {
-                            currJob.Status = E_JOB_STATUS_TYPE.COMPLETED;
+                            currJob.Status = E_JOB_STATUS_TYPE.FINISHED;
                         }
                         else if ("CANCELED" == jobResult1)
                         {

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Reflection;
 using System.Web.Services.Protocols;
 using log4net;
-using OsaSimulator.Device;
 using OsaSimulator.UI;
 using OSARemotableTypes;
 

@@ -240,9 +240,9 @@ namespace OsaSimulator.Core
             // refused.
             bool authResult = false;
 
-            switch ((EnumMfpJobType)j.JobId.jobtype)
+            switch (j.JobId.jobtype)
             {
-                case EnumMfpJobType.SCANJOB:
+                case E_MFP_JOB_TYPE.SCAN:
                     // Fax kinds arrive as scan jobs. The fax flags are read from Device, not from
                     // the job, so they must already be set for the fax path to be taken.
                     if (Device.IsFaxjob || Device.IsIFaxjob || Device.IsDFFaxjob)
@@ -255,15 +255,15 @@ namespace OsaSimulator.Core
                     }
                     break;
 
-                case EnumMfpJobType.PRINTJOB:
+                case E_MFP_JOB_TYPE.PRINT:
                     authResult = AuthorizePrintJob(j);
                     break;
 
-                case EnumMfpJobType.COPYJOB:
+                case E_MFP_JOB_TYPE.COPY:
                     authResult = AuthorizeCopyJob(j);
                     break;
 
-                case EnumMfpJobType.DOCFILINGJOB:
+                case E_MFP_JOB_TYPE.DOCFILING:
                     authResult = AuthorizeDocFilingJob(j);
                     break;
                 default:
@@ -422,9 +422,9 @@ namespace OsaSimulator.Core
             }
             else
             {
-                switch ((EnumMfpJobType)jobType.JobId.jobtype)
+                switch (jobType.JobId.jobtype)
                 {
-                    case EnumMfpJobType.SCANJOB:
+                    case E_MFP_JOB_TYPE.SCAN:
                         // The fax line choice maps to a job mode: null, empty, auto or line1 give
                         // JOB_MODE_FAX_SEND, line2 gives JOB_MODE_FAX_SEND2, and line3 gives
                         // JOB_MODE_FAX_SEND3. Any other value leaves sysname unset.
@@ -518,7 +518,7 @@ namespace OsaSimulator.Core
                         }
                         break;
 
-                    case EnumMfpJobType.PRINTJOB:
+                    case E_MFP_JOB_TYPE.PRINT:
                         jobSettings.jobmode.sysname = "JOB_MODE_PRINT";
                         if ((Device.ControlPanel.isJobNativeJob) && (Device.ControlPanel.NativeJobModeSelected.CompareTo("JOB_MODE_LIST_PRINT") == 0))
                         {
@@ -526,7 +526,7 @@ namespace OsaSimulator.Core
                         }
                         break;
 
-                    case EnumMfpJobType.COPYJOB:
+                    case E_MFP_JOB_TYPE.COPY:
                         if (Device.ControlPanel.isJobNativeJob)
                         {
                             jobSettings.jobmode.sysname = Device.ControlPanel.NativeJobModeSelected;
@@ -537,7 +537,7 @@ namespace OsaSimulator.Core
                         }
                         break;
 
-                    case EnumMfpJobType.DOCFILINGJOB:
+                    case E_MFP_JOB_TYPE.DOCFILING:
                         // Stored-document jobs are sent as reprints.
                         jobSettings.jobmode.sysname = "JOB_MODE_REPRINT";
                         break;
@@ -557,7 +557,7 @@ namespace OsaSimulator.Core
             // Device.UserInfo may stay null.
             if (Device.UserInfo == null)
             {
-                WSDL_BUILD_NUMBER_TYPE wsdlBuildNumber = WSDL_BUILD_NUMBER_TYPE.Item1;
+                WSDL_BUILD_NUMBER_TYPE wsdlBuildNumber = WSDL_BUILD_NUMBER_TYPE.Item10019;
                 string loginWsdlVersion;
                 string strMfpStatus;
                 string optionExtensions;
@@ -781,11 +781,11 @@ namespace OsaSimulator.Core
 
             LIMITS_TYPE[] limits = jobLimits.limits;
 
-            // A native job with no limits is marked Aborted and leaves native mode before the
+            // A native job with no limits is marked ERROR and leaves native mode before the
             // refusal; for a non-eOSA job the refusal is an OsaException.
             if ((limits == null) && (Device.ControlPanel.isJobNativeJob))
             {
-                j.Status = OSARemotableTypes.E_JOB_STATUS_TYPE.Aborted;
+                j.Status = OSARemotableTypes.E_JOB_STATUS_TYPE.ERROR;
                 Device.ControlPanel.isJobNativeJob = false;
                 if (!j.IseOSA)
                 {
@@ -813,11 +813,11 @@ namespace OsaSimulator.Core
             {
                 jobType = GetJobLimitsType(Device.ControlPanel.NativeJobModeSelected);
             }
-            else if ((EnumMfpJobType)j.JobId.jobtype == EnumMfpJobType.PRINTJOB)
+            else if (j.JobId.jobtype == E_MFP_JOB_TYPE.PRINT)
             {
                 jobType = "PRINT";
             }
-            else if ((EnumMfpJobType)j.JobId.jobtype == EnumMfpJobType.SCANJOB)
+            else if (j.JobId.jobtype == E_MFP_JOB_TYPE.SCAN)
             {
                 if (Device.IsFaxjob || Device.IsDFFaxjob)
                 {
@@ -832,7 +832,7 @@ namespace OsaSimulator.Core
                     jobType = "SCANNER";
                 }
             }
-            else if ((EnumMfpJobType)j.JobId.jobtype == EnumMfpJobType.COPYJOB)
+            else if (j.JobId.jobtype == E_MFP_JOB_TYPE.COPY)
             {
                 jobType = "COPY";
             }

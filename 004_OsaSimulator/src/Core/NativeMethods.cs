@@ -19,4 +19,21 @@ namespace OsaSimulator.Core
 
         #endregion Windows native method for accessing network communications
     };
+
+    /// <summary>
+    /// The Win32 NETRESOURCEA structure that WNetAddConnection2A reads: scope, type, display type
+    /// and usage, then the local name, remote name, comment and provider as ANSI strings.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+    internal struct NETRESOURCE
+    {
+        public uint dwScope;
+        public uint dwType;
+        public uint dwDisplayType;
+        public uint dwUsage;
+        public string lpLocalName;
+        public string lpRemoteName;
+        public string lpComment;
+        public string lpProvider;
+    }
 }

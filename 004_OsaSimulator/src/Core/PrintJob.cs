@@ -11,7 +11,6 @@ using System.Web.Services.Protocols;
 using System.Net;
 using System.Windows.Forms;
 using System.Net.Sockets;
-using AxSHDocVw;
 
 // Use the name alias.
 using OSABaseTypes = OSARemotableTypes;
@@ -454,11 +453,11 @@ namespace OsaSimulator.Core
         public override OSA_JOB_ID_TYPE JobId
         {
             // The base id is fetched and its jobtype is overwritten with the print type, so
-            // callers always see JOB_TYPE_PRINT.
+            // callers always see PRINT.
             get
             {
                 OSA_JOB_ID_TYPE jobId = base.JobId;
-                jobId.jobtype = E_MFP_JOB_TYPE.JOB_TYPE_PRINT;
+                jobId.jobtype = E_MFP_JOB_TYPE.PRINT;
 
                 return jobId;
             }
@@ -568,7 +567,7 @@ namespace OsaSimulator.Core
             
             // error-cause goes in slot 9 only for a model that passes OSA40Model, and only when
             // the job ended in error. Its text comes from the panel's print settings.
-            if (Device.OSA40Model() && Status == E_JOB_STATUS_TYPE.JOB_STATUS_ERROR )
+            if (Device.OSA40Model() && Status == E_JOB_STATUS_TYPE.ERROR )
             {
                 jobResults.properties[9] = new OSABaseTypes.PROPERTY_SET_TYPE();
                 jobResults.properties[9].sysname = "error-cause";
@@ -590,7 +589,7 @@ namespace OsaSimulator.Core
             
             jobResults.resources = new RESOURCE_LIST_PRINT_TYPE();
             // A suspended job gets an empty resources object with no paperout entries.
-            if (this.Status != E_JOB_STATUS_TYPE.JOB_STATUS_SUSPENDED)
+            if (this.Status != E_JOB_STATUS_TYPE.SUSPENDED)
             {
                 // These models get a single monochrome paperout entry, with page and copy totals
                 // fixed at 1.
@@ -602,11 +601,11 @@ namespace OsaSimulator.Core
                     jobResults.resources.paperout[0].sheetcount = stringQuantity.ToString();
                     jobResults.resources.paperout[0].pagecount = new JOB_COUNT_TYPE[1];
                     jobResults.resources.paperout[0].pagecount[0] = new JOB_COUNT_TYPE();
-                    jobResults.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    jobResults.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                     jobResults.resources.paperout[0].pagecount[0].Value = "1";
                     jobResults.resources.paperout[0].copiescount = new JOB_COUNT_TYPE[1];
                     jobResults.resources.paperout[0].copiescount[0] = new JOB_COUNT_TYPE();
-                    jobResults.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    jobResults.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.completed;
                     jobResults.resources.paperout[0].copiescount[0].Value = "1";
                     jobResults.resources.paperout[0].property = new PROPERTY_SET_TYPE[1];
                     jobResults.resources.paperout[0].property[0] = new PROPERTY_SET_TYPE();
@@ -669,23 +668,23 @@ namespace OsaSimulator.Core
                     jobResults.resources.paperout[2] = new RESOURCE_PAPER_TYPE();
                     jobResults.resources.paperout[2].copiescount = new JOB_COUNT_TYPE[2];
                     jobResults.resources.paperout[2].copiescount[0] = new JOB_COUNT_TYPE();
-                    jobResults.resources.paperout[2].copiescount[0].at = E_JOB_MARK_TYPE.JOB_MARK_START;
+                    jobResults.resources.paperout[2].copiescount[0].at = E_JOB_MARK_TYPE.reserved;
                     jobResults.resources.paperout[2].copiescount[0].Value = "1";
                     jobResults.resources.paperout[2].copiescount[1] = new JOB_COUNT_TYPE();
-                    jobResults.resources.paperout[2].copiescount[1].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    jobResults.resources.paperout[2].copiescount[1].at = E_JOB_MARK_TYPE.completed;
                     jobResults.resources.paperout[2].copiescount[1].Value = stringQuantity;
                     jobResults.resources.paperout[2].pagecount = new JOB_COUNT_TYPE[2];
                     jobResults.resources.paperout[2].pagecount[0] = new JOB_COUNT_TYPE();
-                    jobResults.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_START;
+                    jobResults.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.reserved;
                     jobResults.resources.paperout[2].pagecount[0].Value = "1";
                     jobResults.resources.paperout[2].pagecount[1] = new JOB_COUNT_TYPE();
-                    jobResults.resources.paperout[2].pagecount[1].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    jobResults.resources.paperout[2].pagecount[1].at = E_JOB_MARK_TYPE.completed;
                     jobResults.resources.paperout[2].pagecount[1].Value = "1";
                     jobResults.resources.paperout[3] = new RESOURCE_PAPER_TYPE();
                     jobResults.resources.paperout[3].sheetcount = stringQuantity.ToString();
                     jobResults.resources.paperout[3].pagecount = new JOB_COUNT_TYPE[1];
                     jobResults.resources.paperout[3].pagecount[0] = new JOB_COUNT_TYPE();
-                    jobResults.resources.paperout[3].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    jobResults.resources.paperout[3].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                     jobResults.resources.paperout[3].pagecount[0].Value = "1";
                     jobResults.resources.paperout[3].property = new PROPERTY_SET_TYPE[3];
                     jobResults.resources.paperout[3].property[0] = new PROPERTY_SET_TYPE();
@@ -701,7 +700,7 @@ namespace OsaSimulator.Core
                     jobResults.resources.paperout[4].sheetcount = stringQuantity.ToString();
                     jobResults.resources.paperout[4].pagecount = new JOB_COUNT_TYPE[1];
                     jobResults.resources.paperout[4].pagecount[0] = new JOB_COUNT_TYPE();
-                    jobResults.resources.paperout[4].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    jobResults.resources.paperout[4].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                     jobResults.resources.paperout[4].pagecount[0].Value = "1";
                     jobResults.resources.paperout[4].property = new PROPERTY_SET_TYPE[3];
                     jobResults.resources.paperout[4].property[0] = new PROPERTY_SET_TYPE();
@@ -719,10 +718,10 @@ namespace OsaSimulator.Core
             // add timestamps
             jobResults.timestamp = new TDSTAMP_TYPE[2];
             jobResults.timestamp[0] = new TDSTAMP_TYPE();
-            jobResults.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.TDSTAMP_MARK_START;
+            jobResults.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.JOB_START;
             jobResults.timestamp[0].Value = StartedAt;
             jobResults.timestamp[1] = new TDSTAMP_TYPE();
-            jobResults.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.TDSTAMP_MARK_STOP;
+            jobResults.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.JOB_END;
             jobResults.timestamp[1].Value = StoppedAt;
 
             jobResults.userinfo = new CREDENTIALS_BASE_TYPE();
@@ -812,7 +811,7 @@ namespace OsaSimulator.Core
 
             jobResults.resources = new RESOURCE_LIST_PRINT_TYPE();
             
-            if (this.Status != E_JOB_STATUS_TYPE.JOB_STATUS_SUSPENDED)
+            if (this.Status != E_JOB_STATUS_TYPE.SUSPENDED)
             {
                 // This model reports one monochrome paperout entry. Its sheet count comes straight
                 // from the log, and its page and copy totals are fixed at 1.
@@ -823,13 +822,13 @@ namespace OsaSimulator.Core
                     jobResults.resources.paperout[0].sheetcount = Device.ControlPanel.ResourceJobLogItems.Get("Sheet Count");
                     jobResults.resources.paperout[0].pagecount = new JOB_COUNT_TYPE[1];
                     jobResults.resources.paperout[0].pagecount[0] = new JOB_COUNT_TYPE();
-                    jobResults.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    jobResults.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                     jobResults.resources.paperout[0].pagecount[0].Value = "1";
 
 
                     jobResults.resources.paperout[0].copiescount = new JOB_COUNT_TYPE[1];
                     jobResults.resources.paperout[0].copiescount[0] = new JOB_COUNT_TYPE();
-                    jobResults.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                    jobResults.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.completed;
                     jobResults.resources.paperout[0].copiescount[0].Value = "1";
                     jobResults.resources.paperout[0].property = new PROPERTY_SET_TYPE[1];
                     jobResults.resources.paperout[0].property[0] = new PROPERTY_SET_TYPE();
@@ -891,26 +890,26 @@ namespace OsaSimulator.Core
                     {
                         jobResults.resources.paperout[1].copiescount = new JOB_COUNT_TYPE[2];
                         jobResults.resources.paperout[1].copiescount[0] = new JOB_COUNT_TYPE();
-                        jobResults.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.JOB_MARK_START;
+                        jobResults.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.reserved;
                         jobResults.resources.paperout[1].copiescount[0].Value = copiesCount;
                         jobResults.resources.paperout[1].copiescount[1] = new JOB_COUNT_TYPE();
-                        jobResults.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                        jobResults.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.completed;
                         jobResults.resources.paperout[1].copiescount[1].Value = copiesCount;
                     }
                     if (pageCount != null)
                     {
                         jobResults.resources.paperout[1].pagecount = new JOB_COUNT_TYPE[2];
                         jobResults.resources.paperout[1].pagecount[0] = new JOB_COUNT_TYPE();
-                        jobResults.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_START;
+                        jobResults.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.reserved;
                         jobResults.resources.paperout[1].pagecount[0].Value = pageCount;
                         jobResults.resources.paperout[1].pagecount[1] = new JOB_COUNT_TYPE();
 
-                        jobResults.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                        jobResults.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.completed;
                         jobResults.resources.paperout[1].pagecount[1].Value = pageCount;
 
                         jobResults.resources.paperout[2].pagecount = new JOB_COUNT_TYPE[1];
                         jobResults.resources.paperout[2].pagecount[0] = new JOB_COUNT_TYPE();
-                        jobResults.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.JOB_MARK_TOTAL;
+                        jobResults.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                         jobResults.resources.paperout[2].pagecount[0].Value = pageCount;
                     }
                     
@@ -936,10 +935,10 @@ namespace OsaSimulator.Core
             // add timestamps
             jobResults.timestamp = new TDSTAMP_TYPE[2];
             jobResults.timestamp[0] = new TDSTAMP_TYPE();
-            jobResults.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.TDSTAMP_MARK_START;
+            jobResults.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.JOB_START;
             jobResults.timestamp[0].Value = StartedAt;
             jobResults.timestamp[1] = new TDSTAMP_TYPE();
-            jobResults.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.TDSTAMP_MARK_STOP;
+            jobResults.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.JOB_END;
             jobResults.timestamp[1].Value = StoppedAt;
 
             jobResults.userinfo = new CREDENTIALS_BASE_TYPE();
@@ -1157,16 +1156,16 @@ namespace OsaSimulator.Core
 
             OSAJobStatus printJobStatus = Device.ControlPanel.printJobSettingDetails.JobStatus;
             // The panel can force an outcome before any download. ERROR maps to the error status,
-            // and the panel's SUSPENDED maps to JOB_STATUS_HALTED.
+            // and the panel's SUSPENDED maps to the suspended status.
             if (OSAJobStatus.ERROR == printJobStatus)
             {
-                this.Status = E_JOB_STATUS_TYPE.JOB_STATUS_ERROR;
+                this.Status = E_JOB_STATUS_TYPE.ERROR;
                 Thread.Sleep(timetosleep);
                 return 2;
             }
             else if (OSAJobStatus.SUSPENDED == printJobStatus)
             {
-                this.Status = E_JOB_STATUS_TYPE.JOB_STATUS_HALTED;
+                this.Status = E_JOB_STATUS_TYPE.SUSPENDED;
                 Thread.Sleep(timetosleep);
                 return 2;
             }
@@ -1176,7 +1175,7 @@ namespace OsaSimulator.Core
             // pauses a further second before returning.
             if (OSAJobResult.CANCELED == printJobResult)
             {
-                this.Status = E_JOB_STATUS_TYPE.JOB_STATUS_IDLE;
+                this.Status = E_JOB_STATUS_TYPE.STARTED;
                 Thread.Sleep(timetosleep);
                 ProcessJobCancel();
                 Thread.Sleep(1000);
@@ -1249,7 +1248,7 @@ namespace OsaSimulator.Core
                     return 2; 
                 }
                 Thread.Sleep(Device.ControlPanel.printJobSettingDetails.secStateTrans);
-                this.Status = E_JOB_STATUS_TYPE.JOB_STATUS_IDLE;
+                this.Status = E_JOB_STATUS_TYPE.STARTED;
             }
             else
             {
@@ -1258,7 +1257,7 @@ namespace OsaSimulator.Core
                 // starting count.
                 string errorMessage = InternalErrors.PRINTCOMMERRORMSG;
                 MessageBox.Show(Device.ControlPanel, errorMessage, Generic.ApplicationTitle, MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                this.Status = E_JOB_STATUS_TYPE.JOB_STATUS_ERROR;
+                this.Status = E_JOB_STATUS_TYPE.ERROR;
             }
 
             // Charges the copies actually printed. With Copies 3 the loop runs to 0 and charges 3.
@@ -1267,7 +1266,7 @@ namespace OsaSimulator.Core
 
             // A suspended job keeps its status. Any other job waits one more state transition and
             // then ends as cancelled or completed.
-            if (this.Status != E_JOB_STATUS_TYPE.JOB_STATUS_SUSPENDED)
+            if (this.Status != E_JOB_STATUS_TYPE.SUSPENDED)
             {
                 Thread.Sleep(Device.ControlPanel.printJobSettingDetails.secStateTrans);
 
@@ -1277,7 +1276,7 @@ namespace OsaSimulator.Core
                 }
                 else
                 {
-                    this.Status = E_JOB_STATUS_TYPE.JOB_STATUS_COMPLETED;
+                    this.Status = E_JOB_STATUS_TYPE.FINISHED;
                 }
             }
 

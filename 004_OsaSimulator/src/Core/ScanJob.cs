@@ -7,7 +7,7 @@ using OsaSimulator.UI;
 using OsaSimulator.Utility;
 using System.Windows.Forms;
 using System.Threading;
-using OsaSimulator.UI.Resource;
+using static OsaSimulator.Resource;
 using log4net;
 using System.IO;
 using System.Diagnostics;
@@ -39,7 +39,7 @@ namespace OsaSimulator.Core
             get
             {
                 OSA_JOB_ID_TYPE jobid = base.JobId;
-                jobid.jobtype = E_MFP_JOB_TYPE.MFP_JOB_SCAN;
+                jobid.jobtype = E_MFP_JOB_TYPE.SCAN;
                 return jobid;
             }
         }
@@ -1620,7 +1620,7 @@ namespace OsaSimulator.Core
 
             jobConfigSettings = new JobConfigSettings();
 
-            if (Status == E_JOB_STATUS_TYPE.MFP_JOB_STATUS_CANCELED)
+            if (Status == E_JOB_STATUS_TYPE.CANCELED)
             {
                 jobConfigSettings.noOfCopies = "0";
             }
@@ -1703,7 +1703,7 @@ namespace OsaSimulator.Core
             JobConfiguration.properties[4].Value = "ROT_OFF";
 
             JobConfiguration.resources = new RESOURCE_LIST_SCAN_TYPE();
-            if (Status != E_JOB_STATUS_TYPE.MFP_JOB_STATUS_CANCELED)
+            if (Status != E_JOB_STATUS_TYPE.CANCELED)
             {
                 if (Device.SimulatorConfig.DeviceName == "AR2 Series")
                 {
@@ -1714,12 +1714,12 @@ namespace OsaSimulator.Core
 
                     JobConfiguration.resources.paperout[0].pagecount = new JOB_COUNT_TYPE[1];
                     JobConfiguration.resources.paperout[0].pagecount[0] = new JOB_COUNT_TYPE();
-                    JobConfiguration.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.MFP_MARK_END;
+                    JobConfiguration.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                     JobConfiguration.resources.paperout[0].pagecount[0].Value = "1";
 
                     JobConfiguration.resources.paperout[0].copiescount = new JOB_COUNT_TYPE[1];
                     JobConfiguration.resources.paperout[0].copiescount[0] = new JOB_COUNT_TYPE();
-                    JobConfiguration.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.MFP_MARK_END;
+                    JobConfiguration.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.completed;
                     JobConfiguration.resources.paperout[0].copiescount[0].Value = jobConfigSettings.noOfCopies;
 
                     JobConfiguration.resources.paperout[0].property = new PROPERTY_SET_TYPE[1];
@@ -1826,18 +1826,18 @@ namespace OsaSimulator.Core
                     JobConfiguration.resources.paperout[1] = new RESOURCE_PAPER_TYPE();
                     JobConfiguration.resources.paperout[1].copiescount = new JOB_COUNT_TYPE[2];
                     JobConfiguration.resources.paperout[1].copiescount[0] = new JOB_COUNT_TYPE();
-                    JobConfiguration.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.MFP_MARK_END;
+                    JobConfiguration.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.completed;
                     JobConfiguration.resources.paperout[1].copiescount[0].Value = jobConfigSettings.noOfCopies;
                     JobConfiguration.resources.paperout[1].copiescount[1] = new JOB_COUNT_TYPE();
-                    JobConfiguration.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.MFP_MARK_START;
+                    JobConfiguration.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.reserved;
                     JobConfiguration.resources.paperout[1].copiescount[1].Value = "1";
 
                     JobConfiguration.resources.paperout[1].pagecount = new JOB_COUNT_TYPE[2];
                     JobConfiguration.resources.paperout[1].pagecount[0] = new JOB_COUNT_TYPE();
-                    JobConfiguration.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.MFP_MARK_END;
+                    JobConfiguration.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                     JobConfiguration.resources.paperout[1].pagecount[0].Value = "1";
                     JobConfiguration.resources.paperout[1].pagecount[1] = new JOB_COUNT_TYPE();
-                    JobConfiguration.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.MFP_MARK_START;
+                    JobConfiguration.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.reserved;
                     JobConfiguration.resources.paperout[1].pagecount[1].Value = "1";
 
                     JobConfiguration.resources.paperout[2] = new RESOURCE_PAPER_TYPE();
@@ -1885,10 +1885,10 @@ namespace OsaSimulator.Core
 
             JobConfiguration.timestamp = new TDSTAMP_TYPE[2];
             JobConfiguration.timestamp[0] = new TDSTAMP_TYPE();
-            JobConfiguration.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.MFP_MARK_START;
+            JobConfiguration.timestamp[0].mark = E_TDSTAMP_MARK_TYPE.JOB_START;
             JobConfiguration.timestamp[0].Value = StartedAt;
             JobConfiguration.timestamp[1] = new TDSTAMP_TYPE();
-            JobConfiguration.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.MFP_MARK_END;
+            JobConfiguration.timestamp[1].mark = E_TDSTAMP_MARK_TYPE.JOB_END;
             JobConfiguration.timestamp[1].Value = StoppedAt;
 
             JobConfiguration.userinfo = new CREDENTIALS_BASE_TYPE();
@@ -1943,7 +1943,7 @@ namespace OsaSimulator.Core
 
               JobConfiguration.resources = new OSARemotableTypes.RESOURCE_LIST_SCAN_TYPE();
 
-            if (Status != OSARemotableTypes.E_JOB_STATUS_TYPE.MFP_JOB_STATUS_CANCELED)
+            if (Status != OSARemotableTypes.E_JOB_STATUS_TYPE.CANCELED)
             {
                 if (Device.SimulatorConfig.DeviceName == "AR2 Series")
                 {
@@ -1953,12 +1953,12 @@ namespace OsaSimulator.Core
                     
                     JobConfiguration.resources.paperout[0].pagecount = new OSARemotableTypes.JOB_COUNT_TYPE[1];
                     JobConfiguration.resources.paperout[0].pagecount[0] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                    JobConfiguration.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.MFP_MARK_END;
+                    JobConfiguration.resources.paperout[0].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                     JobConfiguration.resources.paperout[0].pagecount[0].Value = "1";
                     
                     JobConfiguration.resources.paperout[0].copiescount = new OSARemotableTypes.JOB_COUNT_TYPE[1];
                     JobConfiguration.resources.paperout[0].copiescount[0] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                    JobConfiguration.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.MFP_MARK_END;
+                    JobConfiguration.resources.paperout[0].copiescount[0].at = E_JOB_MARK_TYPE.completed;
                     JobConfiguration.resources.paperout[0].copiescount[0].Value = "1";
                     
                     JobConfiguration.resources.paperout[0].property = new OSARemotableTypes.PROPERTY_SET_TYPE[1];
@@ -2022,25 +2022,25 @@ namespace OsaSimulator.Core
                     {
                         JobConfiguration.resources.paperout[1].copiescount = new OSARemotableTypes.JOB_COUNT_TYPE[2];
                         JobConfiguration.resources.paperout[1].copiescount[0] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                        JobConfiguration.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.MFP_MARK_START;
+                        JobConfiguration.resources.paperout[1].copiescount[0].at = E_JOB_MARK_TYPE.reserved;
                         JobConfiguration.resources.paperout[1].copiescount[0].Value = copiesCount;
                         JobConfiguration.resources.paperout[1].copiescount[1] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                        JobConfiguration.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.MFP_MARK_END;
+                        JobConfiguration.resources.paperout[1].copiescount[1].at = E_JOB_MARK_TYPE.completed;
                         JobConfiguration.resources.paperout[1].copiescount[1].Value = copiesCount;
                     }
                     if (pageCount != null)
                     {
                         JobConfiguration.resources.paperout[1].pagecount = new OSARemotableTypes.JOB_COUNT_TYPE[2];
                         JobConfiguration.resources.paperout[1].pagecount[0] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                        JobConfiguration.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.MFP_MARK_START;
+                        JobConfiguration.resources.paperout[1].pagecount[0].at = E_JOB_MARK_TYPE.reserved;
                         JobConfiguration.resources.paperout[1].pagecount[0].Value = pageCount;
                         JobConfiguration.resources.paperout[1].pagecount[1] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                        JobConfiguration.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.MFP_MARK_END;
+                        JobConfiguration.resources.paperout[1].pagecount[1].at = E_JOB_MARK_TYPE.completed;
                         JobConfiguration.resources.paperout[1].pagecount[1].Value = pageCount;
 
                         JobConfiguration.resources.paperout[2].pagecount = new OSARemotableTypes.JOB_COUNT_TYPE[1];
                         JobConfiguration.resources.paperout[2].pagecount[0] = new OSARemotableTypes.JOB_COUNT_TYPE();
-                        JobConfiguration.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.MFP_MARK_END;
+                        JobConfiguration.resources.paperout[2].pagecount[0].at = E_JOB_MARK_TYPE.completed;
                         JobConfiguration.resources.paperout[2].pagecount[0].Value = pageCount;
                     }
                     if (invalidSheetCount != null)
@@ -2064,10 +2064,10 @@ namespace OsaSimulator.Core
             
             JobConfiguration.timestamp = new OSARemotableTypes.TDSTAMP_TYPE[2];
             JobConfiguration.timestamp[0] = new OSARemotableTypes.TDSTAMP_TYPE();
-            JobConfiguration.timestamp[0].mark = OSARemotableTypes.E_TDSTAMP_MARK_TYPE.MFP_MARK_START;
+            JobConfiguration.timestamp[0].mark = OSARemotableTypes.E_TDSTAMP_MARK_TYPE.JOB_START;
             JobConfiguration.timestamp[0].Value = StartedAt;
             JobConfiguration.timestamp[1] = new OSARemotableTypes.TDSTAMP_TYPE();
-            JobConfiguration.timestamp[1].mark = OSARemotableTypes.E_TDSTAMP_MARK_TYPE.MFP_MARK_END;
+            JobConfiguration.timestamp[1].mark = OSARemotableTypes.E_TDSTAMP_MARK_TYPE.JOB_END;
             JobConfiguration.timestamp[1].Value = StoppedAt;
 
             JobConfiguration.userinfo = new OSARemotableTypes.CREDENTIALS_BASE_TYPE();
@@ -2102,7 +2102,7 @@ namespace OsaSimulator.Core
             if (OSAJobStatus.ERROR == Device.ControlPanel.scanJobSettingDetails.JobStatus)
             {
                 //send job error event
-                Status = OSARemotableTypes.E_JOB_STATUS_TYPE.MFP_JOB_STATUS_ABORTED;
+                Status = OSARemotableTypes.E_JOB_STATUS_TYPE.ERROR;
                 returnValue = 2;
                 return returnValue;
             }
@@ -2151,7 +2151,7 @@ namespace OsaSimulator.Core
                         }
                         else
                         {
-                            Status = OSARemotableTypes.E_JOB_STATUS_TYPE.MFP_JOB_STATUS_WAITING;
+                            Status = OSARemotableTypes.E_JOB_STATUS_TYPE.SCANNED;
                          returnValue = 2;
                             return returnValue;
                         }
@@ -2237,7 +2237,7 @@ namespace OsaSimulator.Core
             {
                 if (!IsCanceled)
                 {
-                    Status = OSARemotableTypes.E_JOB_STATUS_TYPE.MFP_JOB_STATUS_ACTIVE;
+                    Status = OSARemotableTypes.E_JOB_STATUS_TYPE.STARTED;
                     Thread.Sleep(Device.ControlPanel.scanJobSettingDetails.secStateTrans);
 
                 }
@@ -2252,7 +2252,7 @@ namespace OsaSimulator.Core
                 {
                     Device.UpdateCounter("CNT_SCAN", 1);
                 }
-                Status = OSARemotableTypes.E_JOB_STATUS_TYPE.MFP_JOB_STATUS_COMPLETED;
+                Status = OSARemotableTypes.E_JOB_STATUS_TYPE.FINISHED;
                 jobBuildEnabled = false;
             }
             else if (Device.DeviceRestarted)
@@ -2260,7 +2260,7 @@ namespace OsaSimulator.Core
                 Device.DeviceRestarted = false;
                 returnValue = 2;
             }
-            else if (Status != OSARemotableTypes.E_JOB_STATUS_TYPE.MFP_JOB_STATUS_CANCELED)
+            else if (Status != OSARemotableTypes.E_JOB_STATUS_TYPE.CANCELED)
             {
                 // error occured
                 MessageBox.Show(Device.ControlPanel,
@@ -2270,7 +2270,7 @@ namespace OsaSimulator.Core
                 MessageBoxIcon.Error, //display error icon
                 MessageBoxDefaultButton.Button1, //Ok button is the default one
                 0);
-                Status = OSARemotableTypes.E_JOB_STATUS_TYPE.MFP_JOB_STATUS_ABORTED;
+                Status = OSARemotableTypes.E_JOB_STATUS_TYPE.ERROR;
             }
             if (log.IsInfoEnabled)
                 log.Info("JobExecutionEngine::_fakeExecuteScanJob() End");

@@ -28,11 +28,11 @@ namespace OsaSimulator.Events
         }
 
         /**
-         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#eEventIDOnHKeyPressed}
+         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#ON_HKEY_PRESSED}
          */
         public override E_EVENT_ID_TYPE Type
         {
-            get { return E_EVENT_ID_TYPE.eEventIDOnHKeyPressed; }
+            get { return E_EVENT_ID_TYPE.ON_HKEY_PRESSED; }
         }
     }
 }

@@ -50,11 +50,11 @@ namespace OsaSimulator.Events
         }
 
         /**
-         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#eEventIDOnJobCancel}
+         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#ON_JOB_CANCEL}
          */
         public override E_EVENT_ID_TYPE Type
         {
-            get { return E_EVENT_ID_TYPE.eEventIDOnJobCancel; }
+            get { return E_EVENT_ID_TYPE.ON_JOB_CANCEL; }
         }
     }
 }

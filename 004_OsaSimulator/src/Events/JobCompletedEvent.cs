@@ -61,16 +61,16 @@ namespace OsaSimulator.Events
             {
                 switch (jobType)
                 {
-                    case E_MFP_JOB_TYPE.eMFPJobTypeCopy:
+                    case E_MFP_JOB_TYPE.COPY:
                         return (OSA_JOB_ID_TYPE)((JOB_RESULTS_COPY_TYPE)_details.JobResults).mfpjobid.Item;
 
-                    case E_MFP_JOB_TYPE.eMFPJobTypePrint:
+                    case E_MFP_JOB_TYPE.PRINT:
                         return (OSA_JOB_ID_TYPE)((JOB_RESULTS_PRINT_TYPE)_details.JobResults).mfpjobid.Item;
 
-                    case E_MFP_JOB_TYPE.eMFPJobTypeScan:
+                    case E_MFP_JOB_TYPE.SCAN:
                         return (OSA_JOB_ID_TYPE)((JOB_RESULTS_SCAN_TYPE)_details.JobResults).mfpjobid.Item;
 
-                    case E_MFP_JOB_TYPE.eMFPJobTypeDocFiling:
+                    case E_MFP_JOB_TYPE.DOCFILING:
                         return (OSA_JOB_ID_TYPE)((JOB_RESULTS_DOCFILING_TYPE)_details.JobResults).mfpjobid.Item;
                     default:
                         return null;
@@ -79,11 +79,11 @@ namespace OsaSimulator.Events
         }
 
         /**
-         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#eEventIDOnJobCompleted}
+         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#ON_JOB_COMPLETED}
          */
         public override E_EVENT_ID_TYPE Type
         {
-            get { return E_EVENT_ID_TYPE.eEventIDOnJobCompleted; }
+            get { return E_EVENT_ID_TYPE.ON_JOB_COMPLETED; }
         }
     }
 }

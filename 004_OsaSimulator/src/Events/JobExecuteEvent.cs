@@ -50,11 +50,11 @@ namespace OsaSimulator.Events
         }
 
         /**
-         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#eEventIDOnJobExecute}
+         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#ON_JOB_EXECUTE}
          */
         public override E_EVENT_ID_TYPE Type
         {
-            get { return E_EVENT_ID_TYPE.eEventIDOnJobExecute; }
+            get { return E_EVENT_ID_TYPE.ON_JOB_EXECUTE; }
         }
     }
 }

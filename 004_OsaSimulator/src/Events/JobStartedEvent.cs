@@ -61,11 +61,11 @@ namespace OsaSimulator.Events
         }
 
         /**
-         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#eEventIDOnJobStarted}
+         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#ON_JOB_STARTED}
          */
         public override E_EVENT_ID_TYPE Type
         {
-            get { return E_EVENT_ID_TYPE.eEventIDOnJobStarted; }
+            get { return E_EVENT_ID_TYPE.ON_JOB_STARTED; }
         }
     }
 }

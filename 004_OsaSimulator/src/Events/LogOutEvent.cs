@@ -52,11 +52,11 @@ namespace OsaSimulator.Events
         }
 
         /**
-         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#eEventIDOnLogout}
+         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#ON_USER_LOGOUT}
          */
         public override E_EVENT_ID_TYPE Type
         {
-            get { return E_EVENT_ID_TYPE.eEventIDOnLogout; }
+            get { return E_EVENT_ID_TYPE.ON_USER_LOGOUT; }
         }
 
         /// <summary>

@@ -35,11 +35,11 @@ namespace OsaSimulator.Events
         }
 
         /**
-         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#eEventIDOnFileTransferred}
+         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#ON_FILE_TRANSFERRED}
          */
         public override E_EVENT_ID_TYPE Type
         {
-            get { return E_EVENT_ID_TYPE.eEventIDOnFileTransferred; }
+            get { return E_EVENT_ID_TYPE.ON_FILE_TRANSFERRED; }
         }
 
         /**

@@ -30,11 +30,11 @@ namespace OsaSimulator.Events
         }
 
         /**
-         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#eEventIDOnModeExited}
+         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#ON_MODE_EXITED}
          */
         public override E_EVENT_ID_TYPE Type
         {
-            get { return E_EVENT_ID_TYPE.eEventIDOnModeExited; }
+            get { return E_EVENT_ID_TYPE.ON_MODE_EXITED; }
         }
     }
 }

@@ -64,11 +64,11 @@ namespace OsaSimulator.Events
         }
 
         /**
-         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#eEventIDOnScanCompleted}
+         * @return {@link OSARemotableTypes.E_EVENT_ID_TYPE#ON_SCAN_COMPLETED}
          */
         public override E_EVENT_ID_TYPE Type
         {
-            get { return E_EVENT_ID_TYPE.eEventIDOnScanCompleted; }
+            get { return E_EVENT_ID_TYPE.ON_SCAN_COMPLETED; }
         }
 
     }

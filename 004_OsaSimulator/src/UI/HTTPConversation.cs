@@ -721,7 +721,7 @@ namespace OsaSimulator.UI
                     strPage = strPage.Substring(idx);
                 }
 
-                TraceView.WriteMessageRequest(strPage, MessageEndpoint.PROXY, MessageEndpoint.PAGE, MessageType.XHTML, httpRequest.ToString());
+                TraceView.WriteMessageRequest(strPage, MessageEndpoint.MFP, MessageEndpoint.App, MessageType.UI, httpRequest.ToString());
 
                 byte[] requestArray = httpRequest.ToByteArray();
                 TextReader sr = null;
@@ -785,7 +785,7 @@ namespace OsaSimulator.UI
                 if (isOutputable == true)
                 {
                     string s = response.Status;
-                    TraceView.WriteMessageResponse(s, MessageEndpoint.PAGE, MessageEndpoint.PROXY, MessageType.XHTML, response.ToString());
+                    TraceView.WriteMessageResponse(s, MessageEndpoint.App, MessageEndpoint.MFP, MessageType.UI, response.ToString());
                 }
 
                 // first check if page is of HTML

@@ -10,7 +10,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.RegularExpressions;
 
-using OSA.Log;
 using log4net;
 
 namespace OsaSimulator.UI

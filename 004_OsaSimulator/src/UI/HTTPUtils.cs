@@ -5,7 +5,6 @@ using System.Text;
 using System.IO;
 using System.Windows.Forms;
 using OsaSimulator.Utility;
-using OsaSimulator.DataStore.PIN;
 
 namespace OsaSimulator.UI
 {

@@ -19,18 +19,12 @@ using System.Xml;
 using System.IO;
 using System.Xml.Serialization;
 using System.Globalization;
-using ControlPanel = OsaSimulator.Core.Device.ControlPanel;
-using EaSession = OsaSimulator.Core.Device.EaSession;
-using SimulatorConfig = OsaSimulator.Core.Device.SimulatorConfig;
-using JobManager = OsaSimulator.Core.Device.JobManager;
-using JobExecutionEngine = OsaSimulator.Core.Device.JobExecutionEngine;
-using UserConfig = OsaSimulator.Core.Device.UserConfig;
 
 namespace OsaSimulator.UI
 {
     /// <summary>
     /// Modal dialog that turns the user's picks into a native job and hands it to the job engine;
-    /// most of its state lives in static ControlPanel members, so it outlasts the form.
+    /// most of its state lives in Device.ControlPanel members, so it outlasts the form.
     /// </summary>
     public class NativeJobSimulator : System.Windows.Forms.Form
     {
@@ -103,7 +97,7 @@ namespace OsaSimulator.UI
             }
 
             String jobSettingsConfigPath = String.Empty;
-            jobSettingsConfigPath = Utils.GetDataItemPath("\\" + SimulatorConfig.DeviceName + "\\JobSettings.config");
+            jobSettingsConfigPath = Utils.GetDataItemPath("\\" + Device.SimulatorConfig.DeviceName + "\\JobSettings.config");
             // Replaces the designer's fixed mode list with the names from the config file, in
             // config order.
             nativeJobSettings = SettingsForNativeJob.Load(jobSettingsConfigPath);
@@ -116,7 +110,7 @@ namespace OsaSimulator.UI
 
             // Logged in, or EA session active and not mid-authentication: the first allowed mode
             // and the first error value are preselected.
-            if (ControlPanel.EALoginSuccess || (EaSession.Enabled && !EaSession.Authenticating))
+            if (Device.ControlPanel.EALoginSuccess || (Device.EaSession.Enabled && !Device.EaSession.Authenticating))
             {
                 // Assigning SelectedItem raises SelectedIndexChanged, which also sets
                 // selectedJobType; the next line sets the mode again to the same value.
@@ -129,7 +123,7 @@ namespace OsaSimulator.UI
             {
                 // On OSA40 models without a login, the combo is locked on the second allowed mode
                 // and the second error value, so the config must list at least two of each.
-                if (Device.OSA40Model() && !ControlPanel.EALoginSuccess)
+                if (Device.OSA40Model() && !Device.ControlPanel.EALoginSuccess)
                 {
                     JobModeComboBox.SelectedItem = JobModeComboBox.Items[1];
                     JobModeComboBox.Enabled = false;
@@ -159,7 +153,7 @@ namespace OsaSimulator.UI
             }
             // Indexes with the remembered index, which after the branch above always equals the
             // current selection.
-            ControlPanel.NativeJobModeSelected = this.nativeJobSettings.nativeJobs.AllowedJobs[selItemIndex].jobMode;
+            Device.ControlPanel.NativeJobModeSelected = this.nativeJobSettings.nativeJobs.AllowedJobs[selItemIndex].jobMode;
             if (DialogResult.OK == nativeJobForm.ShowDialog())
             {
                 this.settingsMade = true;
@@ -271,8 +265,8 @@ namespace OsaSimulator.UI
             // The layout choice depends on ControlPanel.NativeJobModeSelected, not on
             // selectedJobMode; for print and direct-print modes on OSA40 models the entry holds
             // three groups.
-            if ((ControlPanel.NativeJobModeSelected == "JOB_MODE_PRINT") || (ControlPanel.NativeJobModeSelected == "JOB_MODE_DIRECT_PRINT_EMAIL") || (ControlPanel.NativeJobModeSelected == "JOB_MODE_DIRECT_PRINT_WEB") ||
-                (ControlPanel.NativeJobModeSelected == "JOB_MODE_DIRECT_PRINT_FTP") || (ControlPanel.NativeJobModeSelected == "JOB_MODE_DIRECT_PRINT_USB") || (ControlPanel.NativeJobModeSelected == "JOB_MODE_DIRECT_PRINT_SMB"))
+            if ((Device.ControlPanel.NativeJobModeSelected == "JOB_MODE_PRINT") || (Device.ControlPanel.NativeJobModeSelected == "JOB_MODE_DIRECT_PRINT_EMAIL") || (Device.ControlPanel.NativeJobModeSelected == "JOB_MODE_DIRECT_PRINT_WEB") ||
+                (Device.ControlPanel.NativeJobModeSelected == "JOB_MODE_DIRECT_PRINT_FTP") || (Device.ControlPanel.NativeJobModeSelected == "JOB_MODE_DIRECT_PRINT_USB") || (Device.ControlPanel.NativeJobModeSelected == "JOB_MODE_DIRECT_PRINT_SMB"))
             {
                 if (Device.OSA40Model())
                 {
@@ -325,7 +319,7 @@ namespace OsaSimulator.UI
                 }
                 if (true == addItemToList)
                 {
-                    ControlPanel.ResourceJobLogItems.Add(jobProperties[i].sysname, jobProperties[i].value);
+                    Device.ControlPanel.ResourceJobLogItems.Add(jobProperties[i].sysname, jobProperties[i].value);
                 }
             }
 
@@ -343,7 +337,7 @@ namespace OsaSimulator.UI
                     case "Account Id":
                         // A fixed "system" or "admin" value in the file is kept; other values take
                         // the logged-in account only after a successful EA login.
-                        if ((true == ControlPanel.EALoginSuccess) && ("system" != propertyProperties[i].value)
+                        if ((true == Device.ControlPanel.EALoginSuccess) && ("system" != propertyProperties[i].value)
                             && ("admin" != propertyProperties[i].value))
                             propertyProperties[i].value = Device.UiSession.AccountId;
                         break;
@@ -447,7 +441,7 @@ namespace OsaSimulator.UI
                 }
                 if (true == addItemToList)
                 {
-                    ControlPanel.PropertyJobLogItems.Add(propertyProperties[i].sysname, propertyProperties[i].value);
+                    Device.ControlPanel.PropertyJobLogItems.Add(propertyProperties[i].sysname, propertyProperties[i].value);
                 }
             }
         }
@@ -459,27 +453,27 @@ namespace OsaSimulator.UI
         /// </summary>
         private void ExecuteBtn_Click(object sender, System.EventArgs e)
         {
-            ControlPanel.isJobNativeJob = true;
-            ControlPanel.NativeJobSettingsMade = new JobConfigSettings();
-            ControlPanel.NativeJobSettingsMade.jobMode = this.selectedJobMode;
-            ControlPanel.NativeJobSettingsMade.JobStatus = this.jobStatus;
-            ControlPanel.NativeJobSettingsMade.JobResult = this.jobResult;
+            Device.ControlPanel.isJobNativeJob = true;
+            Device.ControlPanel.NativeJobSettingsMade = new JobConfigSettings();
+            Device.ControlPanel.NativeJobSettingsMade.jobMode = this.selectedJobMode;
+            Device.ControlPanel.NativeJobSettingsMade.JobStatus = this.jobStatus;
+            Device.ControlPanel.NativeJobSettingsMade.JobResult = this.jobResult;
             // Text is the selected error string, or empty if the constructor added no error
             // values.
-            ControlPanel.NativeJobSettingsMade.JobErrorCode = ErrorComboBox.Text;
+            Device.ControlPanel.NativeJobSettingsMade.JobErrorCode = ErrorComboBox.Text;
             //Check For JobMode
-            if (null == ControlPanel.NativeJobModeSelected)
+            if (null == Device.ControlPanel.NativeJobModeSelected)
             {
                 // Settings was never opened in this session, so the mode is taken from the current
                 // combo selection.
                 int index = this.JobModeComboBox.SelectedIndex;
-                ControlPanel.NativeJobModeSelected = this.nativeJobSettings.nativeJobs.AllowedJobs[index].jobMode;
+                Device.ControlPanel.NativeJobModeSelected = this.nativeJobSettings.nativeJobs.AllowedJobs[index].jobMode;
             }
 
 
             // The default log items are built only while the collection is empty, so entries from
             // an earlier run or from the settings dialog are kept.
-            if (0 == ControlPanel.ResourceJobLogItems.Count)
+            if (0 == Device.ControlPanel.ResourceJobLogItems.Count)
             {
                 this.BuildDefaultJobResults();
             }
@@ -496,8 +490,8 @@ namespace OsaSimulator.UI
 
             // The credentials depend on "Account Id" and "password" entries in
             // PropertyJobLogItems, filled by the settings dialog or by BuildDefaultJobResults.
-            credentials.accountid = ControlPanel.PropertyJobLogItems["Account Id"];
-            element.InnerText = ControlPanel.PropertyJobLogItems["password"];
+            credentials.accountid = Device.ControlPanel.PropertyJobLogItems["Account Id"];
+            element.InnerText = Device.ControlPanel.PropertyJobLogItems["password"];
 
             //reset the settings flag
             this.settingsMade = false;
@@ -507,24 +501,24 @@ namespace OsaSimulator.UI
                 // Uses the static job type; a type other than the four listed leaves job null.
                 switch (selectedJobType)
                 {
-                    case "COPY": { job = JobManager.CreateJob(E_MFP_JOB_TYPE.COPY); break; }
-                    case "PRINT": { job = JobManager.CreateJob(E_MFP_JOB_TYPE.PRINT); break; }
-                    case "SCAN": { job = JobManager.CreateJob(E_MFP_JOB_TYPE.SCAN); break; }
-                    case "DOCFILING": { job = JobManager.CreateJob(E_MFP_JOB_TYPE.DOCFILING); break; }
+                    case "COPY": { job = Device.JobManager.CreateJob(E_MFP_JOB_TYPE.COPY); break; }
+                    case "PRINT": { job = Device.JobManager.CreateJob(E_MFP_JOB_TYPE.PRINT); break; }
+                    case "SCAN": { job = Device.JobManager.CreateJob(E_MFP_JOB_TYPE.SCAN); break; }
+                    case "DOCFILING": { job = Device.JobManager.CreateJob(E_MFP_JOB_TYPE.DOCFILING); break; }
                 }
 
                 //Check for EA-Authentication
                 bool authenticateUser = DoesJobNeedsAuthentication(this.selectedJobMode, credentials.accountid);
                 // In offline mode authentication is skipped and the job runs directly.
-                if (false == ControlPanel.GotoOfflineModeSelected)
+                if (false == Device.ControlPanel.GotoOfflineModeSelected)
                 {
                     // A failed authentication returns without running the job and without showing
                     // a message.
-                    if (authenticateUser && !EaSession.AuthenticateUserCredentials(credentials))
+                    if (authenticateUser && !Device.EaSession.AuthenticateUserCredentials(credentials))
                         return;
                 }
 
-                JobExecutionEngine.ExecuteJob(job);
+                Device.JobExecutionEngine.ExecuteJob(job);
             }
             catch (OsaException oe)
             {
@@ -543,7 +537,7 @@ namespace OsaSimulator.UI
         {
             bool retVal = false;
 
-            if (false == UserConfig.ExternalAuthorityAuthenticationEnabled)
+            if (false == Device.UserConfig.ExternalAuthorityAuthenticationEnabled)
                 return retVal;
 
             if ("JOB_MODE_PRINT" == selectedJobMode ||

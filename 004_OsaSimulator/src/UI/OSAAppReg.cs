@@ -3,8 +3,6 @@ using System.Windows.Forms;
 
 using OsaSimulator.Core;
 using System.Globalization;
-using OsaSimulator.Util;
-using OsaSimulator.Remotables.domain;
 
 namespace OsaSimulator.UI
 {

@@ -275,7 +275,7 @@ using OsaSimulator.Events;
 
             // Only the OSA application key with an active UI session leads to job cancelling and a
             // return to the menu; other keys are just relayed.
-            if (E_MFP_KEY_ID_TYPE.OSAAPPLI == key && Core.Device.UiSession != null)
+            if (E_MFP_KEY_ID_TYPE.KEY_OSA == key && Core.Device.UiSession != null)
             {
                 //Terminate only Job Execution, not the thread
                 Job curExecutingJob = Core.Device.JobExecutionEngine.ExecutingJob;
@@ -291,7 +291,7 @@ using OsaSimulator.Events;
                         curExecutingJob.JobId.jobtype != E_MFP_JOB_TYPE.PRINT)
                     {
                         if (curExecutingJob != null &&
-                            E_JOB_STATUS_TYPE.PROCESSING == curExecutingJob.Status)
+                            E_JOB_STATUS_TYPE.STARTED == curExecutingJob.Status)
                         {
                             // This only flags the job as cancelled; the execution engine keeps
                             // running.

@@ -126,43 +126,43 @@ namespace OsaSimulator.Utility {
                 return true;
             }
             ELEMENT_VALUE_TYPE_TYPE type = prop.isType;
-            if (type == ELEMENT_VALUE_TYPE_TYPE.IS_BOOLEAN) {
+            if (type == ELEMENT_VALUE_TYPE_TYPE.@bool) {
                 // Boolean values must be lowercase exactly. "True" is rejected.
                 return value == "true" || value == "false";
-            } else if (type == ELEMENT_VALUE_TYPE_TYPE.IS_INTEGER) {
+            } else if (type == ELEMENT_VALUE_TYPE_TYPE.integer) {
                 int val = Int32.Parse(value);
                 // MIN and MAX are both inclusive. With min 1 and max 99, the values 1 and 99 pass
                 // and 0 and 100 fail.
                 foreach (ELEMENT_CONSTRAINT_TYPE constraint in prop.appInfo) {
                     if (constraint.name ==
-                        ELEMENT_CONSTRAINT_ATTR_TYPE.CONSTR_MIN &&
+                        ELEMENT_CONSTRAINT_ATTR_TYPE.minValue &&
                         val < Int32.Parse(constraint.Value)) {
                         return false;
                     }
                     if (constraint.name ==
-                        ELEMENT_CONSTRAINT_ATTR_TYPE.CONSTR_MAX &&
+                        ELEMENT_CONSTRAINT_ATTR_TYPE.maxValue &&
                         val > Int32.Parse(constraint.Value)) {
                         return false;
                     }
                 }
                 return true;
-            } else if (type == ELEMENT_VALUE_TYPE_TYPE.IS_STRING) {
+            } else if (type == ELEMENT_VALUE_TYPE_TYPE.@string) {
                 int len = value.Length;
                 // Length bounds are inclusive and counted in UTF-16 chars.
                 foreach (ELEMENT_CONSTRAINT_TYPE constraint in prop.appInfo) {
                     if (constraint.name ==
-                        ELEMENT_CONSTRAINT_ATTR_TYPE.CONSTR_MIN_LENGTH &&
+                        ELEMENT_CONSTRAINT_ATTR_TYPE.minLength &&
                         len < Int32.Parse(constraint.Value)) {
                         return false;
                     }
                     if (constraint.name ==
-                        ELEMENT_CONSTRAINT_ATTR_TYPE.CONSTR_MAX_LENGTH &&
+                        ELEMENT_CONSTRAINT_ATTR_TYPE.maxLength &&
                         len > Int32.Parse(constraint.Value)) {
                         return false;
                     }
                 }
                 return true;
-            } else if (type == ELEMENT_VALUE_TYPE_TYPE.IS_ENUM) {
+            } else if (type == ELEMENT_VALUE_TYPE_TYPE.list) {
                 String[] values = prop.allowedValueList;
                 // Enum membership is an exact, case-sensitive, ordinal string match.
                 foreach (String val in values) {

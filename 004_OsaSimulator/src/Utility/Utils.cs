@@ -16,7 +16,7 @@ using OsaSimulator.Core;
 namespace OsaSimulator.Utility
 {
     using OSARemotableTypes;
-    using OsaSimulator.Core.Device;
+    using static OsaSimulator.Core.Device;
 
     public class Utils
     {
@@ -151,10 +151,10 @@ namespace OsaSimulator.Utility
         // generate the host server IP address from HttpContext.Current.Request.ServerVariables["server_addr"]
         public static string GetIPAddressFromServerVariables(string networkAddress)
         {
-            IPAddress ip;
+            System.Net.IPAddress ip;
             // A non-loopback IPv4 literal is returned unchanged. Anything else, a hostname, IPv6
             // or loopback, is resolved through DNS.
-            if (IPAddress.TryParse(networkAddress, out ip) &&
+            if (System.Net.IPAddress.TryParse(networkAddress, out ip) &&
                 ip.AddressFamily.ToString() == ProtocolFamily.InterNetwork.ToString() &&
                 !System.Net.IPAddress.IsLoopback(ip))
             {
@@ -164,13 +164,13 @@ namespace OsaSimulator.Utility
             try
             {
                 IPHostEntry ipHostInfo = Dns.GetHostEntry(networkAddress);
-                IPAddress[] hostIPV4Addresses = Dns.GetHostAddresses(ipHostInfo.HostName);
+                System.Net.IPAddress[] hostIPV4Addresses = Dns.GetHostAddresses(ipHostInfo.HostName);
                 // When no IPv4 address exists, this first address is kept and bracketed below if
                 // it is IPv6, for use in URLs. Zero results would throw IndexOutOfRangeException,
                 // which is not caught.
                 networkAddress = hostIPV4Addresses[0].ToString();
 
-                foreach (IPAddress address in hostIPV4Addresses)
+                foreach (System.Net.IPAddress address in hostIPV4Addresses)
                 {
                     if (address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
                     {
@@ -188,7 +188,7 @@ namespace OsaSimulator.Utility
                 return networkAddress;
             }
 
-            IPAddress ipv6address = IPAddress.Parse(networkAddress);
+            System.Net.IPAddress ipv6address = System.Net.IPAddress.Parse(networkAddress);
             if (ipv6address.AddressFamily.ToString() == ProtocolFamily.InterNetworkV6.ToString())
             {
                 networkAddress = '['+networkAddress + ']';

@@ -41,22 +41,22 @@ namespace OsaSimulator.WS
 
 				  switch(statusType)
 				  {
-					  case (E_JOB_STATUS_TYPE.CREATED):
-					  case (E_JOB_STATUS_TYPE.COMPLETED):
+					  case (E_JOB_STATUS_TYPE.READY):
+					  case (E_JOB_STATUS_TYPE.FINISHED):
 					  case (E_JOB_STATUS_TYPE.ERROR):
 					  case (E_JOB_STATUS_TYPE.CANCELED):
 						  string message = Resource.ResourceManager.FormatMessage("OPERATIONFAILED", "");
 						  throw new OsaException( message, SoapException.ClientFaultCode, 
 							  Resource.ResourceManager.FormatMessage("OPERATIONFAIL",""));
 
-					  case (E_JOB_STATUS_TYPE.PENDING):
+					  case (E_JOB_STATUS_TYPE.QUEUED):
 						  string str = Resource.ResourceManager.FormatMessage("SERVBUSY", "");
 						  throw new OsaException( str, SoapException.ClientFaultCode, 
 							  Resource.ResourceManager.FormatMessage("SERVERBUSY",""));
 
-					  case (E_JOB_STATUS_TYPE.PROCESSING):
+					  case (E_JOB_STATUS_TYPE.STARTED):
 						  job.IsCanceled = true;
-                          if (E_JOB_STATUS_TYPE.READY_STILLPROCESSING == job.Status)
+                          if (E_JOB_STATUS_TYPE.SCANNED == job.Status)
                           {
 							  job.ProcessJobCancel();
 						  }
@@ -67,7 +67,7 @@ namespace OsaSimulator.WS
 					  default:
 						  job.IsCanceled = true;
 
-						  if(E_JOB_STATUS_TYPE.READY_STILLPROCESSING == job.Status)
+						  if(E_JOB_STATUS_TYPE.SCANNED == job.Status)
 						  {
 							  job.ProcessJobCancel();
 						  }

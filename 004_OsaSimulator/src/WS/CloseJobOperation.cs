@@ -46,7 +46,7 @@ namespace OsaSimulator.WS
 	  {
 		   Job job = Device.JobManager[_JobId];
             
-		   if( job.Status == E_JOB_STATUS_TYPE.PROCESSING || job.Status == E_JOB_STATUS_TYPE.READY_STILLPROCESSING)
+		   if( job.Status == E_JOB_STATUS_TYPE.STARTED || job.Status == E_JOB_STATUS_TYPE.SCANNED)
 		   {
 			   if( job.JobId.jobtype == _JobId.jobtype && job.JobId.uid == _JobId.uid && job.JobId.UISessionId == _JobId.UISessionId )
 			   {
@@ -63,13 +63,13 @@ namespace OsaSimulator.WS
 		   }
 		   else
 		   {
-			   if( job.JobId.jobtype == E_MFP_JOB_TYPE.MFP_JOB_PRINT  )
+			   if( job.JobId.jobtype == E_MFP_JOB_TYPE.PRINT  )
 			   {
 				   Device.JobManager.ActivePrintJobCount --;
 			   }
-			   else if( job.JobId.jobtype == E_MFP_JOB_TYPE.MFP_JOB_SCAN  || 
-						job.JobId.jobtype == E_MFP_JOB_TYPE.MFP_JOB_COPY || 
-						job.JobId.jobtype == E_MFP_JOB_TYPE.MFP_JOB_PRINT_OR_SCAN )
+			   else if( job.JobId.jobtype == E_MFP_JOB_TYPE.SCAN  || 
+						job.JobId.jobtype == E_MFP_JOB_TYPE.COPY || 
+						job.JobId.jobtype == E_MFP_JOB_TYPE.DOCFILING )
 			   {
 				   Device.JobManager.AciveScanJobCount --;
 			   }

@@ -47,12 +47,12 @@ namespace OsaSimulator.WS
                     // To get any FW application developed with OSA 1.0 SDK prior to Lerna running against the OSA simulator with a 2.0 or print model configured,
                     // check the new application compatibility flag on the Control Panel to avoid this error.  The flag simulates the behavior of pre-Lerna 
                     // SDK releases.
-                    if (Device.OSA20Model() && (E_MFP_JOB_TYPE.MFP_JOB_PRINT == _jobtype))
+                    if (Device.OSA20Model() && (E_MFP_JOB_TYPE.PRINT == _jobtype))
                     {
                         throw new OsaException
                         (Resource.ResourceManager.FormatMessage("OPERATIONNOTSUPPORT", ""), SoapException.ClientFaultCode, "");
                     }
-                    if (Device.OSAPrinterModel() && (E_MFP_JOB_TYPE.MFP_JOB_SCAN == _jobtype))
+                    if (Device.OSAPrinterModel() && (E_MFP_JOB_TYPE.SCAN == _jobtype))
                     {
                         throw new OsaException
                         (Resource.ResourceManager.FormatMessage("OPERATIONNOTSUPPORT", ""), SoapException.ClientFaultCode, "");
@@ -69,7 +69,7 @@ namespace OsaSimulator.WS
 			    {
 				    if( log.IsErrorEnabled )				
 					    log.Error(oe.Message, oe);
-                    if (E_MFP_JOB_TYPE.MFP_JOB_PRINT != _jobtype)
+                    if (E_MFP_JOB_TYPE.PRINT != _jobtype)
                     {
                         throw;
                     }
@@ -85,7 +85,7 @@ namespace OsaSimulator.WS
                     ((PrintJob)job).ReserveCredentials = reserveCredentials;
 				}
 			    UIProxy.JobStatus = "READY";
-			    job.Status = E_JOB_STATUS_TYPE.CREATED;
+			    job.Status = E_JOB_STATUS_TYPE.READY;
 			if( log.IsInfoEnabled )
 				log.Info("CreateJobOperation:: Execute_Impl() End ");
 

@@ -28,7 +28,7 @@ namespace OsaSimulator.WS
             screens=null;
             // Configuration is returned only to Gen20, Gen30 and Gen33 callers, and only on OSA32,
             // OSA35 and OSA40 models. Any other pairing leaves it null.
-            if(WSDL_BUILD_NUMBER_TYPE.OSAGen20==generic||WSDL_BUILD_NUMBER_TYPE.OSAGen30==generic||WSDL_BUILD_NUMBER_TYPE.OSAGen33==generic)
+            if(WSDL_BUILD_NUMBER_TYPE.Item10022==generic||WSDL_BUILD_NUMBER_TYPE.Item10023==generic||WSDL_BUILD_NUMBER_TYPE.Item10024==generic)
             {
                 if(Device.OSA32Model()||Device.OSA35Model()||Device.OSA40Model())
                 {
@@ -37,7 +37,7 @@ namespace OsaSimulator.WS
             }
             // Screen info needs a narrower match than configuration: Gen30 or Gen33 callers on
             // OSA35 or OSA40 models only.
-            if(WSDL_BUILD_NUMBER_TYPE.OSAGen30==generic||WSDL_BUILD_NUMBER_TYPE.OSAGen33==generic)
+            if(WSDL_BUILD_NUMBER_TYPE.Item10023==generic||WSDL_BUILD_NUMBER_TYPE.Item10024==generic)
             {
                 if(Device.OSA35Model()||Device.OSA40Model())
                 {

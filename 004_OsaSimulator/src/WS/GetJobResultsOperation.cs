@@ -40,7 +40,7 @@ namespace OsaSimulator.WS
 
             // Results exist only for Gen30 or Gen33 callers on OSA35 or OSA40 models. Every other
             // combination gets the same client fault.
-            if (WSDL_BUILD_NUMBER_TYPE.OSAGen30 == _generic || WSDL_BUILD_NUMBER_TYPE.OSAGen33 == _generic)
+            if (WSDL_BUILD_NUMBER_TYPE.Item10023 == _generic || WSDL_BUILD_NUMBER_TYPE.Item10024 == _generic)
             {
                 if (Device.OSA35Model() || Device.OSA40Model())
                 {

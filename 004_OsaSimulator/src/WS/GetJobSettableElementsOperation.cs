@@ -47,21 +47,17 @@ namespace OsaSimulator.WS
                 throw new OsaException(exceptionMessage, SoapException.ClientFaultCode, Resource.ResourceManager.FormatMessage("INVARGS", new object[] { "" }));
             }
 
-            // Despite its name, false here means the request is rejected. Unknown and fax are
-            // always rejected. Scan is rejected on printer models and print on OSA20 models, both
-            // only when application compatibility is off.
+            // Despite its name, false here means the request is rejected. Scan is rejected on
+            // printer models and print on OSA20 models, both only when application compatibility
+            // is off.
             bool IsOperationDisable = true;
             switch (_jobtype)
             {
-                case E_MFP_JOB_TYPE.MFP_JOB_TYPE_UNKNOWN:
-                case E_MFP_JOB_TYPE.MFP_JOB_TYPE_FAX:
-                    IsOperationDisable = false;
-                    break;
-                case E_MFP_JOB_TYPE.MFP_JOB_TYPE_SCAN:
+                case E_MFP_JOB_TYPE.SCAN:
                     if (!Device.ControlPanel.EnableApplicationCompatibility && Device.OSAPrinterModel())
                         IsOperationDisable = false;
                     break;
-                case E_MFP_JOB_TYPE.MFP_JOB_TYPE_PRINT:
+                case E_MFP_JOB_TYPE.PRINT:
                     if (!Device.ControlPanel.EnableApplicationCompatibility && Device.OSA20Model())
                         IsOperationDisable = false;
                     break;
@@ -117,14 +113,14 @@ namespace OsaSimulator.WS
             TextReader reader = null;
             switch (jobType)
             {
-                case E_MFP_JOB_TYPE.MFP_JOB_TYPE_SCAN:
+                case E_MFP_JOB_TYPE.SCAN:
                     if (Device.ControlPanel.EnableApplicationCompatibility)
                         reader = new StreamReader(Utils.AppDir + "\\data" + @"\VirtualModel\xml_doc_dsc.xml");
                     else
                         reader = new StreamReader(Utils.GetDataItemPath(@"\xml_doc_dsc.xml"));
                     break;
 
-                case E_MFP_JOB_TYPE.MFP_JOB_TYPE_PRINT:
+                case E_MFP_JOB_TYPE.PRINT:
                     if (Device.ControlPanel.EnableApplicationCompatibility)
                         reader = new StreamReader(Utils.AppDir + "\\data" + @"\VirtualModel\xml_doc_dsc_print.xml");
                     else

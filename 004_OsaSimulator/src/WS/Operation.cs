@@ -112,15 +112,15 @@ namespace OsaSimulator.WS
 		  if( log.IsInfoEnabled )
 			  log.Info("Operation::ValidateJobType() Begin ");
 
-		  if( typ != E_MFP_JOB_TYPE.MFP_JOB_SCAN && typ != E_MFP_JOB_TYPE.MFP_JOB_PRINT &&
-			  typ != E_MFP_JOB_TYPE.MFP_JOB_PRINT_OR_SCAN &&
-			  typ != E_MFP_JOB_TYPE.MFP_JOB_COPY )
+		  if( typ != E_MFP_JOB_TYPE.SCAN && typ != E_MFP_JOB_TYPE.PRINT &&
+			  typ != E_MFP_JOB_TYPE.DOCFILING &&
+			  typ != E_MFP_JOB_TYPE.COPY )
 		  {
 			  string message = Resource.ResourceManager.FormatMessage("ARGSNOTVALID", "");
               throw new OsaException(message, SoapException.ClientFaultCode, 
 				  Resource.ResourceManager.FormatMessage("INVARGS",""));
 		  }
-		  if( typ == E_MFP_JOB_TYPE.MFP_JOB_SCAN || typ == E_MFP_JOB_TYPE.MFP_JOB_PRINT )
+		  if( typ == E_MFP_JOB_TYPE.SCAN || typ == E_MFP_JOB_TYPE.PRINT )
 		  {
 			  if( log.IsInfoEnabled )
 				  log.Info("Operation::ValidateJobType() End ");
@@ -150,7 +150,7 @@ namespace OsaSimulator.WS
 		  try
 		  {
 			  string str = ver.ToString().TrimStart(new char[4]{'I','t','e','m'});
-			  string strMinVersion = WSDL_BUILD_NUMBER_TYPE.Item_1005.ToString().TrimStart(new char[4]{'I','t','e','m'});
+			  string strMinVersion = WSDL_BUILD_NUMBER_TYPE.Item10019.ToString().TrimStart(new char[4]{'I','t','e','m'});
 			  char[] charArray = null; 
 
 			  if( str.Length > 0 )

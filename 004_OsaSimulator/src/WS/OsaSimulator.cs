@@ -351,16 +351,16 @@ namespace OsaSimulator.WS
 						switch (item.Key)
 						{
 							case "startedUrl":
-								Device.EventManager.Subscribe(E_EVENT_ID_TYPE.EOSA_EVENT_ID_JOB_STARTED, item.Value);
+								Device.EventManager.Subscribe(E_EVENT_ID_TYPE.ON_JOB_STARTED, item.Value);
 								break;
 							case "scannedUrl":
-								Device.EventManager.Subscribe(E_EVENT_ID_TYPE.EOSA_EVENT_ID_PAGE_SCANNED, item.Value);
+								Device.EventManager.Subscribe(E_EVENT_ID_TYPE.ON_SCAN_COMPLETED, item.Value);
 								break;
 							case "completedUrl":
-								Device.EventManager.Subscribe(E_EVENT_ID_TYPE.EOSA_EVENT_ID_JOB_COMPLETED, item.Value);
+								Device.EventManager.Subscribe(E_EVENT_ID_TYPE.ON_JOB_COMPLETED, item.Value);
 								break;
 							case "filetransferredUrl":
-								Device.EventManager.Subscribe(E_EVENT_ID_TYPE.EOSA_EVENT_ID_FILE_TRANSFERRED, item.Value);
+								Device.EventManager.Subscribe(E_EVENT_ID_TYPE.ON_FILE_TRANSFERRED, item.Value);
 								break;
 
 						}
@@ -433,46 +433,46 @@ namespace OsaSimulator.WS
 			switch (jobType)
 			{
 				case "SCAN":
-					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.MFP_JOB_TYPE_SCAN);
+					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.SCAN);
 					isValidJobType = true;
 					break;
 				case "PRINT":
-					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.MFP_JOB_TYPE_PRINT);
+					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.PRINT);
 					isValidJobType = true;
 					break;
 				case "COPY":
-					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.MFP_JOB_TYPE_COPY);
+					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.COPY);
 					isValidJobType = true;
 					break;
 				case "DOCFILING":
-					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.MFP_JOB_TYPE_DOCIFLING_RECALL);
+					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.DOCFILING);
 					isValidJobType = true;
 					break;
 				case "FAXSEND":
 					// These flags are static on Device and are set here but never cleared, so they
 					// stay set for later jobs unless cleared elsewhere.
 					OsaSimulator.Core.Device.IsFaxjob = true;
-					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.MFP_JOB_TYPE_SCAN);
+					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.SCAN);
 					isValidJobType = true;
 					break;
 				case "IFAXSEND":
 					OsaSimulator.Core.Device.IsIFaxjob = true;
-					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.MFP_JOB_TYPE_SCAN);
+					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.SCAN);
 					isValidJobType = true;
 					break;	
 				case "DFFAXSEND":
 					OsaSimulator.Core.Device.IsDFFaxjob = true;
-					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.MFP_JOB_TYPE_SCAN);
+					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.SCAN);
 					isValidJobType = true;
 					break;
 				case "DFSCAN":
 					OsaSimulator.Core.Device.IsDFScanjob = true;
-					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.MFP_JOB_TYPE_SCAN);
+					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.SCAN);
 					isValidJobType = true;
 					break;
 				case "DFPRINT":
 					OsaSimulator.Core.Device.IsDFPrintjob = true;
-					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.MFP_JOB_TYPE_PRINT);
+					this.job = OsaSimulator.Core.Device.JobManager.CreateJob(E_MFP_JOB_TYPE.PRINT);
 					isValidJobType = true;
 					break;
 				default:

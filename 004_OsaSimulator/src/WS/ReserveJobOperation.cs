@@ -53,7 +53,7 @@ namespace OsaSimulator.WS
             {
                 throw new OsaException(Resource.ResourceManager.FormatMessage("ACTIONNOTSUPPORTED", ""), SoapException.ClientFaultCode, "");
             }
-            if (E_MFP_JOB_TYPE.e_MFP_COPY != this._emfpjobtype)
+            if (E_MFP_JOB_TYPE.PRINT != this._emfpjobtype)
             {
                 throw new OsaException(Resource.ResourceManager.FormatMessage("OPERATIONNOTSUPPORT", ""), SoapException.ClientFaultCode, "");
             }

@@ -85,7 +85,7 @@ namespace OsaSimulator.WS
             // A held job whose special-mode is JOB_BUILD or JOB_BUILD_MIXED_SOURCE takes a
             // separate path. Only a fixed set of scan parameters is copied into the job's existing
             // elements, and _configdata itself is never stored.
-            if (j.Status == E_JOB_STATUS_TYPE.JOB_HELD)
+            if (j.Status == E_JOB_STATUS_TYPE.SCANNED)
             {
                 COMPLEX_SET_TYPE complex = j.Elements.complex[0];
                 SuperDuperComplexNestedStructureNavigationHelper cnavigator = new SuperDuperComplexNestedStructureNavigationHelper();
@@ -124,7 +124,7 @@ namespace OsaSimulator.WS
 
             // Additionality for managing job, we need to deal with a function to check whether a
             // retention-password is effective
-            if (E_MFP_JOB_TYPE.JT_PRINT == _JobId.jobtype)
+            if (E_MFP_JOB_TYPE.PRINT == _JobId.jobtype)
             {
                 // A retention password is only checked for print jobs.
                 bool isValid = ValidateRetentionPassword();

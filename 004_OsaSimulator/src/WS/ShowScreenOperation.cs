@@ -2,10 +2,8 @@ using System;
 using System.Reflection;
 using log4net;
 using OsaSimulator.Core;
-using OsaSimulator.Core.Device;
-using OsaSimulator.Core.Security;
 using OsaSimulator.UI;
-using OsaSimulator.UI.Resource;
+using static OsaSimulator.Resource;
 using OSARemotableTypes;
 using System.Globalization;
 using OsaSimulator.Events;
@@ -117,14 +115,14 @@ namespace OsaSimulator.WS
                 }
                 switch ((E_MFP_SHOWSCREEN_TYPE)_screenaddr.Item)
                 {
-                    case E_MFP_SHOWSCREEN_TYPE.LOGINSCREEN:
+                    case E_MFP_SHOWSCREEN_TYPE.LOGIN_SCREEN:
                         UIProxy.ShowLoginScreen();
                         break;
-                    case E_MFP_SHOWSCREEN_TYPE.OSAAPPSSCREEN:
+                    case E_MFP_SHOWSCREEN_TYPE.OSA_APPLICATIONS:
                         HTTPConversation.CurrPageInSim = "OsaMenuScreen";
                         UIProxy.ShowOsaApplicationsScreen();
                         break;
-                    case E_MFP_SHOWSCREEN_TYPE.INITIALSCREEN:
+                    case E_MFP_SHOWSCREEN_TYPE.TOP_LEVEL_SCREEN:
                         // If credentials were notified but no account is logged in, the flag is
                         // consumed and the request is treated as a return to the top level.
                         if (Device.ControlPanel.NotifyUserCredentialsCalled && Device.UiSession.AccountId == null)
@@ -157,8 +155,8 @@ namespace OsaSimulator.WS
             { 
                 // SCREEN_INFO_TYPE is accepted only for V3 and V4 WSDL builds on OSA 3.5 or 4.0
                 // models. Other builds fall through with no screen change.
-                if((WSDL_BUILD_NUMBER_TYPE.NGMFP_V3_RELEASE == ae
-                    || WSDL_BUILD_NUMBER_TYPE.NGMFP_V4_RELEASE == ae) )
+                if((WSDL_BUILD_NUMBER_TYPE.Item10023 == ae
+                    || WSDL_BUILD_NUMBER_TYPE.Item10024 == ae) )
                 {
                     bool reg_osa35_or_osa4_model = Device.OSA35Model() || Device.OSA40Model();
 

@@ -8,7 +8,6 @@ using System.Threading;
 using System.Windows.Forms;
 using OsaSimulator.AppWS;
 using OsaSimulator.Core;
-using OsaSimulator.Core.Device;
 using OsaSimulator.UI;
 using OSARemotableTypes;
 

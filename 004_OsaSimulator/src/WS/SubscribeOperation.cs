@@ -3,7 +3,6 @@ using System.Web.Services.Protocols;
 using System.Reflection;
 using log4net;
 using OsaSimulator.Core;
-using OsaSimulator.Core.Device;
 using OSARemotableTypes;
 
 namespace OsaSimulator.WS
@@ -42,7 +41,7 @@ namespace OsaSimulator.WS
             {
                 // Long polling is refused for V1 WSDL builds, and for OSA 2.0 models unless
                 // application compatibility is enabled.
-                if (WSDL_BUILD_NUMBER_TYPE.NGMFP_V1_RELEASE == ae)
+                if (WSDL_BUILD_NUMBER_TYPE.Item10019 == ae)
                 {
                     string Message = Resource.ResourceManager.FormatMessage("INVALIDVERSION", "");
                     throw new OsaException(Message, SoapException.ClientFaultCode,

@@ -54,11 +54,10 @@ namespace OsaSimulator.WS
             {
                 // Jobs in these states cannot be canceled, so the call answers as if the job did
                 // not exist.
-                case E_JOB_STATUS_TYPE.JOB_STAT_COMPLETE:
-                case E_JOB_STATUS_TYPE.JOB_STAT_CREATED:
-                case E_JOB_STATUS_TYPE.JOB_STAT_FAILED:
-                case E_JOB_STATUS_TYPE.JOB_STAT_TERMINATED:
-                case E_JOB_STATUS_TYPE.JOB_STAT_TIMED_OUT:
+                case E_JOB_STATUS_TYPE.FINISHED:
+                case E_JOB_STATUS_TYPE.READY:
+                case E_JOB_STATUS_TYPE.ERROR:
+                case E_JOB_STATUS_TYPE.CANCELED:
                     {
                         string errCode = InternalErrors.RESOURCE_NOT_FOUND;
                         f<bool, string> xCancelResult = new f<bool, string>(false, errCode);
@@ -71,7 +70,7 @@ namespace OsaSimulator.WS
                     // reads canceled after that, otherwise the job is left to act on the flag.
                     job.IsCanceled = true;
 
-                    if (E_JOB_STATUS_TYPE.JOB_STAT_CANCELED == job.Status)
+                    if (E_JOB_STATUS_TYPE.CANCELED == job.Status)
                     {
                         job.ProcessJobCancel();
                     }

@@ -34,27 +34,27 @@ namespace OsaSimulator.WS
              switch (jobType)
              {
                  case "SCAN":
-                     odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.E_MFP_JOB_SCAN;
+                     odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.SCAN;
                      break;
                  case "PRINT":
-                     odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.E_MFP_JOB_PRINT;
+                     odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.PRINT;
                      break;
                  case "COPY":
-                     odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.E_MFP_JOB_COPY;
+                     odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.COPY;
                      break;
                  // A document-filing request is resolved to the job type the device is currently
                  // running: fax or scan filing becomes SCAN, print filing becomes PRINT, and
                  // anything else stays DOCFILING.
                  case "DOCFILING":
                      if ((true == Core.Device.IsDFFaxjob) || (true == Core.Device.IsDFScanjob))
-                         odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.E_MFP_JOB_SCAN;
+                         odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.SCAN;
                      else if (true == Core.Device.IsDFPrintjob)
-                         odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.E_MFP_JOB_PRINT;
+                         odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.PRINT;
                      else
-                         odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.E_MFP_JOB_DOCFILING;
+                         odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.DOCFILING;
                      break;
                  default:
-                     odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.E_MFP_JOB_SCAN;
+                     odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.SCAN;
                      break;
              }
                 
@@ -95,25 +95,25 @@ namespace OsaSimulator.WS
              {
                  switch (((OSARemotableTypes.JOB_STATUS_TYPE)retVal).status)
                   {
-                      case OSARemotableTypes.E_JOB_STATUS_TYPE.E_JOB_STARTED:
+                      case OSARemotableTypes.E_JOB_STATUS_TYPE.STARTED:
                           jobstatus = "STARTED";
                           break;
-                      case OSARemotableTypes.E_JOB_STATUS_TYPE.E_JOB_READY:
+                      case OSARemotableTypes.E_JOB_STATUS_TYPE.READY:
                           jobstatus = "READY";
                           break;
-                      case OSARemotableTypes.E_JOB_STATUS_TYPE.E_JOB_QUEUED:
+                      case OSARemotableTypes.E_JOB_STATUS_TYPE.QUEUED:
                           jobstatus = "QUEUED";
                           break;
-                      case OSARemotableTypes.E_JOB_STATUS_TYPE.E_JOB_FINISHED:
+                      case OSARemotableTypes.E_JOB_STATUS_TYPE.FINISHED:
                           jobstatus = "FINISHED";
                           break;
-                      case OSARemotableTypes.E_JOB_STATUS_TYPE.E_JOB_CANCELED:
+                      case OSARemotableTypes.E_JOB_STATUS_TYPE.CANCELED:
                           jobstatus = "CANCELED";
                           break;
-                      case OSARemotableTypes.E_JOB_STATUS_TYPE.E_JOB_SUSPENDED:
+                      case OSARemotableTypes.E_JOB_STATUS_TYPE.SUSPENDED:
                           jobstatus = "SUSPENDED";
                           break;
-                      case OSARemotableTypes.E_JOB_STATUS_TYPE.E_JOB_SCANNED:
+                      case OSARemotableTypes.E_JOB_STATUS_TYPE.SCANNED:
                           jobstatus = "SCANNED";
                           break;
                       // Status values without a name here are reported as "ERROR".

@@ -51,7 +51,7 @@ namespace OsaSimulator.WS
             // A SCAN-typed job may really be a fax, an internet fax or a scan job; the device
             // flags pick which concrete type to cast to. Other job types only set the flag for
             // copy jobs.
-            if (job.JobId.jobtype == OSARemotableTypes.E_MFP_JOB_TYPE.E_MFP_JOB_SCAN)
+            if (job.JobId.jobtype == OSARemotableTypes.E_MFP_JOB_TYPE.SCAN)
             {
                 if ((true == Core.Device.IsFaxjob) || (true == Core.Device.IsDFFaxjob))
                 {
@@ -66,7 +66,7 @@ namespace OsaSimulator.WS
                         ((ScanJob)job).ReadEndNotified = true;
                 }
             }
-            else if (job.JobId.jobtype == OSARemotableTypes.E_MFP_JOB_TYPE.E_MFP_JOB_COPY)
+            else if (job.JobId.jobtype == OSARemotableTypes.E_MFP_JOB_TYPE.COPY)
             {//Copy
 
                 ((CopyJob)job).ReadEndNotified = true;

@@ -49,7 +49,7 @@ namespace OsaSimulator.WS
              Core.Device.ControlPanel.IsEOsaJob = true;
 
             OSARemotableTypes.WSDL_BUILD_NUMBER_TYPE wsdlVersion=0;
-            wsdlVersion = OSARemotableTypes.WSDL_BUILD_NUMBER_TYPE.E_WSDL_BUILD_1_1_0;
+            wsdlVersion = OSARemotableTypes.WSDL_BUILD_NUMBER_TYPE.Item10019;
 
 
              SetDeviceContextOperation oSetDeviceContextOperation = new SetDeviceContextOperation(null, string.Empty, paramList, ref wsdlVersion);

@@ -64,31 +64,31 @@ namespace OsaSimulator.WS
             switch (evtType)
             {
                 case "ON_JOB_CREATE":
-                    return OSARemotableTypes.E_EVENT_ID_TYPE.E_EVENT_ID_JOB_CREATE;
+                    return OSARemotableTypes.E_EVENT_ID_TYPE.ON_JOB_CREATE;
                 case "ON_JOB_EXECUTE":
-                    return OSARemotableTypes.E_EVENT_ID_TYPE.E_EVENT_ID_JOB_EXECUTE;
+                    return OSARemotableTypes.E_EVENT_ID_TYPE.ON_JOB_EXECUTE;
                 case "ON_JOB_CANCEL":
-                    return OSARemotableTypes.E_EVENT_ID_TYPE.E_EVENT_ID_JOB_CANCEL;
+                    return OSARemotableTypes.E_EVENT_ID_TYPE.ON_JOB_CANCEL;
                 case "ON_JOB_CLOSE":
-                    return OSARemotableTypes.E_EVENT_ID_TYPE.E_EVENT_ID_JOB_CLOSE;
+                    return OSARemotableTypes.E_EVENT_ID_TYPE.ON_JOB_CLOSE;
                 case "ON_JOB_STARTED":
-                    return OSARemotableTypes.E_EVENT_ID_TYPE.E_EVENT_ID_JOB_START;
+                    return OSARemotableTypes.E_EVENT_ID_TYPE.ON_JOB_STARTED;
                 case "ON_JOB_COMPLETED":
-                    return OSARemotableTypes.E_EVENT_ID_TYPE.E_EVENT_ID_JOB_FINISH;
+                    return OSARemotableTypes.E_EVENT_ID_TYPE.ON_JOB_COMPLETED;
                 case "ON_USER_LOGOUT":
-                    return OSARemotableTypes.E_EVENT_ID_TYPE.E_EVENT_ID_USER_LOGOUT;
+                    return OSARemotableTypes.E_EVENT_ID_TYPE.ON_USER_LOGOUT;
                 case "ON_SYSTEM_ERROR":
-                    return OSARemotableTypes.E_EVENT_ID_TYPE.E_EVENT_ID_SYSTEM_ERROR;
+                    return OSARemotableTypes.E_EVENT_ID_TYPE.ON_SYSTEM_ERROR;
                 case "ON_HKEY_PRESSED":
-                    return OSARemotableTypes.E_EVENT_ID_TYPE.E_EVENT_ID_HKEY_PRESSED;
+                    return OSARemotableTypes.E_EVENT_ID_TYPE.ON_HKEY_PRESSED;
                 case "ON_MODE_EXITED":
-                    return OSARemotableTypes.E_EVENT_ID_TYPE.E_EVENT_ID_MODE_EXITED;
+                    return OSARemotableTypes.E_EVENT_ID_TYPE.ON_MODE_EXITED;
                 case "ON_SCAN_COMPLETED":
-                    return OSARemotableTypes.E_EVENT_ID_TYPE.E_EVENT_ID_SCAN_COMPLETED;
+                    return OSARemotableTypes.E_EVENT_ID_TYPE.ON_SCAN_COMPLETED;
                 case "ON_FILE_TRANSFERRED":
-                    return OSARemotableTypes.E_EVENT_ID_TYPE.E_EVENT_ID_FILE_XFERED;
+                    return OSARemotableTypes.E_EVENT_ID_TYPE.ON_FILE_TRANSFERRED;
                 default:
-                    return OSARemotableTypes.E_EVENT_ID_TYPE.E_EVENT_ID_SYSTEM_ERROR;
+                    return OSARemotableTypes.E_EVENT_ID_TYPE.ON_SYSTEM_ERROR;
             }
         }
     }

@@ -43,7 +43,7 @@ namespace OsaSimulator.WS
             string pversion;
             string opversion;
              OSARemotableTypes.WSDL_BUILD_NUMBER_TYPE wsdlVersion=0;
-              wsdlVersion = OSARemotableTypes.WSDL_BUILD_NUMBER_TYPE.E_WSDL_BUILD_1_1_0;
+              wsdlVersion = OSARemotableTypes.WSDL_BUILD_NUMBER_TYPE.Item10019;
               GetLoginUserResponse getLogInUser = new GetLoginUserResponse();
               // The operation fills the product family, product version and operation version
               // through its out parameters, and these are copied into the response.

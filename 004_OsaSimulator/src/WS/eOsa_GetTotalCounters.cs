@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using System.Web.Script.Serialization;
 using OSARemotableTypes;
 using OsaSimulator.Core;
+using OsaSimulator.Utility;
 
 namespace OsaSimulator.WS
 {
