@@ -454,6 +454,10 @@ namespace NFWrapper
 
 		return language;
 	  }
+	  set
+	  {
+		Module.SetOsaHeader(OsaHeader.Language, value);
+	  }
 	}
 
 	public unsafe String DeviceId
@@ -465,6 +469,10 @@ namespace NFWrapper
 
 		return deviceId;
 	  }
+	  set
+	  {
+		Module.SetOsaHeader(OsaHeader.DeviceId, value);
+	  }
 	}
 
 	public unsafe String UISessionId
@@ -475,6 +483,10 @@ namespace NFWrapper
 		uiSessionId = new String(Module.GetOsaHeader(OsaHeader.UISessionId));
 
 		return uiSessionId;
+	  }
+	  set
+	  {
+		Module.SetOsaHeader(OsaHeader.UISessionId, value);
 	  }
 	}
 
@@ -512,6 +524,10 @@ namespace NFWrapper
 
 		return xWSPort;
 	  }
+	  set
+	  {
+		Module.SetOsaHeader(OsaHeader.XWSPort, value);
+	  }
 	}
 
 	public unsafe String XWAPort
@@ -522,6 +538,10 @@ namespace NFWrapper
 		xWAPort = new String(Module.GetOsaHeader(OsaHeader.XWAPort));
 
 		return xWAPort;
+	  }
+	  set
+	  {
+		Module.SetOsaHeader(OsaHeader.XWAPort, value);
 	  }
 	}
 
@@ -806,6 +826,11 @@ namespace NFWrapper
       {
         string promptMessage = strPromptMessage;
         return promptMessage;
+      }
+      set
+      {
+        strPromptMessage = value;
+        Module.SetJsPromptMessage(value);
       }
     }
 

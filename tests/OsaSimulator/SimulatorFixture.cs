@@ -23,6 +23,7 @@ namespace Tests.OsaSimulator
         public SimulatorFixture()
         {
             RunInstall();
+            SeedUserProfile();
             Exception failure = null;
             ManualResetEvent started = new ManualResetEvent(false);
             _uiThread = new Thread(() =>
@@ -76,6 +77,17 @@ namespace Tests.OsaSimulator
                 p.WaitForExit();
                 Assert.Equal(0, p.ExitCode);
             }
+        }
+
+        /// <summary>Copies the default files into the user profile, as Startup.Main does before Device.Startup.</summary>
+        private static void SeedUserProfile()
+        {
+            string data = global::OsaSimulator.Utility.Utils.AppDir + "\\data\\";
+            string profile = global::OsaSimulator.Utility.Utils.UserProfileDir;
+            File.Copy(data + "User.config", profile + "User.config", true);
+            File.Copy(data + "WS-VGA MX 40 Series\\file.xml", profile + "file.xml", true);
+            File.Copy(data + "WS-VGA MX 40 Series\\folder.xml", profile + "folder.xml", true);
+            File.Copy(data + "SimulatorDevices.xml", profile + "SimulatorDevices.xml", true);
         }
 
         /// <summary>Runs an action on the panel's UI thread and waits for it.</summary>

@@ -1,0 +1,243 @@
+// Stand-in for the Internet Explorer ActiveX browser control (AxSHDocVw.AxWebBrowser), which this
+// machine lacks; Mono's WebBrowser loads no page here. It renders no HTML: Navigate fetches the
+// address over HTTP and shows the returned page's text with its links clickable, and Document is
+// the loaded page's HTML.
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace AxSHDocVw
+{
+    /// <summary>
+    /// A browser control with the members the panel uses: Navigate, Stop and Document.
+    /// </summary>
+    public class AxWebBrowser : Control
+    {
+        private static readonly Regex AnchorTag = new Regex(@"<a\s[^>]*?href\s*=\s*[""']?([^""'\s>]+)[^>]*>(.*?)</a\s*>", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+        private static readonly Regex HiddenTags = new Regex(@"<(script|style|head)\b.*?</\1\s*>", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+        private static readonly Regex BreakTags = new Regex(@"</?(br|p|div|tr|li|h\d|table|form)\b[^>]*>", RegexOptions.IgnoreCase);
+
+        private readonly LinkLabel view = new LinkLabel();
+        private readonly object sync = new object();
+        private WebRequest current;
+        private int generation;
+        private object document;
+
+        public AxWebBrowser()
+        {
+            view.AutoSize = false;
+            view.Dock = DockStyle.Fill;
+            view.LinkClicked += new LinkLabelLinkClickedEventHandler(OnLinkClicked);
+            Controls.Add(view);
+        }
+
+        /// <summary>
+        /// The HTML of the loaded page; null before a page is loaded or after a failed fetch.
+        /// </summary>
+        public object Document
+        {
+            get
+            {
+                lock (sync)
+                {
+                    return document;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Starts fetching an absolute address; "about:" addresses show an empty page.
+        /// </summary>
+        public void Navigate(string URL)
+        {
+            Uri uri = new Uri(URL);
+            WebRequest request = null;
+            if (uri.Scheme != "about")
+            {
+                request = WebRequest.Create(uri);
+                // The panel's addresses are the simulator's own page proxy on this machine.
+                request.Proxy = null;
+            }
+
+            int gen;
+            lock (sync)
+            {
+                Stop();
+                current = request;
+                gen = ++generation;
+            }
+
+            if (request == null)
+            {
+                Post(gen, uri, String.Empty, null);
+            }
+            else
+            {
+                ThreadPool.QueueUserWorkItem(delegate { Fetch(request, gen); });
+            }
+        }
+
+        /// <summary>
+        /// Ends the fetch in progress, if any; the page shown stays.
+        /// </summary>
+        public void Stop()
+        {
+            lock (sync)
+            {
+                if (current != null)
+                {
+                    generation++;
+                    current.Abort();
+                    current = null;
+                }
+            }
+        }
+
+        private void Fetch(WebRequest request, int gen)
+        {
+            Uri uri = request.RequestUri;
+            string html = null;
+            string error = null;
+            WebResponse response = null;
+            try
+            {
+                try
+                {
+                    response = request.GetResponse();
+                }
+                catch (WebException e)
+                {
+                    // An HTTP error status still carries a page to show.
+                    response = e.Response;
+                    error = e.Message;
+                }
+
+                if (response != null)
+                {
+                    uri = response.ResponseUri;
+                    html = Read(response);
+                }
+            }
+            catch (Exception e)
+            {
+                error = e.Message;
+            }
+            finally
+            {
+                if (response != null)
+                {
+                    response.Close();
+                }
+            }
+
+            Post(gen, uri, html, error);
+        }
+
+        /// <summary>
+        /// Shows the page on the control's own thread; callers navigate from other threads too.
+        /// </summary>
+        private void Post(int gen, Uri uri, string html, string error)
+        {
+            if (IsHandleCreated)
+            {
+                BeginInvoke(new MethodInvoker(delegate { Show(gen, uri, html, error); }));
+            }
+            else
+            {
+                Show(gen, uri, html, error);
+            }
+        }
+
+        private static string Read(WebResponse response)
+        {
+            Encoding encoding = Encoding.UTF8;
+            Match charset = Regex.Match(response.ContentType ?? String.Empty, @"charset\s*=\s*""?([^;""\s]+)", RegexOptions.IgnoreCase);
+            if (charset.Success)
+            {
+                try
+                {
+                    encoding = Encoding.GetEncoding(charset.Groups[1].Value);
+                }
+                catch (ArgumentException)
+                {
+                }
+            }
+
+            using (StreamReader reader = new StreamReader(response.GetResponseStream(), encoding))
+            {
+                return reader.ReadToEnd();
+            }
+        }
+
+        /// <summary>
+        /// Shows the page's text, each link of it clickable, unless a later Navigate or Stop came.
+        /// </summary>
+        private void Show(int gen, Uri uri, string html, string error)
+        {
+            lock (sync)
+            {
+                if (gen != generation)
+                {
+                    return;
+                }
+
+                current = null;
+                document = html;
+            }
+
+            view.Links.Clear();
+            if (html == null)
+            {
+                view.Text = error;
+                return;
+            }
+
+            html = BreakTags.Replace(HiddenTags.Replace(html, String.Empty), "\n");
+            StringBuilder text = new StringBuilder();
+            int pos = 0;
+            foreach (Match a in AnchorTag.Matches(html))
+            {
+                Append(text, PlainText(html.Substring(pos, a.Index - pos)));
+                string label = PlainText(a.Groups[2].Value).Trim();
+                Append(text, String.Empty);
+                Uri target;
+                if (label.Length > 0 && Uri.TryCreate(uri, WebUtility.HtmlDecode(a.Groups[1].Value), out target)
+                    && (target.Scheme == Uri.UriSchemeHttp || target.Scheme == Uri.UriSchemeHttps))
+                {
+                    view.Links.Add(text.Length, label.Length, target.AbsoluteUri);
+                }
+
+                Append(text, label);
+                pos = a.Index + a.Length;
+            }
+
+            Append(text, PlainText(html.Substring(pos)));
+            view.Text = text.ToString().TrimEnd();
+        }
+
+        /// <summary>
+        /// Appends without leading blanks at the start, so the link offsets stay right.
+        /// </summary>
+        private static void Append(StringBuilder text, string part)
+        {
+            text.Append((text.Length == 0) ? part.TrimStart() : part);
+        }
+
+        private static string PlainText(string html)
+        {
+            string text = Regex.Replace(html, @"<[^>]*>", String.Empty);
+            text = Regex.Replace(text, @"[ \t\r]+", " ");
+            text = Regex.Replace(text, @" ?\n[\s]*", "\n");
+            return WebUtility.HtmlDecode(text);
+        }
+
+        private void OnLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            Navigate((string)e.Link.LinkData);
+        }
+    }
+}
