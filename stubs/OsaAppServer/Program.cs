@@ -1,7 +1,7 @@
 // Stand-in: OsaAppServer, a small local server for running the simulator without the outside
 // servers it talks to. It replaces an OSA application's own web server (pages, Event calls, scan
 // file delivery; see ApplicationService.cs) and the external authority server (see
-// AuthorityService.cs), both on one listener at http://127.0.0.1:PORT/ (loopback only). SOAP
+// AuthorityService.cs), both on http://127.0.0.1:PORT/ and this machine's own address. SOAP
 // calls are told apart by their SOAPAction header.
 //   mono OsaAppServer.exe --port N [--users FILE] [--files DIR]
 using System;
@@ -66,13 +66,39 @@ namespace OsaAppServer
             }
             Program program = new Program(new ApplicationService(files), new AuthorityService(users));
 
-            TcpListener listener = new TcpListener(IPAddress.Loopback, port);
-            listener.Start();
-            Log("Listening on http://127.0.0.1:" + port + "/ (pages /app/, /events, /files; SOAP: POST with SOAPAction to any path); files in " + files);
+            // The simulator's page proxy sends a loopback application address to this machine's own
+            // address (as a device on the network would reach it), so the server listens there too.
+            List<TcpListener> listeners = new List<TcpListener>();
+            listeners.Add(new TcpListener(IPAddress.Loopback, port));
+            foreach (IPAddress address in Dns.GetHostAddresses(Dns.GetHostName()))
+            {
+                if (address.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(address))
+                {
+                    listeners.Add(new TcpListener(address, port));
+                }
+            }
+            foreach (TcpListener listener in listeners)
+            {
+                listener.Start();
+                TcpListener accepting = listener;
+                Thread thread = new Thread(delegate () { program.Accept(accepting); });
+                thread.IsBackground = true;
+                thread.Start();
+            }
+            Log("Listening on http://127.0.0.1:" + port + "/ and this machine's own address (pages /app/, /events, /files; SOAP: POST with SOAPAction to any path); files in " + files);
+            Thread.Sleep(Timeout.Infinite);
+            return 0;
+        }
+
+        /// <summary>
+        /// Hands each connection of one listener to the thread pool.
+        /// </summary>
+        private void Accept(TcpListener listener)
+        {
             while (true)
             {
                 TcpClient client = listener.AcceptTcpClient();
-                ThreadPool.QueueUserWorkItem(delegate { program.Handle(client); });
+                ThreadPool.QueueUserWorkItem(delegate { Handle(client); });
             }
         }
 

@@ -520,7 +520,7 @@ namespace OsaSimulator.Core
 				// encode the URL if using SOAP logger
 				if (Device.ControlPanel.WSLogEnabled)
 				{
-					ws.Url = "http://127.0.0.1:22234/" + ws.Url.Replace("://", "/");
+					ws.Url = "http://127.0.0.1:" + WS.WSHttpProxy.WSproxyPort.ToString(CultureInfo.InvariantCulture) + "/" + ws.Url.Replace("://", "/");
 				}
 
 				TraceView.WriteMessageRequest("Event", MessageEndpoint.MFP, MessageEndpoint.App, MessageType.WS, url,

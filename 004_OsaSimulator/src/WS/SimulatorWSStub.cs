@@ -98,8 +98,8 @@ namespace OsaSimulator.WS
             if ("WsLog" == name && Device.SimulatorConfig.WSLogEnabled && !wsLogFull)
             {
                 Mutex m = null;
-                // The named mutex is owned by the separate SOAP logger process. If that process is
-                // not running or the wait times out, m stays null and nothing is written.
+                // The named mutex (loggerMutex) lets one writer at a time append to the log. If the
+                // wait times out, m stays null and nothing is written.
                 AcquireMutex(ref m);
                 if (m != null)
                 {
@@ -175,6 +175,13 @@ namespace OsaSimulator.WS
                        Generic.ApplicationTitle, MessageBoxButtons.OK,
                        MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1, 0);
         }
+
+        /// <summary>
+        /// The SOAP logger's lock, under the name AcquireMutex opens. Every message of the web
+        /// service and the relay is written by this process, so the simulator creates it.
+        /// </summary>
+        private static readonly Mutex loggerMutex = new Mutex(false,
+            5 == Environment.OSVersion.Version.Major ? @"OSASoapLogger" : @"Global\OSASoapLogger");
 
         private static void AcquireMutex(ref Mutex m)
         {
