@@ -35,29 +35,9 @@ namespace Tests.OsaSimulator
         /// </summary>
         private static void WithAppServer(Action<string> body)
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string root = "http://127.0.0.1:" + port;
-            ProcessStartInfo psi = new ProcessStartInfo("mono", "stubs/OsaAppServer/bin/Debug/net48/OsaAppServer.exe --port " + port);
-            psi.WorkingDirectory = SimulatorFixture.RepoRoot;
-            psi.UseShellExecute = false;
-            psi.RedirectStandardOutput = true;
-            using (Process server = Process.Start(psi))
+            using (OsaApplicationTests.AppServer server = new OsaApplicationTests.AppServer())
             {
-                server.OutputDataReceived += (s, e) => { };
-                server.BeginOutputReadLine();
-                try
-                {
-                    WaitFor(() => Download(root + "/events") != null);
-                    body(root);
-                }
-                finally
-                {
-                    server.Kill();
-                    server.WaitForExit();
-                }
+                body(server.Url(""));
             }
         }
 

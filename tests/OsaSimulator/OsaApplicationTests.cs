@@ -56,6 +56,16 @@ namespace Tests.OsaSimulator
                 return "http://127.0.0.1:" + Port + path;
             }
 
+            /// <summary>What the server answers at path, e.g. "/events" or "/files".</summary>
+            public string Get(string path)
+            {
+                using (WebClient client = new WebClient())
+                {
+                    client.Proxy = null;
+                    return client.DownloadString(Url(path));
+                }
+            }
+
             public void Dispose()
             {
                 if (!_process.HasExited)

@@ -32,12 +32,12 @@ namespace Tests.OsaSimulator
         [Fact]
         public void SimulatedCopyJobTakesTheEditedJobLogAndFinishesWithEvents()
         {
-            using (AppServer server = new AppServer())
+            using (OsaApplicationTests.AppServer server = new OsaApplicationTests.AppServer())
             {
                 bool eaEnabled = Device.UserConfig.ExternalAuthorityEnabled;
                 // With the external authority on (and no sign-in), every mode of the model is offered.
                 Device.UserConfig.ExternalAuthorityEnabled = true;
-                Device.EventManager.Subscribe(E_EVENT_ID_TYPE.ON_JOB_COMPLETED, server.Url + "MFPCoreWS");
+                Device.EventManager.Subscribe(E_EVENT_ID_TYPE.ON_JOB_COMPLETED, server.Url("/MFPCoreWS"));
                 NativeJobSimulator simulator = null;
                 Job job = null;
                 try
@@ -68,7 +68,7 @@ namespace Tests.OsaSimulator
                     Assert.Equal("jobs11", loginName);
                     Assert.Equal(E_MFP_JOB_TYPE.COPY, job.JobId.jobtype);
                     Assert.True(WaitUntil(() => job.Status == E_JOB_STATUS_TYPE.FINISHED && !job.Executing), "job status " + job.Status);
-                    Assert.True(WaitUntil(() => server.Get("events").Contains("ON_JOB_COMPLETED " + job.Uid)), server.Get("events"));
+                    Assert.True(WaitUntil(() => server.Get("/events").Contains("ON_JOB_COMPLETED " + job.Uid)), server.Get("/events"));
                     // The job's results took the edited job log, which is used once.
                     Assert.Empty(Device.ControlPanel.PropertyJobLogItems);
                     string status = null;
@@ -77,7 +77,7 @@ namespace Tests.OsaSimulator
                 }
                 finally
                 {
-                    Device.EventManager.Desubscribe(E_EVENT_ID_TYPE.ON_JOB_COMPLETED, server.Url + "MFPCoreWS");
+                    Device.EventManager.Desubscribe(E_EVENT_ID_TYPE.ON_JOB_COMPLETED, server.Url("/MFPCoreWS"));
                     Device.UserConfig.ExternalAuthorityEnabled = eaEnabled;
                     _fixture.OnUi(() => simulator?.Dispose());
                     Close(job);
@@ -125,26 +125,26 @@ namespace Tests.OsaSimulator
             UISession sessionBefore = Device.UiSession;
             HTTPConversation conversationBefore = HTTPProxy._conversation;
             Job job = null;
-            using (AppServer server = new AppServer())
+            using (OsaApplicationTests.AppServer server = new OsaApplicationTests.AppServer())
             {
                 try
                 {
                     // The user opens the application, which then runs a scan job to its own upload URL.
                     HTTPProxy._conversation = null;
-                    _fixture.OnUi(() => Device.ControlPanel.ShowUrl(server.Url + "app/"));
+                    _fixture.OnUi(() => Device.ControlPanel.ShowUrl(server.Url("/app/")));
                     Assert.True(WaitUntil(() => HTTPProxy._conversation != null), "the application page was not opened");
                     IOsaCoreWs ws = Remote<IOsaCoreWs>();
                     WSDL_BUILD_NUMBER_TYPE generic = WSDL_BUILD_NUMBER_TYPE.Item10022;
                     long before = ScanCount(ws);
 
                     OSA_JOB_ID_TYPE jobId = Answer<OSA_JOB_ID_TYPE>(ws.CreateJob(new SecurityHeaderSurrogate(), E_MFP_JOB_TYPE.SCAN, UiSessionId(), ref generic));
-                    Answer<object>(ws.SetJobElements(new SecurityHeaderSurrogate(), jobId, HttpScanElements(server.Url + "upload", "jobs11-scan"), ref generic));
+                    Answer<object>(ws.SetJobElements(new SecurityHeaderSurrogate(), jobId, HttpScanElements(server.Url("/upload"), "jobs11-scan"), ref generic));
                     Answer<object>(ws.ExecuteJob(new SecurityHeaderSurrogate(), jobId, ref generic));
 
                     job = Device.JobExecutionEngine.GetExecutedJob(jobId);
                     Assert.True(WaitUntil(() => job.Status == E_JOB_STATUS_TYPE.FINISHED && !job.Executing), "job status " + job.Status);
                     // The server files the upload once it has read it all, which may be after the job ends.
-                    Assert.True(WaitUntil(() => server.Get("files").Contains("jobs11-scan.pdf")), "the scan file did not arrive");
+                    Assert.True(WaitUntil(() => server.Get("/files").Contains("jobs11-scan.pdf")), "the scan file did not arrive");
                     Assert.Equal(before + 1, ScanCount(ws));
                 }
                 finally
@@ -412,61 +412,6 @@ namespace Tests.OsaSimulator
         private static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).Single();
-        }
-
-        /// <summary>
-        /// The stand-in OSA application server (stubs/OsaAppServer) as a child process on a free
-        /// loopback port; it keeps the events and files it receives.
-        /// </summary>
-        private sealed class AppServer : IDisposable
-        {
-            private readonly Process _process;
-
-            public AppServer()
-            {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                Url = "http://127.0.0.1:" + port + "/";
-                string exe = Path.Combine(SimulatorFixture.RepoRoot, "stubs", "OsaAppServer", "bin", "Debug", "net48", "OsaAppServer.exe");
-                ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + exe + "\" --port " + port);
-                psi.UseShellExecute = false;
-                _process = Process.Start(psi);
-                Assert.True(WaitUntil(() =>
-                {
-                    try
-                    {
-                        Get("files");
-                        return true;
-                    }
-                    catch (WebException)
-                    {
-                        return false;
-                    }
-                }), "the stand-in server did not start");
-            }
-
-            public string Url { get; private set; }
-
-            public string Get(string path)
-            {
-                using (WebClient client = new WebClient())
-                {
-                    client.Proxy = null;
-                    return client.DownloadString(Url + path);
-                }
-            }
-
-            public void Dispose()
-            {
-                if (!_process.HasExited)
-                {
-                    _process.Kill();
-                    _process.WaitForExit();
-                }
-                _process.Dispose();
-            }
         }
     }
 }
