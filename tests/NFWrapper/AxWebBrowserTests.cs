@@ -4,16 +4,28 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using AxSHDocVw;
+using Tests.OsaSimulator;
 using Xunit;
 
 namespace Tests.NFWrapper
 {
+    /// <summary>
+    /// Runs on the panel's UI thread: Windows Forms under Mono takes one UI thread a process.
+    /// </summary>
+    [Collection("Simulator")]
     public class AxWebBrowserTests
     {
+        private readonly SimulatorFixture _simulator;
+
+        public AxWebBrowserTests(SimulatorFixture simulator)
+        {
+            _simulator = simulator;
+        }
+
         [Fact]
         public void NavigateShowsPageTextAndLinkClickFetchesLinkedAddress()
         {
-            UiThread.Run(() =>
+            _simulator.OnUi(() =>
             {
                 Dictionary<string, string> pages = new Dictionary<string, string>
                 {

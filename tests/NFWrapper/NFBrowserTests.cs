@@ -54,7 +54,10 @@ namespace Tests.NFWrapper
                 try
                 {
                     Assert.True(WaitUntil(() => completed.Count > 0));
-                    Assert.Equal(new[] { new Uri(url) }, completed);
+                    // The list is filled on the panel's thread; read it there too.
+                    Uri[] seen = null;
+                    _simulator.OnUi(() => seen = completed.ToArray());
+                    Assert.Equal(new[] { new Uri(url) }, seen);
                     KeyValuePair<Uri, System.Collections.Specialized.NameValueCollection> request = Assert.Single(server.Requests);
                     Assert.Equal("?UISessionId=session-7&DeviceId=device-3", request.Key.Query);
                     Assert.Equal("en-US", request.Value["Accept-Language"]);
