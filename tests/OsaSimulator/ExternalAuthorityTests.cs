@@ -35,12 +35,12 @@ namespace Tests.OsaSimulator
         [Fact]
         public void PowerOnSendsHelloAndShowsTheAuthoritysLoginPage()
         {
-            using (Authority authority = new Authority())
+            using (OsaApplicationTests.AppServer authority = new OsaApplicationTests.AppServer())
             {
-                string loginPage = authority.Url + "app/";
+                string loginPage = authority.Url("/app/");
                 try
                 {
-                    Enable(authority.Url + "MFPCoreWS", loginPage, true);
+                    Enable(authority.Url("/MFPCoreWS"), loginPage, true);
                     _fixture.OnUi(() => ((Button)Device.ControlPanel.Controls.Find("btnPower", true)[0]).PerformClick());
 
                     authority.WaitFor("Hello: ");
@@ -68,11 +68,11 @@ namespace Tests.OsaSimulator
         [Fact]
         public void AJobIsRunOnlyAfterTheAuthorityAcceptsTheLogin()
         {
-            using (Authority authority = new Authority())
+            using (OsaApplicationTests.AppServer authority = new OsaApplicationTests.AppServer())
             {
                 try
                 {
-                    Enable(authority.Url + "MFPCoreWS", authority.Url + "app/", false);
+                    Enable(authority.Url("/MFPCoreWS"), authority.Url("/app/"), false);
 
                     bool refusedRan = SimulateJob("user1", "wrong", DialogResult.OK);
                     authority.WaitFor("Authenticate: refused user1");
@@ -96,7 +96,7 @@ namespace Tests.OsaSimulator
             try
             {
                 // Nothing listens on a port just released.
-                Enable("http://127.0.0.1:" + FreePort() + "/MFPCoreWS", "http://127.0.0.1:" + FreePort() + "/app/", false);
+                Enable("http://127.0.0.1:" + OsaApplicationTests.AppServer.FreePort() + "/MFPCoreWS", "http://127.0.0.1:" + OsaApplicationTests.AppServer.FreePort() + "/app/", false);
 
                 // The device offers offline support (Yes) and then reports the failed login (OK).
                 bool ranOnline = SimulateJob("user1", "pass1", DialogResult.Yes, DialogResult.OK);
@@ -117,11 +117,11 @@ namespace Tests.OsaSimulator
         [Fact]
         public void EnableDeviceFromTheAuthorityLogsTheUserInForTheirJobs()
         {
-            using (Authority authority = new Authority())
+            using (OsaApplicationTests.AppServer authority = new OsaApplicationTests.AppServer())
             {
                 try
                 {
-                    Enable(authority.Url + "MFPCoreWS", authority.Url + "app/", true);
+                    Enable(authority.Url("/MFPCoreWS"), authority.Url("/app/"), true);
                     _fixture.OnUi(() => ((Button)Device.ControlPanel.Controls.Find("btnPower", true)[0]).PerformClick());
                     authority.WaitFor("Hello: ");
                     Assert.True(Device.ControlPanel.helloResponse.WaitOne(Timeout));
@@ -277,71 +277,6 @@ namespace Tests.OsaSimulator
             {
                 Assert.True(watch.ElapsedMilliseconds < Timeout, "timed out waiting for " + what);
                 Thread.Sleep(50);
-            }
-        }
-
-        private static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        /// <summary>
-        /// The stand-in authority (stubs/OsaAppServer, default user user1/pass1) as a child process
-        /// on a free loopback port; WaitFor reads the calls it logged.
-        /// </summary>
-        private sealed class Authority : IDisposable
-        {
-            private readonly Process _process;
-            private readonly List<string> _lines = new List<string>();
-
-            public Authority()
-            {
-                int port = FreePort();
-                Url = "http://127.0.0.1:" + port + "/";
-                string exe = Path.Combine(SimulatorFixture.RepoRoot, "stubs", "OsaAppServer", "bin", "Debug", "net48", "OsaAppServer.exe");
-                ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + exe + "\" --port " + port);
-                psi.UseShellExecute = false;
-                psi.RedirectStandardOutput = true;
-                _process = Process.Start(psi);
-                _process.OutputDataReceived += (sender, e) =>
-                {
-                    lock (_lines)
-                    {
-                        if (e.Data != null)
-                        {
-                            _lines.Add(e.Data);
-                        }
-                    }
-                };
-                _process.BeginOutputReadLine();
-                WaitFor("Listening on");
-            }
-
-            public string Url { get; private set; }
-
-            public void WaitFor(string text)
-            {
-                WaitUntil("the authority's \"" + text + "\"", () =>
-                {
-                    lock (_lines)
-                    {
-                        return _lines.Any(l => l.Contains(text));
-                    }
-                });
-            }
-
-            public void Dispose()
-            {
-                if (!_process.HasExited)
-                {
-                    _process.Kill();
-                    _process.WaitForExit();
-                }
-                _process.Dispose();
             }
         }
     }

@@ -23,30 +23,65 @@ namespace Tests.OsaSimulator
     [Collection("Simulator")]
     public class OsaApplicationTests : IClassFixture<OsaApplicationTests.AppServer>
     {
-        /// <summary>The stand-in application server, a child process of the test run.</summary>
+        /// <summary>
+        /// The stand-in application server (also the stand-in authority), a child process of the
+        /// test run on a free loopback port; WaitFor reads the calls it logged.
+        /// </summary>
         public sealed class AppServer : IDisposable
         {
             private readonly Process _process;
-            private readonly ManualResetEvent _listening = new ManualResetEvent(false);
+            private readonly List<string> _lines = new List<string>();
 
             public AppServer()
             {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-
+                Port = FreePort();
                 string exe = Path.Combine(SimulatorFixture.RepoRoot, "stubs", "OsaAppServer", "bin", "Debug", "net48", "OsaAppServer.exe");
                 ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + exe + "\" --port " + Port);
                 psi.UseShellExecute = false;
                 psi.RedirectStandardOutput = true;
                 _process = new Process();
                 _process.StartInfo = psi;
-                // The server's first line says it listens; the rest is read and dropped.
-                _process.OutputDataReceived += (sender, e) => _listening.Set();
+                _process.OutputDataReceived += (sender, e) =>
+                {
+                    lock (_lines)
+                    {
+                        if (e.Data != null)
+                        {
+                            _lines.Add(e.Data);
+                        }
+                    }
+                };
                 _process.Start();
                 _process.BeginOutputReadLine();
-                Assert.True(_listening.WaitOne(30000), "the stand-in server did not start");
+                WaitFor("Listening on");
+            }
+
+            /// <summary>A loopback port that nothing listens on.</summary>
+            public static int FreePort()
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                return port;
+            }
+
+            /// <summary>Waits until the server has logged a line holding text.</summary>
+            public void WaitFor(string text)
+            {
+                DateTime end = DateTime.Now.AddSeconds(30);
+                while (true)
+                {
+                    lock (_lines)
+                    {
+                        if (_lines.Any(l => l.Contains(text)))
+                        {
+                            return;
+                        }
+                    }
+                    Assert.True(DateTime.Now < end, "the stand-in server did not log \"" + text + "\"");
+                    Thread.Sleep(50);
+                }
             }
 
             public int Port { get; private set; }
