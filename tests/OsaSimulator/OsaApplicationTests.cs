@@ -233,6 +233,17 @@ namespace Tests.OsaSimulator
         }
 
         [Fact]
+        public void ARelativeLinkOfAnApplicationPageReachesItsServerThroughThePageProxy()
+        {
+            Get(AppPageThroughProxy());
+
+            // The page's link "next", as the browser asks the proxy for it: a path with no original host.
+            string page = Get(HTTPProxy.PathOfProxy() + "app/next");
+
+            Assert.Contains("<p>Next page</p>", page);
+        }
+
+        [Fact]
         public void AKeyPressReachesASubscribedApplicationAsAnEvent()
         {
             OSA_JOB_ID_TYPE job = CreateSubscribedJob(E_EVENT_ID_TYPE.ON_HKEY_PRESSED);

@@ -209,6 +209,11 @@ namespace OsaSimulator.UI
 
                 this._url = HTTPProxy.UnMapUrl(this._url, urlPrefix);
                 Uri uri = new Uri(this._url);
+                if (uri.IsFile)
+                {
+                    // Mono reads a bare path as a file URI where .NET Framework throws: keep it relative.
+                    throw new UriFormatException(this._url);
+                }
                 if (uri.IsLoopback)
                 {
                     string hostName = Dns.GetHostName();
