@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using OSARemotableTypes;
 using OsaSimulator.Core;
@@ -85,6 +87,28 @@ namespace Tests.OsaSimulator
             Assert.True(selected);
             Assert.True(onlineAfterOffline);
             Assert.False(selectedAfterOnline);
+        }
+
+        [Fact]
+        public void HelpAboutOpensAndShowsTheCopyright()
+        {
+            string copyright = null;
+            _fixture.OnUi(() =>
+            {
+                ControlPanel panel = Device.ControlPanel;
+                // About is modal: once its loop runs, read it and close it.
+                panel.BeginInvoke(new MethodInvoker(() =>
+                {
+                    About about = Application.OpenForms.OfType<About>().Single();
+                    copyright = about.Controls["Copyright"].Text;
+                    about.Close();
+                }));
+                MenuItem menuAbout = (MenuItem)typeof(ControlPanel)
+                    .GetField("menuAbout", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+                menuAbout.PerformClick();
+            });
+
+            Assert.Equal("Copyright © Contoso", copyright);
         }
     }
 }

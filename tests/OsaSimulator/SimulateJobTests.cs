@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using OSARemotableTypes;
@@ -154,6 +155,40 @@ namespace Tests.OsaSimulator
                     HTTPProxy._conversation = conversationBefore;
                     Close(job);
                 }
+            }
+        }
+
+        [Fact]
+        public void JobLogDialogNamesEachInputWithALabelTallEnoughToShowIt()
+        {
+            string modeBefore = Device.ControlPanel.NativeJobModeSelected;
+            try
+            {
+                _fixture.OnUi(() =>
+                {
+                    Device.ControlPanel.NativeJobModeSelected = "JOB_MODE_COPIER";
+                    using (NativeJobSettings settings = new NativeJobSettings())
+                    {
+                        settings.JobModeSelectionChanged = true;
+                        settings.Show();
+                        Control[] inputs = Find<FlowLayoutPanel>(settings, "BorderflowLayoutPanel").Controls.Cast<GroupBox>()
+                            .SelectMany(box => box.Controls.Cast<Control>()).Where(c => !(c is Label)).ToArray();
+
+                        Assert.NotEmpty(inputs);
+                        foreach (Control input in inputs)
+                        {
+                            string item = Regex.Replace(input.Name, "(Combo|NumericUpDown|TextBox)$", string.Empty);
+                            Label label = (Label)input.Parent.Controls[item + "Lbl"];
+                            Assert.Equal(item + ":", label.Text);
+                            // Mono's Label draws no text when it is shorter than its font's line.
+                            Assert.True(label.Height >= label.PreferredHeight, item + ": " + label.Height + " < " + label.PreferredHeight);
+                        }
+                    }
+                });
+            }
+            finally
+            {
+                Device.ControlPanel.NativeJobModeSelected = modeBefore;
             }
         }
 

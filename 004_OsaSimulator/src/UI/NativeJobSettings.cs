@@ -312,6 +312,7 @@ namespace OsaSimulator.UI
 			propVal.Location = new Point(X, Y);
 			propVal.Name = prop.sysname + @"Lbl";
 			propVal.Size = new Size(132, 13);
+			propVal.AutoSize = true;
 			propVal.TabIndex = 1;
 			// The label text is the item name plus a colon; OnApply strips the last character to
 			// get the key back, and GetControl matches it by prefix.
