@@ -1,8 +1,10 @@
 // Stand-in for the Internet Explorer ActiveX browser control (AxSHDocVw.AxWebBrowser), which this
 // machine lacks; Mono's WebBrowser loads no page here. It renders no HTML: Navigate fetches the
-// address over HTTP and shows the returned page's text with its links clickable, and Document is
-// the loaded page's HTML.
+// address over HTTP and shows the returned page's text with its links clickable: each <a href> by
+// its text, and each <input value onclick> (an entry of the panel's OSA menu) by its value, opening
+// its onclick address. It runs no script and submits no form. Document is the loaded page's HTML.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -17,11 +19,12 @@ namespace AxSHDocVw
     /// </summary>
     public class AxWebBrowser : Control
     {
-        private static readonly Regex AnchorTag = new Regex(@"<a\s[^>]*?href\s*=\s*[""']?([^""'\s>]+)[^>]*>(.*?)</a\s*>", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+        private static readonly Regex LinkTag = new Regex(@"<a\s[^>]*?href\s*=\s*[""']?([^""'\s>]+)[^>]*>(.*?)</a\s*>|<input\s[^>]*?\bonclick\s*=\s*[""']([^""']*)[^>]*>", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+        private static readonly Regex InputValue = new Regex(@"\bvalue\s*=\s*(""([^""]*)""|'([^']*)')", RegexOptions.IgnoreCase);
         private static readonly Regex HiddenTags = new Regex(@"<(script|style|head)\b.*?</\1\s*>", RegexOptions.Singleline | RegexOptions.IgnoreCase);
         private static readonly Regex BreakTags = new Regex(@"</?(br|p|div|tr|li|h\d|table|form)\b[^>]*>", RegexOptions.IgnoreCase);
 
-        private readonly LinkLabel view = new LinkLabel();
+        private LinkLabel view;
         private readonly object sync = new object();
         private WebRequest current;
         private int generation;
@@ -29,10 +32,28 @@ namespace AxSHDocVw
 
         public AxWebBrowser()
         {
-            view.AutoSize = false;
-            view.Dock = DockStyle.Fill;
-            view.LinkClicked += new LinkLabelLinkClickedEventHandler(OnLinkClicked);
+            view = NewView(String.Empty);
             Controls.Add(view);
+        }
+
+        /// <summary>
+        /// A fresh LinkLabel for each page: Mono's keeps the index of its focused link and loses its link
+        /// list when its links are replaced, and then throws on the next focus change or mouse move.
+        /// </summary>
+        private LinkLabel NewView(string text)
+        {
+            LinkLabel label = new LinkLabel();
+            label.AutoSize = false;
+            label.Dock = DockStyle.Fill;
+            label.LinkClicked += new LinkLabelLinkClickedEventHandler(OnLinkClicked);
+            label.Text = text;
+            if (text.Length > 0)
+            {
+                // Drops the link that a new LinkLabel makes of its whole text.
+                label.Links.Clear();
+            }
+
+            return label;
         }
 
         /// <summary>
@@ -189,34 +210,46 @@ namespace AxSHDocVw
                 document = html;
             }
 
-            view.Links.Clear();
+            List<LinkLabel.Link> links = new List<LinkLabel.Link>();
+            StringBuilder text = new StringBuilder();
             if (html == null)
             {
-                view.Text = error;
-                return;
+                text.Append(error);
             }
-
-            html = BreakTags.Replace(HiddenTags.Replace(html, String.Empty), "\n");
-            StringBuilder text = new StringBuilder();
-            int pos = 0;
-            foreach (Match a in AnchorTag.Matches(html))
+            else
             {
-                Append(text, PlainText(html.Substring(pos, a.Index - pos)));
-                string label = PlainText(a.Groups[2].Value).Trim();
-                Append(text, String.Empty);
-                Uri target;
-                if (label.Length > 0 && Uri.TryCreate(uri, WebUtility.HtmlDecode(a.Groups[1].Value), out target)
-                    && (target.Scheme == Uri.UriSchemeHttp || target.Scheme == Uri.UriSchemeHttps))
+                html = BreakTags.Replace(HiddenTags.Replace(html, String.Empty), "\n");
+                int pos = 0;
+                foreach (Match a in LinkTag.Matches(html))
                 {
-                    view.Links.Add(text.Length, label.Length, target.AbsoluteUri);
+                    Append(text, PlainText(html.Substring(pos, a.Index - pos)));
+                    bool anchor = a.Groups[1].Success;
+                    Match value = InputValue.Match(a.Value);
+                    string label = PlainText(anchor ? a.Groups[2].Value : value.Groups[2].Value + value.Groups[3].Value).Trim();
+                    Uri target;
+                    if (label.Length > 0 && Uri.TryCreate(uri, WebUtility.HtmlDecode(a.Groups[anchor ? 1 : 3].Value), out target)
+                        && (target.Scheme == Uri.UriSchemeHttp || target.Scheme == Uri.UriSchemeHttps))
+                    {
+                        links.Add(new LinkLabel.Link(text.Length, label.Length, target.AbsoluteUri));
+                    }
+
+                    Append(text, label);
+                    pos = a.Index + a.Length;
                 }
 
-                Append(text, label);
-                pos = a.Index + a.Length;
+                Append(text, PlainText(html.Substring(pos)));
             }
 
-            Append(text, PlainText(html.Substring(pos)));
-            view.Text = text.ToString().TrimEnd();
+            LinkLabel page = NewView(text.ToString().TrimEnd());
+            foreach (LinkLabel.Link link in links)
+            {
+                page.Links.Add(link);
+            }
+
+            Controls.Add(page);
+            Controls.Remove(view);
+            view.Dispose();
+            view = page;
         }
 
         /// <summary>
