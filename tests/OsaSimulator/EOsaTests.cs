@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
@@ -84,6 +85,22 @@ namespace Tests.OsaSimulator
             return int.Parse(counter.Groups[1].Value);
         }
 
+        /// <summary>Waits until the job that an eOsaExecuteJob reply started has finished; returns its uid.</summary>
+        private static string WaitUntilFinished(IEOsaCoreWs eosa, string jobType, string reply)
+        {
+            Match started = Regex.Match(reply, "^\\{\"result\":true,\"info\":\"([^\"]+)\"\\}$");
+            Assert.True(started.Success, reply);
+            string uid = started.Groups[1].Value;
+            string status = null;
+            WaitFor(() =>
+            {
+                status = eosa.eOsaGetJobStatus(1, jobType, uid);
+                return status.Contains("FINISHED") || !status.Contains("\"result\":true");
+            }, () => status);
+            Assert.Equal("{\"result\":true,\"uid\":\"" + uid + "\",\"jobStatus\":\"FINISHED\",\"jobErrCode\":\"none\"}", status);
+            return uid;
+        }
+
         [Fact]
         public void ScanJobRunsToFinishedDeliversItsFileAndSendsItsEvents()
         {
@@ -105,16 +122,7 @@ namespace Tests.OsaSimulator
                     WaitFor(() => Device.JobExecutionEngine.ExecutingJob == null, () => Device.JobExecutionEngine.ExecutingJob.JobId.jobtype + " " + Device.JobExecutionEngine.ExecutingJob.Status);
                     string reply = eosa.eOsaExecuteJob(1, "SCAN", new string[] { settings, events });
 
-                    Match started = Regex.Match(reply, "^\\{\"result\":true,\"info\":\"([^\"]+)\"\\}$");
-                    Assert.True(started.Success, reply);
-                    string uid = started.Groups[1].Value;
-                    string status = null;
-                    WaitFor(() =>
-                    {
-                        status = eosa.eOsaGetJobStatus(1, "SCAN", uid);
-                        return status.Contains("FINISHED") || !status.Contains("\"result\":true");
-                    }, () => status);
-                    Assert.Equal("{\"result\":true,\"uid\":\"" + uid + "\",\"jobStatus\":\"FINISHED\",\"jobErrCode\":\"none\"}", status);
+                    string uid = WaitUntilFinished(eosa, "SCAN", reply);
 
                     WaitFor(() => Download(root + "/events").Contains("ON_FILE_TRANSFERRED " + uid));
                     Assert.Contains("ON_JOB_STARTED " + uid, Download(root + "/events"));
@@ -129,6 +137,39 @@ namespace Tests.OsaSimulator
                     eosa.eOsaSubscribe(1, "ON_FILE_TRANSFERRED", sink, false);
                 }
             });
+        }
+
+        [Fact]
+        public void CopyJobRunsToFinishedAndTheSimulatorStaysUp()
+        {
+            IEOsaCoreWs eosa = Remote();
+            // When a job ends, the engine closes the latest eOSA job: let the jobs of earlier calls close first.
+            WaitFor(() => !Enumerable.Range(0, Device.JobManager.Count).Any(i => Device.JobManager[i].IseOSA));
+
+            string reply = eosa.eOsaExecuteJob(1, "COPY", new string[] { "{\"ColorMode\":\"AUTO\",\n\"Copies\":\"2\"}" });
+
+            string uid = WaitUntilFinished(eosa, "COPY", reply);
+            // The job's results were made once it finished, and it was closed; the simulator still answers.
+            WaitFor(() => Device.JobManager[uid] == null);
+            Assert.StartsWith("{\"result\":true", eosa.eOsaCapability(1));
+        }
+
+        [Fact]
+        public void SettableElementsOfEveryJobTypeTheCapabilityListsAreInTheEOsaShape()
+        {
+            IEOsaCoreWs eosa = Remote();
+            Match types = Regex.Match(Unescaped(eosa.eOsaCapability(1)), "sys-name=\"job-types\">([^<]+)<");
+            Assert.True(types.Success);
+
+            foreach (string type in types.Groups[1].Value.Split(','))
+            {
+                string settable = Unescaped(eosa.eOsaGetJobSettableElements(1, type, 0, ""));
+                Assert.StartsWith("{\"result\":true,\"xmlData\":\"", settable);
+                Assert.Contains("<GetJobSettableElementsResponse xmlns=\"urn:schemas-sc-jp:mfp:osa-1-1\">", settable);
+                Assert.Contains("<complex sys-name=\"jobSettings\"", settable);
+                // eOSA names its settings in CamelCase, not with the SOAP interface's hyphens.
+                Assert.DoesNotMatch("sys-name=\"[^\"]*-", settable);
+            }
         }
 
         [Fact]
