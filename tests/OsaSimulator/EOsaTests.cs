@@ -144,7 +144,7 @@ namespace Tests.OsaSimulator
         {
             IEOsaCoreWs eosa = Remote();
             // When a job ends, the engine closes the latest eOSA job: let the jobs of earlier calls close first.
-            WaitFor(() => !Enumerable.Range(0, Device.JobManager.Count).Any(i => Device.JobManager[i].IseOSA));
+            WaitFor(() => !Enumerable.Range(0, Device.JobManager.Count).Any(i => Device.JobManager[i]?.IseOSA == true));
 
             string reply = eosa.eOsaExecuteJob(1, "COPY", new string[] { "{\"ColorMode\":\"AUTO\",\n\"Copies\":\"2\"}" });
 
