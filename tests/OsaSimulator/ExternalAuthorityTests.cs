@@ -115,6 +115,38 @@ namespace Tests.OsaSimulator
         }
 
         [Fact]
+        public void WithTheAuthorityDownPowerOnShowsItsErrorBoxesOnThePanelsThread()
+        {
+            try
+            {
+                Enable("http://127.0.0.1:" + OsaApplicationTests.AppServer.FreePort() + "/MFPCoreWS", "http://127.0.0.1:" + OsaApplicationTests.AppServer.FreePort() + "/app/", false);
+                List<Form> open = OpenForms();
+                _fixture.OnUi(() => ((Button)Device.ControlPanel.Controls.Find("btnPower", true)[0]).PerformClick());
+
+                // The failed Hello (a pool thread) and the login page that the page proxy cannot
+                // fetch (its own thread) each ask for a box; Mono's Windows Forms draws text on one
+                // thread at a time, so the panel's thread shows both. The newest box is on top.
+                for (int answered = 0; answered < 2; answered++)
+                {
+                    Form box = null;
+                    WaitUntil("an error box", () => (box = OpenForms().LastOrDefault(f => f.GetType().FullName == "System.Windows.Forms.MessageBox+MessageBoxForm" && !open.Contains(f))) != null);
+                    bool onPanelThread = false;
+                    _fixture.OnUi(() =>
+                    {
+                        onPanelThread = !box.InvokeRequired;
+                        box.DialogResult = DialogResult.OK;
+                    });
+                    Assert.True(onPanelThread);
+                    WaitUntil("the error box to close", () => !OpenForms().Contains(box));
+                }
+            }
+            finally
+            {
+                Restore();
+            }
+        }
+
+        [Fact]
         public void EnableDeviceFromTheAuthorityLogsTheUserInForTheirJobs()
         {
             using (OsaApplicationTests.AppServer authority = new OsaApplicationTests.AppServer())

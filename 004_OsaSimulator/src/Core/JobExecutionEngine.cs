@@ -436,7 +436,7 @@ namespace OsaSimulator.Core
                             string jobStatus = nativeDeviceSettings.JobStatus.ToString();
                             string jobResult = nativeDeviceSettings.JobResult.ToString();
                             // An ERROR status aborts every job type and shows the error code in a
-                            // modal box on the worker thread.
+                            // modal box; the worker thread waits for it.
                             if ("ERROR" == jobStatus)
                             {
                                 currJob.Status = E_JOB_STATUS_TYPE.ERROR;

@@ -20,6 +20,7 @@ namespace OsaSimulator.UI
     using System.Text.RegularExpressions;
     using System.Web;
     using System.Windows.Forms;
+    using MessageBox = global::OsaSimulator.MessageBox;
     using System.Xml;
     using System.Xml.Schema;
     using System.Xml.XPath;

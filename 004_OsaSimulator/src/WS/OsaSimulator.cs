@@ -215,6 +215,7 @@ namespace OsaSimulator.WS
 	using System.Runtime.CompilerServices;
 	using System.Threading;
 	using System.Windows.Forms;
+	using MessageBox = global::OsaSimulator.MessageBox;
 	using System.Web.Services.Protocols;
 	using System.Web.Script.Serialization;
 	
@@ -409,8 +410,8 @@ namespace OsaSimulator.WS
 						}
 						catch (OsaException)
 						{
-							// Runs on the worker thread, so this dialog is modal to the control
-							// panel but is not marshalled onto the UI thread.
+							// Runs on the worker thread, which waits while the dialog is shown on
+							// the control panel's thread, modal to the panel.
 							DialogResult dr = MessageBox.Show(OsaSimulator.Core.Device.ControlPanel, InternalErrors.ACCESS_DENIED, Generic.ApplicationTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
 							if (dr == DialogResult.OK)
 							{
