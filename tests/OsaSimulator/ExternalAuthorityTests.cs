@@ -129,7 +129,7 @@ namespace Tests.OsaSimulator
                 for (int answered = 0; answered < 2; answered++)
                 {
                     Form box = null;
-                    WaitUntil("an error box", () => (box = OpenForms().LastOrDefault(f => f.GetType().FullName == "System.Windows.Forms.MessageBox+MessageBoxForm" && !open.Contains(f))) != null);
+                    WaitUntil("an error box", () => (box = OpenForms().LastOrDefault(f => IsMessageBox(f) && !open.Contains(f))) != null);
                     bool onPanelThread = false;
                     _fixture.OnUi(() =>
                     {
@@ -277,7 +277,7 @@ namespace Tests.OsaSimulator
             dialog.BeginInvoke(new MethodInvoker(((Button)dialog.Controls.Find("ExecuteBtn", true)[0]).PerformClick));
             foreach (DialogResult answer in answers)
             {
-                Form box = WaitForForm("a message box", f => f.GetType().FullName == "System.Windows.Forms.MessageBox+MessageBoxForm" && !open.Contains(f));
+                Form box = WaitForForm("a message box", f => IsMessageBox(f) && !open.Contains(f));
                 box.BeginInvoke(new MethodInvoker(() => box.DialogResult = answer));
                 WaitUntil("the message box to close", () => !OpenForms().Contains(box));
             }
@@ -286,6 +286,12 @@ namespace Tests.OsaSimulator
             bool ran = false;
             _fixture.OnUi(() => ran = Device.JobExecutionEngine.ExecutedJobs.Cast<object>().Any(j => !before.Contains(j)));
             return ran;
+        }
+
+        /// <summary>Whether the form is a box that MessageBox.Show opened.</summary>
+        private static bool IsMessageBox(Form form)
+        {
+            return form.GetType().FullName == "System.Windows.Forms.MessageBox+MessageBoxForm";
         }
 
         private List<Form> OpenForms()
