@@ -29,8 +29,8 @@ namespace NFWrapper
     }
 
     /// <summary>
-    /// Polls the engine every tick. Only the live browser polls: the static timer keeps the
-    /// handlers of disposed instances too. Navigated is raised once the page starts to arrive,
+    /// Polls the engine every tick. Only the live browser polls: the static timer keeps an
+    /// instance's handler until that instance is disposed. Navigated is raised once the page starts to arrive,
     /// DocumentCompleted when it is complete.
     /// </summary>
     private void TimerProc(object sender, EventArgs e)

@@ -51,8 +51,8 @@ namespace NFWrapper
 
         bEnableJsDebug=false;
         navigatingURL=String.Empty;
-        // myTimer is static and shared by every instance. Each construction adds another TimerProc
-        // handler to it, and it ticks every 100 ms on the UI thread.
+        // myTimer is static and shared by every instance. Each construction adds a TimerProc
+        // handler, which ShutdownBrowser removes again; it ticks every 100 ms on the UI thread.
         myTimer.Tick += new EventHandler(TimerProc); 
         myTimer.Interval = 100;
         myTimer.Enabled = true;
@@ -63,9 +63,12 @@ namespace NFWrapper
 
       } catch(Exception)
       {
-        // The partly initialised control is disposed before the exception reaches the caller. This
-        // runs the Dispose(true) override, so ShutdownBrowser also runs.
-        base.Dispose(true);
+        // The partly initialised control is disposed before the exception reaches the caller. When
+        // this control claimed the global slot, the Dispose(true) override runs, so ShutdownBrowser also runs.
+        if (theBrowser == this)
+          this.Dispose(true);
+        else
+          base.Dispose(true);
         throw;
       }
     }
@@ -95,13 +98,17 @@ namespace NFWrapper
       }
       catch (Exception)
       {
-        base.Dispose(true);
+        if (theBrowser == this)
+          this.Dispose(true);
+        else
+          base.Dispose(true);
         throw;
       }
     }
 
     private void ShutdownBrowser()
     {
+        myTimer.Tick -= new EventHandler(TimerProc);
         if (components != null) 
 			components.Dispose();
 
@@ -1164,6 +1171,8 @@ namespace NFWrapper
 
 		// BootApplication does nothing if BrowserRunning is already true.
 		BootApplication();
+
+		base.OnCreateControl();
     }
 
     private void NFBrowser_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
