@@ -95,7 +95,7 @@ namespace OsaSimulator.Core
 			    // job as an FTP send rather than a native job.
 			    Device.ControlPanel.isJobNativeJob=false;
 				MessageBox.Show(Device.ControlPanel, InternalErrors.AUTHENTICATE_FAILED_ERRORMSG + "\r\n\r\n" + soap.Message, Generic.ApplicationTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-				Trace.WriteLine ("Exception occured in AuthenticateUserCredentials is: {0}", soap.Message);
+				Trace.WriteLine (string.Format(CultureInfo.InvariantCulture, "Exception occured in AuthenticateUserCredentials is: {0}", soap.Message));
 				return false;
 			}
 			catch (WebException web)
@@ -110,7 +110,7 @@ namespace OsaSimulator.Core
                 }
 				Device.ControlPanel.isJobNativeJob=false;
 				MessageBox.Show(Device.ControlPanel, InternalErrors.AUTHENTICATE_FAILED_ERRORMSG + "\r\n\r\n" + web.Message, Generic.ApplicationTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-				Trace.WriteLine ("Exception occured in AuthenticateUserCredentials is: {0}", web.Message);
+				Trace.WriteLine (string.Format(CultureInfo.InvariantCulture, "Exception occured in AuthenticateUserCredentials is: {0}", web.Message));
 				return false;
 			}
 
@@ -224,11 +224,11 @@ namespace OsaSimulator.Core
 				}
 				else 
 				{
-					// For non-AR2 devices the response is discarded, so merged stays null and the
-					// job is refused below.
-					ws.Authorize(
+					// Non-AR2 devices pass null for product family and versions.
+					soapMerged = ws.Authorize(
 						jobid, cred, Device.GetDeviceInfo(),
 						js, ref wsdlVersion, null, null, null);
+					merged = soapMerged.limits;
 				}
 			}
 			catch (SoapException soap) 
