@@ -925,7 +925,7 @@ namespace OsaSimulator.Core
 			res.mfpjobid.Item = this.JobId;
 
 			// setting up job properties
-			res.properties = new PROPERTY_SET_TYPE[8];
+			res.properties = new PROPERTY_SET_TYPE[7];
 
 			res.properties[0] = new PROPERTY_SET_TYPE();
 			res.properties[0].sysname = "original-size";
@@ -951,9 +951,9 @@ namespace OsaSimulator.Core
 			res.properties[5].sysname = "staple";
 			res.properties[5].Value = config.staple;
 
-			res.properties[7] = new PROPERTY_SET_TYPE();
-			res.properties[7].sysname = "doc-filing";
-			res.properties[7].Value = config.docFiling;
+			res.properties[6] = new PROPERTY_SET_TYPE();
+			res.properties[6].sysname = "doc-filing";
+			res.properties[6].Value = config.docFiling;
 
 			// The copy count comes from the default JobConfigSettings and not from the Copies
 			// property. It is used below as the sheet count.
