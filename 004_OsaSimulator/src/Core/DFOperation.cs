@@ -169,11 +169,11 @@ namespace OsaSimulator.Core
         {
             GetFreeSpaceResult ret = new GetFreeSpaceResult();
 
-            ret.main = getFiles(MAIN_FOLDER_NAME) / MAIN_FOLDER_MAXFILE;
+            ret.main = MAIN_FOLDER_MAXFILE - getFiles(MAIN_FOLDER_NAME);
             ret.mainArea = 1;
-            ret.quick = getFiles(QUICK_FOLDER_NAME) / QUICK_FOLDER_MAXFILE;
+            ret.quick = QUICK_FOLDER_MAXFILE - getFiles(QUICK_FOLDER_NAME);
             ret.quickArea = 2;
-            ret.user = getFiles(USER_FOLDER_NAME) / USER_FOLDER_MAXFILE;
+            ret.user = USER_FOLDER_MAXFILE - getFiles(USER_FOLDER_NAME);
             ret.userArea = 1;
             ret.result = true;
 
@@ -733,7 +733,9 @@ namespace OsaSimulator.Core
                 }
             }
 
-            if (_fileinfo.Rows.Count > maxfile)
+            DataView nv = new DataView(_fileinfo);
+            nv.RowFilter = "folderType = '" + (int)ft + "' AND folderId = '" + folderId + "'";
+            if (nv.Count > maxfile)
             {
                 return ret;
             }
@@ -861,6 +863,7 @@ namespace OsaSimulator.Core
                 }
                 catch (InvalidOperationException)
                 {
+                    throw;
                 }
             }
         }
@@ -1154,6 +1157,11 @@ namespace OsaSimulator.Core
 		        return ret;
 	        }
 
+	        foreach (DataRow fr in _fileinfo.Select("folderType = '" + (int)FolderType.User + "' AND folderId = '" + folderId + "'"))
+	        {
+	            fr.Delete();
+	        }
+	        writeFileInfo();
 	        dr.Delete();
 	        writeFolderInfo();
 	        ret.result = true;
@@ -1381,6 +1389,7 @@ namespace OsaSimulator.Core
                 }
                 catch (InvalidOperationException)
                 {
+                    throw;
                 }
             }
 
@@ -1487,7 +1496,7 @@ namespace OsaSimulator.Core
         {
             File.Delete(_baseDir + FILE_INFO_FILE);
             File.Delete(_baseDir + FOLDER_INFO_FILE);
-            InitializeDF(Directory.GetParent(_baseDir).Parent.FullName);
+            InitializeDF(Directory.GetParent(_baseDir).FullName);
         }
 
         private ErrorCode _lastError;
