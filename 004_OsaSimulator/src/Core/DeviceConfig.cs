@@ -127,7 +127,8 @@ namespace OsaSimulator.Core
                     deviceConfig = (DeviceConfig) reader.Deserialize(file);
                     // The network address always comes from the running device, replacing any
                     // address stored in the file.
-                    deviceConfig.DeviceInfo.network_address = Core.Device.IPAddress;
+                    if (deviceConfig.DeviceInfo != null)
+                        deviceConfig.DeviceInfo.network_address = Core.Device.IPAddress;
                 }
             }
             catch (DirectoryNotFoundException) { }//- do nothing.
