@@ -287,14 +287,14 @@ namespace OsaSimulator.Core
 
                     string prop_colormode = Device.ControlPanel.PropertyJobLogItems.Get("Color Mode");
                     // On monochrome devices the panel value is normalized before the general
-                    // mapping below. AUTO becomes FULL-COLOR and a missing entry becomes
+                    // mapping below. AUTO becomes MONOCHROME and a missing entry becomes
                     // MONOCHROME, while any other value, such as an empty string, is kept as
                     // logged.
                     if (Device.SimulatorConfig.DeviceName == "MX-B Series" || Device.OSAMonochromeModel())
                     {
                         if ("AUTO" == prop_colormode)
                         {
-                            prop_colormode = "FULL-COLOR";
+                            prop_colormode = "MONOCHROME";
                         }
                         else if (prop_colormode == null)
                         {
