@@ -83,9 +83,8 @@ namespace OsaSimulator.Core
 
 		public void Desubscribe(E_EVENT_ID_TYPE type, OSA_JOB_ID_TYPE jobId, string url)
 		{
-			// Only a null job falls back to the global table here. A job with a null uid is looked
-			// up by a null key.
-			if (jobId == null)
+			// A missing job or missing uid falls back to the global table, matching Subscribe.
+			if (jobId == null || jobId.uid == null)
 			{
 				Desubscribe(type, url);
 				return;
@@ -358,7 +357,7 @@ namespace OsaSimulator.Core
 						XmlAttribute attribute = mysquare.OwnerDocument.CreateAttribute("sys-name");
 						attribute.Value = key; //assign value to attribute
 						metaData.Any[3] = mysquare;
-						metaData.Any[3].InnerXml = Device.ControlPanel.PrinterDataInfoJobLogItems.Get(key);
+						metaData.Any[3].InnerText = Device.ControlPanel.PrinterDataInfoJobLogItems.Get(key);
 						metaData.Any[3].Attributes.Append(attribute);
 					}
 					else if (key == "filename")
@@ -370,7 +369,7 @@ namespace OsaSimulator.Core
 						XmlAttribute attribute = mysquare.OwnerDocument.CreateAttribute("sys-name");
 						attribute.Value = key; //assign value to attribute
 						metaData.Any[4] = mysquare;
-						metaData.Any[4].InnerXml = Device.ControlPanel.PrinterDataInfoJobLogItems.Get(key);
+						metaData.Any[4].InnerText = Device.ControlPanel.PrinterDataInfoJobLogItems.Get(key);
 						metaData.Any[4].Attributes.Append(attribute);
 					}
 					else if (key == "class-code")
@@ -382,7 +381,7 @@ namespace OsaSimulator.Core
 						XmlAttribute attribute = mysquare.OwnerDocument.CreateAttribute("sys-name");
 						attribute.Value = key; //assign value to attribute
 						metaData.Any[5] = mysquare;
-						metaData.Any[5].InnerXml = Device.ControlPanel.PrinterDataInfoJobLogItems.Get(key);
+						metaData.Any[5].InnerText = Device.ControlPanel.PrinterDataInfoJobLogItems.Get(key);
 						metaData.Any[5].Attributes.Append(attribute);
 					}
 				}
@@ -402,7 +401,7 @@ namespace OsaSimulator.Core
 							XmlAttribute attribute = mysquare.OwnerDocument.CreateAttribute("sys-name");
 							attribute.Value = key; //assign value to attribute
 							metaData.Any[6] = mysquare;
-							metaData.Any[6].InnerXml = Device.ControlPanel.PropertyJobLogItems.Get(key);
+							metaData.Any[6].InnerText = Device.ControlPanel.PropertyJobLogItems.Get(key);
 							metaData.Any[6].Attributes.Append(attribute);
 						}
 						else if (key == "Paper Source")
@@ -414,7 +413,7 @@ namespace OsaSimulator.Core
 							XmlAttribute attribute = mysquare.OwnerDocument.CreateAttribute("sys-name");
 							attribute.Value = key; //assign value to attribute
 							metaData.Any[7] = mysquare;
-							metaData.Any[7].InnerXml = Device.ControlPanel.PropertyJobLogItems.Get(key);
+							metaData.Any[7].InnerText = Device.ControlPanel.PropertyJobLogItems.Get(key);
 							metaData.Any[7].Attributes.Append(attribute);
 						}
 						else if (key == "Limit Category")
@@ -426,7 +425,7 @@ namespace OsaSimulator.Core
 							XmlAttribute attribute = mysquare.OwnerDocument.CreateAttribute("sys-name");
 							attribute.Value = key; //assign value to attribute
 							metaData.Any[8] = mysquare;
-							metaData.Any[8].InnerXml = Device.ControlPanel.PropertyJobLogItems.Get(key);
+							metaData.Any[8].InnerText = Device.ControlPanel.PropertyJobLogItems.Get(key);
 							metaData.Any[8].Attributes.Append(attribute);
 						}
 						else if (key == "class-code")
@@ -438,7 +437,7 @@ namespace OsaSimulator.Core
 							XmlAttribute attribute = mysquare.OwnerDocument.CreateAttribute("sys-name");
 							attribute.Value = key; //assign value to attribute
 							metaData.Any[9] = mysquare;
-							metaData.Any[9].InnerXml = Device.ControlPanel.PropertyJobLogItems.Get(key);
+							metaData.Any[9].InnerText = Device.ControlPanel.PropertyJobLogItems.Get(key);
 							metaData.Any[9].Attributes.Append(attribute);
 						}
 						else if (key == "Error Cause")
@@ -450,7 +449,7 @@ namespace OsaSimulator.Core
 							XmlAttribute attribute = mysquare.OwnerDocument.CreateAttribute("sys-name");
 							attribute.Value = key; //assign value to attribute
 							metaData.Any[10] = mysquare;
-							metaData.Any[10].InnerXml = Device.ControlPanel.PropertyJobLogItems.Get(key);
+							metaData.Any[10].InnerText = Device.ControlPanel.PropertyJobLogItems.Get(key);
 							metaData.Any[10].Attributes.Append(attribute);
 						}
 					}
