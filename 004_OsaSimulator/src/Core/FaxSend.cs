@@ -452,14 +452,14 @@ namespace OsaSimulator.Core
 
         override public bool ValidateJobParameters()
         {   
-            // For eOSA jobs the only rule is a non-empty fax number. If reading it throws, for
-            // example because the property is absent, the exception is swallowed and the job falls
-            // through to the non-eOSA checks below.
+            // For eOSA jobs the only rule is a non-empty fax number. If reading it throws, the
+            // exception is swallowed and the job falls through to the non-eOSA checks below.
             try
             {
                 if (IseOSA)
                 {
-                    if (String.IsNullOrEmpty(FaxNumber.Value))
+                    OSARemotableTypes.PROPERTY_SET_TYPE faxNumber = FaxNumber;
+                    if (faxNumber == null || String.IsNullOrEmpty(faxNumber.Value))
                     {
                         return false;
                     }
@@ -605,19 +605,19 @@ namespace OsaSimulator.Core
             jrpt.mfpjobid.Item = JobId;
             // The property list for application jobs holds fixed simulated values, not the job's
             // actual settings.
-            jrpt.properties = new OSARemotableTypes.PROPERTY_SET_TYPE[5];
+            jrpt.properties = new OSARemotableTypes.PROPERTY_SET_TYPE[4];
             jrpt.properties[0] = new OSARemotableTypes.PROPERTY_SET_TYPE();
             jrpt.properties[0].sysname = "duplex-mode";
             jrpt.properties[0].Value = "SS";
             jrpt.properties[1] = new OSARemotableTypes.PROPERTY_SET_TYPE();
             jrpt.properties[1].sysname = "duplex-dir";
             jrpt.properties[1].Value = "BOOK";
+            jrpt.properties[2] = new OSARemotableTypes.PROPERTY_SET_TYPE();
+            jrpt.properties[2].sysname = "exposure-level";
+            jrpt.properties[2].Value = "0";
             jrpt.properties[3] = new OSARemotableTypes.PROPERTY_SET_TYPE();
-            jrpt.properties[3].sysname = "exposure-level";
-            jrpt.properties[3].Value = "0";
-            jrpt.properties[4] = new OSARemotableTypes.PROPERTY_SET_TYPE();
-            jrpt.properties[4].sysname = "rotation";
-            jrpt.properties[4].Value = "ROT_OFF";
+            jrpt.properties[3].sysname = "rotation";
+            jrpt.properties[3].Value = "ROT_OFF";
             jrpt.resources = new OSARemotableTypes.RESOURCE_LIST_SCAN_TYPE();
             // Cancelled jobs get an empty resource list with no paper-out entries.
             if (Status != OSARemotableTypes.E_JOB_STATUS_TYPE.CANCELED)
@@ -911,12 +911,14 @@ namespace OsaSimulator.Core
                             platenStateStep2stage = true;
                         }
                     }
-                    CustomScan customScanForm = new CustomScan(this);
-                    // Answering Yes returns 1 at once, with no status change and no preview.
-                    if (customScanForm.ShowDialog(Device.ControlPanel) == DialogResult.Yes)
+                    using (CustomScan customScanForm = new CustomScan(this))
                     {
-                        ret = 1;
-                        return ret;
+                        // Answering Yes returns 1 at once, with no status change and no preview.
+                        if (customScanForm.ShowDialog(Device.ControlPanel) == DialogResult.Yes)
+                        {
+                            ret = 1;
+                            return ret;
+                        }
                     }
                     Thread.Sleep(msSendJobStageExecutionTime);
                 }
@@ -937,11 +939,13 @@ namespace OsaSimulator.Core
                             ret = 2;
                             return ret;
                         }
-                        ScanPreview previewForm = new ScanPreview();
-                        if (previewForm.ShowDialog(Device.ControlPanel) == DialogResult.Cancel) // cancel from preview
-                            IsCanceled = true;
-                        else // wait for a duration and then move to scanning
-                            Thread.Sleep(msSendJobStageExecutionTime);
+                        using (ScanPreview previewForm = new ScanPreview())
+                        {
+                            if (previewForm.ShowDialog(Device.ControlPanel) == DialogResult.Cancel) // cancel from preview
+                                IsCanceled = true;
+                            else // wait for a duration and then move to scanning
+                                Thread.Sleep(msSendJobStageExecutionTime);
+                        }
                     }
                 }
             }
