@@ -26,6 +26,7 @@ namespace OsaSimulator.Core
         /// queued job and set again when that job's worker ends.
         /// </summary>
         private static ManualResetEvent jobExecutionComplete = new ManualResetEvent(true);
+        private static readonly object jobWaitLock = new object();
         private bool jobBuildEnabled;
 
 
@@ -238,7 +239,11 @@ namespace OsaSimulator.Core
             {
                 // Serializes jobs: the worker waits until the previous job's finally block sets
                 // the event.
-                jobExecutionComplete.WaitOne(waitTimeNextexec, false);
+                lock (jobWaitLock)
+                {
+                    jobExecutionComplete.WaitOne(waitTimeNextexec, false);
+                    jobExecutionComplete.Reset();
+                }
             }
             Job currJob = incomingJob as Job;
             currJob.Executing = true;
