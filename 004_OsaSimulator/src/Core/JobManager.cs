@@ -38,11 +38,14 @@ namespace OsaSimulator.Core
         public Job CreateJob(E_MFP_JOB_TYPE type)
         {
             if (log.IsInfoEnabled) log.Info("JobManager::CreateJob() Begin");
+            // Not _jobs: a new job's create event takes the EventManager lock, which is held while
+            // the event manager reads this manager's indexer.
+            lock (this)
+            {
             if (E_MFP_JOB_TYPE.PRINT == type)
             {
-                // The check uses greater-than, so creation still succeeds when the count equals
-                // the limit, allowing one job over the limit.
-                if (ActivePrintJobCount > Device.Config.PrintJobCountLimit)
+                // The check rejects creation once the count reaches the limit.
+                if (ActivePrintJobCount >= Device.Config.PrintJobCountLimit)
                 {
                     string message = Resource.ResourceManager.FormatMessage("QUEUEFULL", "");
                     throw new OsaException(message, SoapException.ServerFaultCode, Resource.ResourceManager.FormatMessage("JOBQUEUE", ""));
@@ -52,7 +55,7 @@ namespace OsaSimulator.Core
             {
                 // Every job type other than print, including copy, doc filing and unsupported
                 // types, is checked against the scan limit.
-                if (AciveScanJobCount > Device.Config.ScanJobCountLimit)
+                if (AciveScanJobCount >= Device.Config.ScanJobCountLimit)
                 {
                     string message = Resource.ResourceManager.FormatMessage("QUEUEFULL", "");
                     throw new OsaException(message, SoapException.ServerFaultCode, Resource.ResourceManager.FormatMessage("JOBQUEUE", ""));
@@ -77,7 +80,7 @@ namespace OsaSimulator.Core
                     {
                         j = new ScanJob();
                     }
-                    // These counters are updated outside the lock and are never decremented in
+                    // These counters are updated inside the lock and are never decremented in
                     // this class.
                     AciveScanJobCount++;
                     break;
@@ -114,6 +117,7 @@ namespace OsaSimulator.Core
 
             if (log.IsInfoEnabled) log.Info("JobManager::CreateJob() End");
             return j;
+            }
         }
 
 
