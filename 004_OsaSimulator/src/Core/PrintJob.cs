@@ -43,6 +43,7 @@ namespace OsaSimulator.Core
                 {
                     property = helper.LocateProperty("ColorMode", jobElement, true);
                 }
+                if (property == null || property.Value == null) return property;
 
                 // The upper-cased value is written back into the stored property, so every read
                 // normalises the job data itself. ValidateJobParameters and the colour checks
@@ -96,7 +97,7 @@ namespace OsaSimulator.Core
                 {
                     
                     property = helper.LocateProperty("FileName", jobElement, true);
-                    if (property.Value != null)
+                    if (property != null && property.Value != null)
                     {
                         // eOSA file names longer than 30 characters are cut to their first 30, and
                         // the shorter value is stored back. A 45-character name therefore stays at
@@ -181,6 +182,7 @@ namespace OsaSimulator.Core
                 {
                     property = helper.LocateProperty("PaperSize", jobElement, true);
                 }
+                if (property == null || property.Value == null) return property;
 
                 string upperCasedColorModeValue = property.Value.ToUpper(CultureInfo.InvariantCulture);
                 property.Value = upperCasedColorModeValue;
@@ -204,6 +206,7 @@ namespace OsaSimulator.Core
                 {
                     property = helper.LocateProperty("DuplexMode", jobElement, true);
                 }
+                if (property == null || property.Value == null) return property;
 
                 string upperCasedColorModeValue = property.Value.ToUpper(CultureInfo.InvariantCulture);
                 property.Value = upperCasedColorModeValue;
@@ -226,6 +229,7 @@ namespace OsaSimulator.Core
                 {
                     property = helper.LocateProperty("DuplexDir", jobElement, true);
                 }
+                if (property == null || property.Value == null) return property;
 
                 string upperCasedColorModeValue = property.Value.ToUpper(CultureInfo.InvariantCulture);
                 property.Value = upperCasedColorModeValue;
@@ -248,6 +252,7 @@ namespace OsaSimulator.Core
                 {
                     property = helper.LocateProperty("Orientation", jobElement, true);
                 }
+                if (property == null || property.Value == null) return property;
 
                 string upperCasedColorModeValue = property.Value.ToUpper(CultureInfo.InvariantCulture);
                 property.Value = upperCasedColorModeValue;
@@ -271,6 +276,7 @@ namespace OsaSimulator.Core
                 {
                     property = helper.LocateProperty("Offset", jobElement, true);
                 }
+                if (property == null || property.Value == null) return property;
 
                 string upperCasedColorModeValue = property.Value.ToUpper(CultureInfo.InvariantCulture);
                 property.Value = upperCasedColorModeValue;
@@ -294,6 +300,7 @@ namespace OsaSimulator.Core
                 {
                     property = helper.LocateProperty("FitToPage", jobElement, true);
                 }
+                if (property == null || property.Value == null) return property;
 
 
                 string upperCasedColorModeValue = property.Value.ToUpper(CultureInfo.InvariantCulture);
@@ -318,6 +325,7 @@ namespace OsaSimulator.Core
                 {
                     property = helper.LocateProperty("OutputTray", jobElement, true);
                 }
+                if (property == null || property.Value == null) return property;
               
 
                 string upperCasedColorModeValue = property.Value.ToUpper(CultureInfo.InvariantCulture);
@@ -342,6 +350,7 @@ namespace OsaSimulator.Core
                 {
                     property = helper.LocateProperty("Collate", jobElement, true);
                 }
+                if (property == null || property.Value == null) return property;
                
 
                 string upperCasedColorModeValue = property.Value.ToUpper(CultureInfo.InvariantCulture);
@@ -367,6 +376,7 @@ namespace OsaSimulator.Core
                 {
                     property = helper.LocateProperty("Staple", jobElement, true);
                 }
+                if (property == null || property.Value == null) return property;
                
                 string upperCasedColorModeValue = property.Value.ToUpper(CultureInfo.InvariantCulture);
                 property.Value = upperCasedColorModeValue;
@@ -390,6 +400,7 @@ namespace OsaSimulator.Core
                 {
                     property = helper.LocateProperty("Punch", jobElement, true);
                 }
+                if (property == null || property.Value == null) return property;
                 
 
                 string upperCasedColorModeValue = property.Value.ToUpper(CultureInfo.InvariantCulture);
@@ -414,6 +425,7 @@ namespace OsaSimulator.Core
                 {
                     property = helper.LocateProperty("Retention", jobElement, true);
                 }
+                if (property == null || property.Value == null) return property;
                
 
                 string upperCasedColorModeValue = property.Value.ToUpper(CultureInfo.InvariantCulture);
@@ -438,6 +450,7 @@ namespace OsaSimulator.Core
                 {
                     property = helper.LocateProperty("Filing", jobElement, true);
                 }
+                if (property == null || property.Value == null) return property;
                
 
                 string upperCasedColorModeValue = property.Value.ToUpper(CultureInfo.InvariantCulture);
@@ -692,10 +705,10 @@ namespace OsaSimulator.Core
                     jobResults.resources.paperout[3].property[0].Value = colorModePropertyValue;
                     jobResults.resources.paperout[3].property[1] = new PROPERTY_SET_TYPE();
                     jobResults.resources.paperout[3].property[1].sysname = "papersize";
-                    jobResults.resources.paperout[3].property[1].Value = "PLAIN";
+                    jobResults.resources.paperout[3].property[1].Value = "A4";
                     jobResults.resources.paperout[3].property[2] = new PROPERTY_SET_TYPE();
                     jobResults.resources.paperout[3].property[2].sysname = "papertype";
-                    jobResults.resources.paperout[3].property[2].Value = "A4";
+                    jobResults.resources.paperout[3].property[2].Value = "PLAIN";
                     jobResults.resources.paperout[4] = new RESOURCE_PAPER_TYPE();
                     jobResults.resources.paperout[4].sheetcount = stringQuantity.ToString();
                     jobResults.resources.paperout[4].pagecount = new JOB_COUNT_TYPE[1];
