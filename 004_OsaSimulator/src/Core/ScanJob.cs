@@ -443,11 +443,11 @@ namespace OsaSimulator.Core
                 if (!IseOSA)
                 {
                     COMPLEX_SET_TYPE deliveryelements = scanelements.complex[1];
-                    transferProtocol = helper.LocateProperty("transfer-protocol", deliveryelements, true);
+                    transferProtocol = helper.LocateProperty("transfer-protocol", deliveryelements, true) ?? transferProtocol;
                 }
                 else
                 {
-                    transferProtocol = helper.LocateProperty("TransferProtocol", scanelements, true);
+                    transferProtocol = helper.LocateProperty("TransferProtocol", scanelements, true) ?? transferProtocol;
                 }
                 //convert to Upper
                 string newTransferProtocol = transferProtocol.Value.ToUpper(CultureInfo.InvariantCulture);
@@ -1262,7 +1262,7 @@ namespace OsaSimulator.Core
             PROPERTY_SET_TYPE compression = this.Compression;
             PROPERTY_SET_TYPE fileFormat = this.FileFormat;
             PROPERTY_SET_TYPE colorMode = null;
-            if ((Device.ControlPanel.EnableApplicationCompatibility == false) && (Device.SimulatorConfig.DeviceName != "Half-VGA MX-M 32 Series") && (Device.SimulatorConfig.DeviceName != "Half-VGA MX-M 35 Series"))
+            if (((Device.ControlPanel.EnableApplicationCompatibility == false) || Utils.CheckColorModePropertyInVirtualModel((E_MFP_JOB_TYPE)JobId.jobtype)) && (Device.SimulatorConfig.DeviceName != "Half-VGA MX-M 32 Series") && (Device.SimulatorConfig.DeviceName != "Half-VGA MX-M 35 Series"))
             {
                 colorMode = this.ColorMode;
             }
@@ -1514,7 +1514,7 @@ namespace OsaSimulator.Core
                 PROPERTY_SET_TYPE compression = this.Compression;
 
                 PROPERTY_SET_TYPE colorMode = null;
-                if ((Device.ControlPanel.EnableApplicationCompatibility == false) && (Device.SimulatorConfig.DeviceName != "Half-VGA MX-M 32 Series") && (Device.SimulatorConfig.DeviceName != "Half-VGA MX-M 35 Series"))
+                if (((Device.ControlPanel.EnableApplicationCompatibility == false) || Utils.CheckColorModePropertyInVirtualModel((E_MFP_JOB_TYPE)JobId.jobtype)) && (Device.SimulatorConfig.DeviceName != "Half-VGA MX-M 32 Series") && (Device.SimulatorConfig.DeviceName != "Half-VGA MX-M 35 Series"))
                 {
                     colorMode = this.ColorMode;
                 }
@@ -2405,6 +2405,10 @@ namespace OsaSimulator.Core
                             break;
                         default:
                             break;
+                    }
+                    if (!returnStatus)
+                    {
+                        break;
                     }
                     if (Device.OSA32Model() || Device.OSAModelSupportsPagesPerScan() || Device.ControlPanel.EnableApplicationCompatibility)
                     {
