@@ -115,6 +115,12 @@ namespace OsaSimulator.Core {
 				}
 				MessageBox.Show(Device.ControlPanel, e.Message, Generic.ApplicationTitle, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, 0);
 			}
+			catch (InvalidOperationException e) {
+				if(log.IsInfoEnabled) {
+					log.Info(e.Message);
+				}
+				MessageBox.Show(Device.ControlPanel, e.Message, Generic.ApplicationTitle, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, 0);
+			}
 			catch (InvalidCastException e) {
 				if(log.IsInfoEnabled) {
 					log.Info(e.Message);
