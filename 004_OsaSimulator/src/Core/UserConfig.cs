@@ -355,12 +355,12 @@ namespace OsaSimulator.Core {
 
 						XmlDocument xmlDoc = new XmlDocument();                                                          
 						XmlText xmlText = xmlDoc.CreateTextNode(xmlAction);
-						// OuterXml of a text node escapes &, < and >, so the action can sit inside
-						// an attribute; double quotes are not escaped this way.
-						xmlAction = xmlText.OuterXml;
+						// OuterXml of a text node escapes &, < and >; double quotes, which it
+						// leaves, are escaped here, so the text can sit inside an attribute.
+						xmlAction = xmlText.OuterXml.Replace("\"", "&quot;");
 
 						xmlText = xmlDoc.CreateTextNode(splitName[0]);
-						xmlValue = xmlText.OuterXml;
+						xmlValue = xmlText.OuterXml.Replace("\"", "&quot;");
 
 						
 
@@ -415,10 +415,10 @@ namespace OsaSimulator.Core {
 					
 					XmlDocument xmlDoc = new XmlDocument();                                                          
 					XmlText xmlText = xmlDoc.CreateTextNode(xmlAction);
-					xmlAction = xmlText.OuterXml;
+					xmlAction = xmlText.OuterXml.Replace("\"", "&quot;");
 					
 					xmlText = xmlDoc.CreateTextNode(splitName[0]);
-					xmlValue = xmlText.OuterXml;
+					xmlValue = xmlText.OuterXml.Replace("\"", "&quot;");
 					
 					// Generic.HTML_APP_MENU_ITEM is used as a format string with {0} for the
 					// escaped name and {1} for the escaped action.
