@@ -61,6 +61,11 @@ namespace OsaSimulator.Debug {
 				{
 					components.Dispose();
 				}
+				if (_pen != null)
+				{
+					_pen.Dispose();
+					_pen = null;
+				}
 			}
 			base.Dispose( disposing );
 		}
