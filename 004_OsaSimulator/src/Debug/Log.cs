@@ -70,10 +70,10 @@ namespace OsaSimulator.Debug
                     stream.Write(new byte[]{13, 10}, 0, 2);
                 }
             }            
-            // GetBuffer returns the whole internal buffer, including unused capacity past Length,
+            // GetBuffer returns the whole internal buffer, so only its first Length bytes are decoded,
             // and ASCII replaces any non-ASCII byte with a question mark. The XML declaration is
             // removed so that only the body follows the header.
-            string str = System.Text.Encoding.ASCII.GetString(stream.GetBuffer()).Replace("<?xml version=\"1.0\"?>", "");
+            string str = System.Text.Encoding.ASCII.GetString(stream.GetBuffer(), 0, (int)stream.Length).Replace("<?xml version=\"1.0\"?>", "");
             string finalStr = _getHeader(currLogSequence, "MFP WS Request") + name + " " + str;
             ThreadPool.QueueUserWorkItem(new WaitCallback(_atomicStringWrite), finalStr);
         }
@@ -97,7 +97,7 @@ namespace OsaSimulator.Debug
                     ser = new XmlSerializer(val.GetType());
                     ser.Serialize(stream, val);
                     stream.Write(new byte[] { 13, 10 }, 0, 2);
-                    str = System.Text.Encoding.ASCII.GetString(stream.GetBuffer()).Replace("<?xml version=\"1.0\"?>", "");
+                    str = System.Text.Encoding.ASCII.GetString(stream.GetBuffer(), 0, (int)stream.Length).Replace("<?xml version=\"1.0\"?>", "");
                 }
 
                 string finalStr = _getHeader(currLogSequence, "MFP WS Response") + name + " " + str;
@@ -161,7 +161,7 @@ namespace OsaSimulator.Debug
                     stream.Write(new byte[]{13, 10}, 0, 2);
                 }
             }            
-            string str = System.Text.Encoding.ASCII.GetString(stream.GetBuffer()).Replace("<?xml version=\"1.0\"?>", "");
+            string str = System.Text.Encoding.ASCII.GetString(stream.GetBuffer(), 0, (int)stream.Length).Replace("<?xml version=\"1.0\"?>", "");
             string finalStr = _getHeader(currLogSequence, "App WS Request") + name + " " + str;
             ThreadPool.QueueUserWorkItem(new WaitCallback(_atomicStringWrite), finalStr);
         }
@@ -182,7 +182,7 @@ namespace OsaSimulator.Debug
                 XmlSerializer ser = new XmlSerializer(val.GetType());
                 ser.Serialize(stream, val);
                 stream.Write(new byte[]{13, 10}, 0, 2);            
-                str = System.Text.Encoding.ASCII.GetString(stream.GetBuffer()).Replace("<?xml version=\"1.0\"?>", "");
+                str = System.Text.Encoding.ASCII.GetString(stream.GetBuffer(), 0, (int)stream.Length).Replace("<?xml version=\"1.0\"?>", "");
             }
 
             string finalStr = _getHeader(currLogSequence, "App WS Response") + name + " " + str;                      
