@@ -48,8 +48,9 @@ namespace OsaSimulator.Debug
                 }
             }            
             
-            // As in Log, GetBuffer can include unused capacity beyond the written data.
-            _Body = System.Text.Encoding.ASCII.GetString(stream.GetBuffer()).Replace("<?xml version=\"1.0\"?>", "");
+            // As in Log, GetBuffer can include unused capacity beyond the written data, so only
+            // Length bytes are decoded.
+            _Body = System.Text.Encoding.ASCII.GetString(stream.GetBuffer(), 0, (int)stream.Length).Replace("<?xml version=\"1.0\"?>", "");
             
 	    _Return = bReturn;
         }
