@@ -293,7 +293,7 @@ namespace OsaSimulator {
             // list are taken as new. With 12 bundled and 10 user entries, bundled entries 10 and
             // 11 are appended. An equal or longer user list is left untouched, which keeps the
             // user's edits.
-            if (orgMFPModels.Count > newMFPModels.Count)
+            if (orgMFPModels != null && newMFPModels != null && orgMFPModels.Count > newMFPModels.Count)
             {
                 try
                 {
@@ -397,15 +397,19 @@ namespace OsaSimulator {
             List<mfpmodel> MFPModels = null;
             try
             {
-                FileStream ModelsFileStream = new FileStream(ModelsFileName, FileMode.Open);
+                using (FileStream ModelsFileStream = new FileStream(ModelsFileName, FileMode.Open))
+                {
                 Type[] MFPModelsType = { typeof(mfpmodel) };
                 MFPModelsType[0] = typeof(mfpmodel);
                 XmlSerializer xmlSerializerMFPModels = new XmlSerializer(typeof(List<mfpmodel>), MFPModelsType);
                 // Reads through an XmlReader over the open stream; XmlSerializer reports malformed
                 // XML as the InvalidOperationException caught below.
-                XmlReader xmlReaderMFPModels = XmlReader.Create(ModelsFileStream);
+                using (XmlReader xmlReaderMFPModels = XmlReader.Create(ModelsFileStream))
+                {
                 MFPModels = (List<mfpmodel>)xmlSerializerMFPModels.Deserialize(xmlReaderMFPModels);
+                }
                 ModelsFileStream.Close();
+                }
 
             }
             catch (ArgumentOutOfRangeException exception)
