@@ -123,8 +123,8 @@ namespace OsaSimulator.UI
             if (this.chkExtraLoginInfo.Checked)
             {
                 this.chkExtraLoginInfo.CheckState = CheckState.Checked;
-                // The flag is saved as soon as the box is ticked, not when OK is pressed. Ticking
-                // it in Load therefore saves it as well.
+                // The flag is saved as soon as the box is ticked, and OK saves the box's state
+                // again. Ticking it in Load therefore saves it as well.
                 Device.UserConfig.ExtraLoginInformationEnabled = true;
                 UserConfig.Save(Device.UserConfig);
                 this.GetLoginUserSettingsGrid.Enabled = true;
@@ -192,7 +192,7 @@ namespace OsaSimulator.UI
                             row.Cells[1].Value = string.Empty;
 
                         this.extraLoginInfoColl.Add(row.Cells[0].Value.ToString(), row.Cells[1].Value.ToString());
-                        Device.UserConfig.ExtraLoginInformationEnabled = true;
+                        Device.UserConfig.ExtraLoginInformationEnabled = this.chkExtraLoginInfo.Checked;
                         UserConfig.Save(Device.UserConfig);
                     }
                 }
