@@ -624,6 +624,8 @@ namespace OsaSimulator.UI
                         (MessageBoxOptions)0);
 
                     Device.ControlPanel.BeginInvoke(new MethodInvoker(Device.ControlPanel.ShowOsaMenuScreen));
+                    tcpc.Close();
+                    return new HTTPResponse();
                 }
 
                 System.IO.Stream stream = null;
@@ -744,6 +746,8 @@ namespace OsaSimulator.UI
 
                 if (AbandonedUrl)
                 {
+                    sr.Close();
+                    tcpc.Close();
                     return null;
                 }
 
@@ -838,7 +842,8 @@ namespace OsaSimulator.UI
                     (null != lowerType && (lowerType.IndexOf("text/xml") == -1
                     && lowerType.IndexOf("image/bmp") == -1
                     && lowerType.IndexOf("image/gif") == -1
-                    && lowerType.IndexOf("image/jpg") == -1))
+                    && lowerType.IndexOf("image/jpg") == -1
+                    && lowerType.IndexOf("image/jpeg") == -1))
                     && !Device.ControlPanel.SwitchToNetFront)
                 {
                     MessageBox.Show(
@@ -1048,7 +1053,7 @@ namespace OsaSimulator.UI
                     StringWriter outStream = new StringWriter(CultureInfo.InvariantCulture);
 
                     // Transform the XHTML and  produce the XHTML output.
-                    xslTransform.Transform(navigator, null, outStream, null);
+                    xslTransform.Transform(navigator, xslArgList, outStream, null);
                     if (Device.ControlPanel.EnableDeveloperSupport)
                     {
                         sourceXHTML = originalResponse;
@@ -1858,6 +1863,7 @@ namespace OsaSimulator.UI
                     }
 
                     tcpc.Close();
+                    throw new IOException(ae.Message, ae);
                 }
             }
             else
@@ -2016,6 +2022,7 @@ namespace OsaSimulator.UI
                     }
 
                     tcpc.Close();
+                    throw new IOException(ae.Message, ae);
                 }
                 strm = sslStream;
             }
@@ -2611,7 +2618,10 @@ namespace OsaSimulator.UI
             else
             {
                 string filetemp = imageType.Substring(2);
-                filetemp = filetemp.Substring(0, (filetemp.IndexOf("?")));
+                if (filetemp.IndexOf("?") > -1)
+                {
+                    filetemp = filetemp.Substring(0, (filetemp.IndexOf("?")));
+                }
                 newURLtemp = "\\data\\Screens\\480X272\\" + filetemp;
                 newURLtemp = Utils.GetDataItemPath(newURLtemp);
             }
