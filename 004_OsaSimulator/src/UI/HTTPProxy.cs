@@ -224,7 +224,7 @@ namespace OsaSimulator.UI
             string appBaseURL = uri.AbsolutePath;
             // Remove the last segment   
             int idx = appBaseURL.LastIndexOf("/");
-            if (idx > 0)
+            if (idx >= 0)
             {
                 appBaseURL = appBaseURL.Substring(0, idx + 1);
             }
@@ -447,12 +447,14 @@ namespace OsaSimulator.UI
                         {
                             MessageBox.Show(Device.ControlPanel, error, Generic.ApplicationTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         }
-                        _conversation = new HTTPConversation(socket, _conversation);                        
-                        _conversation.Run();
+                        HTTPConversation conversation = new HTTPConversation(socket, _conversation);
+                        _conversation = conversation;
+                        conversation.Run();
                         //retain the appBaseURL across conversations
-                        if (_conversation != null && !String.IsNullOrEmpty(_conversation._appBaseURL))
+                        HTTPConversation current = _conversation;
+                        if (current != null && !String.IsNullOrEmpty(current._appBaseURL))
                         {
-                            _appBaseURL = _conversation._appBaseURL;
+                            _appBaseURL = current._appBaseURL;
                         }
                     }
                 }
@@ -494,7 +496,24 @@ namespace OsaSimulator.UI
                     // conversation succeeded or threw.
                     if (socket != null)
                     {
-                        socket.Shutdown(SocketShutdown.Both);
+                        try
+                        {
+                            socket.Shutdown(SocketShutdown.Both);
+                        }
+                        catch (SocketException shutEx)
+                        {
+                            if (log.IsErrorEnabled)
+                            {
+                                log.Error(shutEx.Message, shutEx);
+                            }
+                        }
+                        catch (ObjectDisposedException disposedEx)
+                        {
+                            if (log.IsErrorEnabled)
+                            {
+                                log.Error(disposedEx.Message, disposedEx);
+                            }
+                        }
                         socket.Close();
                     }
                 }
