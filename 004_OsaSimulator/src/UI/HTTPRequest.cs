@@ -43,7 +43,7 @@ namespace OsaSimulator.UI
             {
                 byte[] data = new Byte[request.Length];
                 request.Read(data, 0, (int)request.Length);
-                string input = System.Text.Encoding.ASCII.GetString(data);
+                string input = System.Text.Encoding.UTF8.GetString(data);
 
                 this.initialize_HTTPRequest(input, false);
             }
@@ -111,7 +111,7 @@ namespace OsaSimulator.UI
             }
             try
             {
-                string input = System.Text.Encoding.ASCII.GetString(data);
+                string input = System.Text.Encoding.UTF8.GetString(data);
                 this.initialize_HTTPRequest(input, false);
             }
             catch (ArgumentNullException ex)
@@ -169,7 +169,7 @@ namespace OsaSimulator.UI
             if (PosBodyStart > 0)
             {
                 _body = reqData.Substring(PosBodyStart + 4);
-                reqData = reqData.Substring(0, PosBodyStart);
+                reqData = reqData.Substring(0, PosBodyStart + 2);
             }
 
             int posStart = reqData.IndexOf("\r\n");
@@ -306,7 +306,13 @@ namespace OsaSimulator.UI
                     MatchCollection matches = Regex.Matches(reqData, "(.+): (.+)\r\n");
                     foreach (Match match in matches)
                     {
-                        _headers.Add((string)(match.Result("$1")), (string)(match.Result("$2")));
+                        string headerName = (string)(match.Result("$1"));
+                        string headerValue = (string)(match.Result("$2"));
+                        if (_headers.ContainsKey(headerName))
+                        {
+                            headerValue = (string)_headers[headerName] + ", " + headerValue;
+                        }
+                        _headers[headerName] = headerValue;
                     }
                 }
                 catch (NotSupportedException ex)
@@ -409,7 +415,7 @@ namespace OsaSimulator.UI
 
         public byte[] ToByteArray()
         {
-            return (System.Text.Encoding.ASCII.GetBytes(this.ToString()));
+            return (System.Text.Encoding.UTF8.GetBytes(this.ToString()));
         }
     }
 }
