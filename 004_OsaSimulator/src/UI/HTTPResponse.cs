@@ -91,7 +91,7 @@ namespace OsaSimulator.UI
 
             AddHeadersList(tempString);
 
-            // The header lookup is case-sensitive and the value must be exactly "chunked", so
+            // The value must be exactly "chunked", so
             // "Chunked" or "gzip, chunked" fall through to the Content-Length branch.
             if (_headers.ContainsKey(TRANSFER_ENCODING) && ENCODING_CHUNKED == _headers[TRANSFER_ENCODING].ToString())
             {
@@ -102,9 +102,13 @@ namespace OsaSimulator.UI
             {
                 // the response specifies the content length
                 int contentLength = Int32.Parse((string)_headers[CONTENT_LENGTH], CultureInfo.InvariantCulture);
-                // The check is against the whole buffer, not what follows the headers, so a length
-                // that passes can still reach back into header bytes.
-                if (contentLength < 0 || contentLength > data.Length)
+                // The check is against the bytes that follow the headers.
+                int bodyStart = getBodyIndex(data);
+                if (bodyStart < 0)
+                {
+                    bodyStart = data.Length;
+                }
+                if (contentLength < 0 || contentLength > data.Length - bodyStart)
                 {
                     throw new ArgumentException(InternalErrors.MALFORMED_RESPONSE);
                 }
@@ -113,9 +117,8 @@ namespace OsaSimulator.UI
                 _body = new byte[contentLength];
                 for (int i = 0; i < _body.Length; i++)
                 {
-                    // The body is taken from the tail of the buffer; with Content-Length 5 and 120
-                    // bytes of data, bytes 115 to 119 are copied.
-                    _body[i] = data[data.Length - _body.Length + i];
+                    // The body is taken from just after the blank line that ends the headers.
+                    _body[i] = data[bodyStart + i];
                 }
             }
             else
@@ -346,12 +349,12 @@ namespace OsaSimulator.UI
             //build message body
             sb.Append(CRLF);
 
-            // The buffer is sized by character count; a non-ASCII header or status makes the UTF-8
-            // bytes longer than sb.Length, and GetBytes then throws.
-            byte[] ret = new byte[sb.Length + _body.Length];
-            System.Text.Encoding.UTF8.GetBytes(sb.ToString(), 0, sb.Length, ret, 0);
+            // The buffer is sized by the UTF-8 byte count of the header text.
+            byte[] head = System.Text.Encoding.UTF8.GetBytes(sb.ToString());
+            byte[] ret = new byte[head.Length + _body.Length];
+            head.CopyTo(ret, 0);
             // The body is appended raw after the blank line, with no re-encoding.
-            _body.CopyTo(ret, sb.Length);
+            _body.CopyTo(ret, head.Length);
             if (log.IsInfoEnabled)
             {
                 log.Info("HTTPResponse::ToByteArray() END");
@@ -388,6 +391,10 @@ namespace OsaSimulator.UI
                 {
                     name = "Content-Type";
                 }
+                else if (name.ToLower(CultureInfo.InvariantCulture).CompareTo("transfer-encoding") == 0)
+                {
+                    name = TRANSFER_ENCODING;
+                }
 
                 // A repeated header is joined with ", ", so "A: 1" then "A: 2" gives "1, 2".
                 if (null != _headers[name])
@@ -420,7 +427,7 @@ namespace OsaSimulator.UI
                 // trailer headers that follow be parsed.
                 ret = ProcessChunkData(data, ref index);
                 // If we didn't process all of the headers, add them next
-                if (CR != data[index] || LF != data[index + 1])
+                if (index + 1 < data.Length && (CR != data[index] || LF != data[index + 1]))
                 {
                     AddHeadersList(System.Text.Encoding.ASCII.GetString(data, index, data.Length - index));
                 }
@@ -556,9 +563,11 @@ namespace OsaSimulator.UI
                 }
                 index = index + 1;
             }
-            // An empty size line gives an empty string here, and Int32.Parse throws
-            // FormatException, which is not the ArgumentException callers expect.
-            length = Int32.Parse(sb.ToString(), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+            // An empty or out-of-range size line is reported as an ArgumentException.
+            if (!Int32.TryParse(sb.ToString(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out length))
+            {
+                throw new ArgumentException(InternalErrors.INVALID_CHUNK_STRING);
+            }
             // A size larger than the bytes left, or a hex value that wraps negative, is rejected
             // before any copying begins.
             if (length < 0 || length > data.Length - index)
@@ -605,9 +614,10 @@ namespace OsaSimulator.UI
 
             // Read the header lines
             string headers = System.Text.Encoding.ASCII.GetString(data, 0, index);
-            // _status gets everything after the first space of the header block, so it still holds
-            // the header lines that follow; GenericStatus reads only its first 3 characters.
-            ret._status = headers.Substring(headers.IndexOf(" ", StringComparison.CurrentCulture) +1);
+            // _status gets everything after the first space of the status line; GenericStatus
+            // reads only its first 3 characters.
+            string statusLine = headers.Split(new string[] { CRLF }, StringSplitOptions.None)[0];
+            ret._status = statusLine.Substring(statusLine.IndexOf(" ", StringComparison.CurrentCulture) +1);
             ret.AddHeadersList(headers);
             
             if (ret._headers.ContainsKey(TRANSFER_ENCODING) && ENCODING_CHUNKED == ret._headers[TRANSFER_ENCODING].ToString())
@@ -616,7 +626,7 @@ namespace OsaSimulator.UI
                 ret._body = ProcessChunkedResponseForLargeFiles(data, ref index);
                 
                 // If we didn't process all of the headers, add them next
-                if (CR != data[index] || LF != data[index + 1])
+                if (index + 1 < data.Length && (CR != data[index] || LF != data[index + 1]))
                 {
                     ret.AddHeadersList(System.Text.Encoding.ASCII.GetString(data, index, data.Length - index));
                 }
@@ -639,6 +649,12 @@ namespace OsaSimulator.UI
                 }
                 ret._body = new byte[bodylen];
                 Array.Copy(data, index, ret._body, 0, bodylen);
+            }
+            else
+            {
+                // no length or transfer encoding, so the rest of the data is the body
+                ret._body = new byte[data.Length - index];
+                Array.Copy(data, index, ret._body, 0, ret._body.Length);
             }
             if (log.IsInfoEnabled)
             {
