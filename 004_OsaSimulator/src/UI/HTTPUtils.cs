@@ -274,8 +274,9 @@ namespace OsaSimulator.UI
                 //bug 2083 - handle case where fallback server URL is not reacheable - exception would terminate the application
                 catch (System.IO.IOException)
                 {
-                    // After an IOException, read keeps its previous value; the first failure
-                    // leaves it at 0 and ends the loop with whatever was received so far.
+                    // After an IOException, read is set to 0, which ends the loop with whatever
+                    // was received so far.
+                    read = 0;
                     MessageBox.Show(OsaSimulator.Core.Device.ControlPanel, Generic.SERVER_NOT_RESPONDINGERRMSG, Generic.ApplicationTitle, MessageBoxButtons.OK,
                         MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1, 0);
                     UIProxy.ShowTopLevelScreen();
