@@ -143,13 +143,15 @@ namespace OsaSimulator.UI
             }
 
             DialogResult dialogResult = saveFileDialog.ShowDialog();
+            string fileName = saveFileDialog.FileName;
+            saveFileDialog.Dispose();
             
-            if ((dialogResult != DialogResult.OK) || (String.IsNullOrEmpty(saveFileDialog.FileName)))
+            if ((dialogResult != DialogResult.OK) || (String.IsNullOrEmpty(fileName)))
             {
                 return;
             }
 
-            SaveConsoleOutput(saveFileDialog.FileName);
+            SaveConsoleOutput(fileName);
         }
 
         private void SaveConsoleOutput(string fileName)
@@ -346,8 +348,8 @@ namespace OsaSimulator.UI
         }
 
         /// <summary>
-        /// JSDlgSubscribe is not reset here, so a later SubscribeJSDispEvents call does not attach
-        /// the handlers again.
+        /// JSDlgSubscribe is reset here, so a later SubscribeJSDispEvents call attaches the
+        /// handlers again.
         /// </summary>
         public static void UnSubscribeJSDispEvents()
         {
@@ -355,6 +357,7 @@ namespace OsaSimulator.UI
             Browser.JSDispPrompt -= new JSDialogEventHandler(OnJsDispShowPrompt);
             Browser.JSDispAuthentication -= new EventHandler(OnJsDispAuthentication);
             Browser.JSDispConfirm -= new JSDialogEventHandler(OnJsDispConfirm);
+            JSDlgSubscribe = false;
         }
 
         public static void OnJsDispShowAlert(object sender, JSDialogEventArgs e)
@@ -363,6 +366,7 @@ namespace OsaSimulator.UI
             Core.Device.ControlPanel.AlertValue = s;
             AlertDialog alertDialog = new AlertDialog();
             alertDialog.ShowDialog();
+            alertDialog.Dispose();
         }
 
         public static void OnJsDispShowPrompt(object sender, JSDialogEventArgs e)
@@ -387,6 +391,7 @@ namespace OsaSimulator.UI
                 Browser.PropmtDlgResult = 2;
                 Browser.PromptMessage = "null";
             }
+            prompt.Dispose();
         }
 
         public static void OnJsDispAuthentication(object sender, EventArgs e)
@@ -415,6 +420,7 @@ namespace OsaSimulator.UI
             {
                 Browser.HttpAuthResult = 2;
             }
+            authdlg.Dispose();
         }
 
         public static void OnJsDispConfirm(object sender, JSDialogEventArgs e)
@@ -432,6 +438,7 @@ namespace OsaSimulator.UI
             {
                 Browser.ConfirmDlgResult = 2;
             }
+            confirm.Dispose();
         }
 
         private static void OnJavascriptClearHighlight(object sender, EventArgs e)
@@ -481,13 +488,14 @@ namespace OsaSimulator.UI
             activeWindow.RefreshComboBox();
             activeWindow.EnableBreak(true);
             activeWindow.breaking = true;
-            // Variables are shown for the innermost recorded call. With no call recorded, the grid
-            // stays cleared from the previous update.
+            // Variables are shown for the innermost recorded call. With no call recorded, the
+            // depth-0 variables are shown.
+            int depth = 0;
             if (activeWindow.callStack.Count > 0)
             {
-                int depth = activeWindow.callStack.Peek().Depth;
-                activeWindow.UpdateVars(depth);
+                depth = activeWindow.callStack.Peek().Depth;
             }
+            activeWindow.UpdateVars(depth);
         }
 
         /// <summary>
@@ -668,13 +676,15 @@ namespace OsaSimulator.UI
 
             // Console output is appended only under the window lock, so it cannot interleave with
             // Clear (which takes the same lock). Active and activeWindow are checked again after
-            // taking it because Dispose can clear both in between. Those early returns leave the
-            // monitor entered.
-            Lock();
+            // taking it because Dispose can clear both in between. Those early returns release the
+            // monitor first.
+            JavascriptDebugger locked = activeWindow;
+            Monitor.Enter(locked);
 
             if ((activeWindow == null) || 
                 (!Active))
             {
+                Monitor.Exit(locked);
                 return;
             }
             
@@ -695,7 +705,7 @@ namespace OsaSimulator.UI
             activeWindow.btnClear.Enabled = true;
             activeWindow.btnSave.Enabled = true;
 
-            Unlock();
+            Monitor.Exit(locked);
         }
 
         private static void OnJavascriptSource(object sender, JavascriptEventArgs e)
@@ -712,12 +722,14 @@ namespace OsaSimulator.UI
 
             // Same pattern as the trace handler. The second check catches a window that was
             // disposed or deactivated while this thread waited for the lock, and returning there
-            // leaves the monitor held.
-            Lock();
+            // releases the monitor first.
+            JavascriptDebugger locked = activeWindow;
+            Monitor.Enter(locked);
 
             if ((activeWindow == null) || 
                 (!Active))
             {
+                Monitor.Exit(locked);
                 return;
             }
 
@@ -749,7 +761,7 @@ namespace OsaSimulator.UI
                 activeWindow.BringToFront();
             }
 
-            Unlock();
+            Monitor.Exit(locked);
         }
 
         private void ClearVariablesGrid()
