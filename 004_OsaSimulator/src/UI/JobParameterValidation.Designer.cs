@@ -69,7 +69,7 @@ namespace OsaSimulator.UI
             // 
             this.txtJobId.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom
                 | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-            this.txtJobId.ForeColor = System.Drawing.SystemColors.Window;
+            this.txtJobId.ForeColor = System.Drawing.SystemColors.ControlText;
             this.txtJobId.Location = new System.Drawing.Point(25, 74);
             this.txtJobId.Name = "txtJobId";
             this.txtJobId.ReadOnly = true;
