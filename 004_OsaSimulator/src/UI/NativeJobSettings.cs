@@ -120,6 +120,7 @@ namespace OsaSimulator.UI
 				{
 					MessageBox.Show(this, ex.Message, Generic.ApplicationTitle, MessageBoxButtons.OK, MessageBoxIcon.Error,
 						MessageBoxDefaultButton.Button1, (MessageBoxOptions) 0);
+					return;
 				}
 			}
 
@@ -265,6 +266,10 @@ namespace OsaSimulator.UI
 				{
 					gb = PropertyGroupBox;
 				}
+				if (gb == null)
+				{
+					continue;
+				}
 				PROPERTY_DSC_TYPE[] propertyArray = settableItems.complex[i].property;
 
 				for (int j = 0; j < propertyArray.Length; j++)
@@ -382,8 +387,8 @@ namespace OsaSimulator.UI
 
 			try
 			{
-				// The value is set before the appInfo limits below, so it must fit the range in
-				// force now (the control's default range unless this is File Size). Text that is
+				// The value is set here within the range in force now (the control's default
+				// range unless this is File Size), and again below once appInfo limits apply. Text that is
 				// missing, not numeric or out of range throws, is ignored, and leaves the control
 				// at its default.
 				numIntItem.Value = Convert.ToInt64(prop.value, CultureInfo.InvariantCulture);
@@ -418,6 +423,7 @@ namespace OsaSimulator.UI
 			// stays.
 			bool max = false;
 			bool min = false;
+			bool alwaysOne = false;
 			if (prop.appInfo != null)
 			{
 				ELEMENT_CONSTRAINT_TYPE[] appInfo = prop.appInfo;
@@ -439,6 +445,7 @@ namespace OsaSimulator.UI
 							{
 								numIntItem.Value = 1;
 								numIntItem.Enabled = false;
+								alwaysOne = true;
 							}
 							break;
 					}
@@ -452,6 +459,23 @@ namespace OsaSimulator.UI
 				if (!max)
 				{
 					numIntItem.Maximum = long.MaxValue;
+				}
+
+				if (!alwaysOne)
+				{
+					try
+					{
+						numIntItem.Value = Convert.ToInt64(prop.value, CultureInfo.InvariantCulture);
+					}
+					catch (ArgumentException)
+					{
+					}
+					catch (OverflowException)
+					{
+					}
+					catch (FormatException)
+					{
+					}
 				}
 			}
 		}
@@ -829,7 +853,7 @@ namespace OsaSimulator.UI
 							{
 								// Unlike the other two groups, an empty value is stored here as
 								// well.
-								localResourceJobLogItems.Add(a, b);
+								localResourceJobLogItems[a] = b;
 							}
 							else
 							{
@@ -1310,20 +1334,20 @@ namespace OsaSimulator.UI
 					)
 				{
 					// Print data rows, the local copy and the store are cleared only on OSA40
-					// models whose print data store is empty.
-					if (Device.OSA40Model() && (localPrinterDataInfoJobLogItems.Count >= 0) && (Device.ControlPanel.PrinterDataInfoJobLogItems.Count == 0))
+					// models.
+					if (Device.OSA40Model() && (localPrinterDataInfoJobLogItems.Count >= 0))
 					{
 						Device.ControlPanel.PrinterDataInfoJobLogItems.Clear();
 						localPrinterDataInfoJobLogItems.Clear();
-						PrinterDataInformationGroupBox.Controls.Clear();
+						DisposeRows(PrinterDataInformationGroupBox);
 					}
 
 					Device.ControlPanel.PropertyJobLogItems.Clear();
 					Device.ControlPanel.ResourceJobLogItems.Clear();
 					localResourceJobLogItems.Clear();
 					localPropertyJobLogItems.Clear();
-					PropertyGroupBox.Controls.Clear();
-					ResourceGroupBox.Controls.Clear();
+					DisposeRows(PropertyGroupBox);
+					DisposeRows(ResourceGroupBox);
 
 					// The rebuild runs after everything is cleared so no rows are duplicated, and
 					// the flag is reset only after the rebuild.
@@ -1425,6 +1449,18 @@ namespace OsaSimulator.UI
 			}
 
 			return null;
+		}
+
+		/// <summary>
+		/// Disposes and removes every row control in the given group box.
+		/// </summary>
+		private static void DisposeRows(GroupBox gb)
+		{
+			for (int i = gb.Controls.Count - 1; i >= 0; i--)
+			{
+				gb.Controls[i].Dispose();
+			}
+			gb.Controls.Clear();
 		}
 
 		/// <summary>
