@@ -31,7 +31,7 @@ namespace OsaSimulator.UI
 
         internal string FormatMessage(string key, params object[] arguments)
         {
-           return string.Format(System.Globalization.CultureInfo.CurrentCulture, this[key], new string[] {""});        
+           return string.Format(System.Globalization.CultureInfo.CurrentCulture, this[key], arguments);        
         }
     
         internal abstract class Exception
