@@ -486,14 +486,14 @@ using OsaSimulator.Events;
                         // The submode must be "OSA_APPLICATION_" plus a 1-based number. For
                         // example, "OSA_APPLICATION_2" gives 2 and the second registered
                         // application.
-                        if (scrInfo.submode.StartsWith("OSA_APPLICATION_",
+                        if (scrInfo.submode != null && scrInfo.submode.StartsWith("OSA_APPLICATION_",
                                                        StringComparison.InvariantCultureIgnoreCase))
                         {
                             string address = null;
                             try
                             {
                                 int idx = Convert.ToInt32(
-                                    scrInfo.submode.Replace("OSA_APPLICATION_", string.Empty),
+                                    scrInfo.submode.Substring("OSA_APPLICATION_".Length),
                                     CultureInfo.InvariantCulture);
                                 // If the number can't be parsed or the index is out of range,
                                 // address stays null and the request is treated as unsupported.
