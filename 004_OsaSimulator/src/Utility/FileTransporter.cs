@@ -223,7 +223,9 @@ namespace OsaSimulator.Utility
             {
                 reqFTP.Method = "DELE";
                 FtpWebResponse response = (FtpWebResponse) reqFTP.GetResponse();
-                if (response.StatusCode == FtpStatusCode.FileActionOK)
+                FtpStatusCode statusCode = response.StatusCode;
+                response.Close();
+                if (statusCode == FtpStatusCode.FileActionOK)
                 {
                     return true;
                 }
