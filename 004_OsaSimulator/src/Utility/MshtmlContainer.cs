@@ -415,7 +415,7 @@ namespace OsaSimulator.Utility
         /// Queries whether the XPath is applicable to the current element.
         /// </summary>
         /// <param name="xpath">The query string used to evaluate the XPath object.</param>
-        /// <returns>If the tag name preceding the first opening bracket is equal
+        /// <returns>If the tag name preceding the first opening bracket is not equal
         /// to the current tag name, returns false; if the filter attribute matches,
         /// returns true</returns>
         public bool IsApplicable(string xpath)
@@ -429,10 +429,10 @@ namespace OsaSimulator.Utility
             // Needs at least one token: an empty xpath, or one made only of separator characters,
             // throws IndexOutOfRangeException here. A null tagName compares as unequal.
             int i = string.Compare(tokens[0], this.tagName, true, CultureInfo.InvariantCulture);
-            // When the leading name equals this element's tag name, ignoring case, the result is
-            // false without looking at attributes; an INPUT element given "input[@type='text']"
-            // returns false.
-            if (i == 0)
+            // When the leading name differs from this element's tag name, ignoring case, the
+            // result is false without looking at attributes; a DIV element given
+            // "input[@type='text']" returns false.
+            if (i != 0)
             {
                 if (log.IsInfoEnabled) log.Info("mshtml_IHTMLElement::IsApplicable() End");
                 return false;
