@@ -96,6 +96,9 @@ namespace OsaSimulator.Utility {
             COMPLEX_DSC_TYPE complex,
             LinkedList<String> nameList,
             String val) {
+            if (nameList.First == null) {
+                return false;
+            }
             String name = nameList.First.Value;
             nameList.RemoveFirst();
             PROPERTY_DSC_TYPE[] properties = complex.property;
@@ -119,7 +122,7 @@ namespace OsaSimulator.Utility {
         /// <summary>
         /// Integer and string checks use appInfo and enum checks use allowedValueList without null
         /// checks, so a description lacking them throws. An integer value that is not a number
-        /// throws FormatException rather than returning false.
+        /// returns false.
         /// </summary>
         private static bool DSC_IsAllowableValue(PROPERTY_DSC_TYPE prop, String value) {
             if (value == null) {
@@ -130,7 +133,10 @@ namespace OsaSimulator.Utility {
                 // Boolean values must be lowercase exactly. "True" is rejected.
                 return value == "true" || value == "false";
             } else if (type == ELEMENT_VALUE_TYPE_TYPE.integer) {
-                int val = Int32.Parse(value);
+                int val;
+                if (!Int32.TryParse(value, out val)) {
+                    return false;
+                }
                 // MIN and MAX are both inclusive. With min 1 and max 99, the values 1 and 99 pass
                 // and 0 and 100 fail.
                 foreach (ELEMENT_CONSTRAINT_TYPE constraint in prop.appInfo) {
@@ -197,8 +203,8 @@ namespace OsaSimulator.Utility {
             // some.
             xmlDocSet.property = null;
             COMPLEX_DSC_TYPE[] tmp = xmlDocDsc.complex;
-            COMPLEX_SET_TYPE[] tmpComplex = new COMPLEX_SET_TYPE[2];
-            for (int i = 0; i < 2; i++) {
+            COMPLEX_SET_TYPE[] tmpComplex = new COMPLEX_SET_TYPE[tmp.Length];
+            for (int i = 0; i < tmp.Length; i++) {
                 tmpComplex[i] = DSC_ConvertToSettable(tmp[i]);
             }
             xmlDocSet.complex = tmpComplex;
@@ -346,9 +352,9 @@ namespace OsaSimulator.Utility {
                 // the value.
                 if (indexOpenBraceInvalue > -1) {
                     innerBracesToParse = 1;
-                    while (value.Substring(indexOpenBraceInvalue + 1).IndexOf("{") > -1) {
+                    while (value.IndexOf('{', indexOpenBraceInvalue + 1) > -1) {
                         innerBracesToParse++;
-                        indexOpenBraceInvalue = value.Substring(indexOpenBraceInvalue + 1).IndexOf("{");
+                        indexOpenBraceInvalue = value.IndexOf('{', indexOpenBraceInvalue + 1);
                     }
 
                     while (innerBracesToParse > 0) {
@@ -374,7 +380,7 @@ namespace OsaSimulator.Utility {
                     key = key.Substring(1, key.Length - 2);
                 }
 
-                if (vvalue.StartsWith("\"") && vvalue.StartsWith("\"")) {
+                if (vvalue.Length > 1 && vvalue.StartsWith("\"") && vvalue.EndsWith("\"")) {
                     dictpair.Add(key, vvalue.Substring(1, vvalue.Length - 2));
                 } else if (vvalue.StartsWith("{") && vvalue.EndsWith("}")) {
                     // The nested result is stored as the ToString of a Dictionary, that is its
@@ -383,8 +389,8 @@ namespace OsaSimulator.Utility {
                 } else {
                     double val;//Since the double also parses integers...
                     // Numbers are normalised to invariant form. "1.50" becomes "1.5". Parsing uses
-                    // the current culture.
-                    if (Double.TryParse(vvalue, out val)) {
+                    // the invariant culture.
+                    if (Double.TryParse(vvalue, NumberStyles.Float, CultureInfo.InvariantCulture, out val)) {
                         dictpair.Add(key, val.ToString(CultureInfo.InvariantCulture));
                     } else {
                         // true, false, null and unparsed text are kept verbatim.
