@@ -10,6 +10,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Web;
 using System.Globalization;
+using System.Threading;
 using OsaSimulator.WS;
 using OsaSimulator.Core;
 
@@ -23,6 +24,9 @@ namespace OsaSimulator.Utility
         #region Logger
         private static readonly log4net.ILog log = log4net.LogManager.GetLogger(
                                 MethodBase.GetCurrentMethod().DeclaringType);
+
+        // Last number used by GetNewIDString, seeded from the tick count at start-up.
+        private static long lastIdNumber = DateTime.Now.Ticks;
         #endregion
 
         #region Properties and Methods
@@ -126,17 +130,16 @@ namespace OsaSimulator.Utility
                 log.Info("Utils::GetNewIDString() Begin ");
             }
 
-            // The last 10 digits of the current tick count are used. For example, ticks
-            // 637000000001234567 give "0001234567". IDs made within the same tick are identical,
-            // and the digits wrap about every 17 minutes.
-            string id = DateTime.Now.Ticks.ToString(CultureInfo.InvariantCulture);
+            // The last 10 digits of a counter seeded from the start-up tick count are used. For
+            // example, 637000000001234567 gives "0001234567". Each call takes the next number.
+            string id = Interlocked.Increment(ref lastIdNumber).ToString(CultureInfo.InvariantCulture);
             if (id.Length > 10)
             {
                 id = id.Substring(id.Length - 10);
             }
             else
             {
-                // Pads on the left to 10 digits. Only reached for tick counts shorter than 10
+                // Pads on the left to 10 digits. Only reached for numbers shorter than 10
                 // digits.
                 id = "0000000000".Substring(0, 10 - id.Length) + id;
             }
