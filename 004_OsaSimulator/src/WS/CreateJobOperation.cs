@@ -16,6 +16,7 @@ namespace OsaSimulator.WS
   
 		private E_MFP_JOB_TYPE _jobtype;
 		private string _UISessionId;
+		private CREDENTIALS_TYPE _matchedReserveCredential;
 
 		#endregion
 
@@ -77,6 +78,7 @@ namespace OsaSimulator.WS
 				    {
 					    throw new OsaException( Resource.ResourceManager.FormatMessage("RESERVECREDMISSING", ""), SoapException.ClientFaultCode, "" );
 				    }
+				    reserveCredentials = _matchedReserveCredential;
 			    }
 
 			    Job job = Device.JobManager.CreateJob(_jobtype);
@@ -122,6 +124,7 @@ namespace OsaSimulator.WS
                         cred.metadata.Any[0].Name == creds.metadata.Any[0].Name &&
                         cred.metadata.Any[0].InnerText == creds.metadata.Any[0].InnerText)
                     {
+                        _matchedReserveCredential = cred;
                         Device.ReserveJobCredentials.RemoveAt(i);
                         matchFound = true;
                         break;
