@@ -49,7 +49,7 @@ namespace OsaSimulator.WS
 
             // Despite its name, false here means the request is rejected. Scan is rejected on
             // printer models and print on OSA20 models, both only when application compatibility
-            // is off.
+            // is off; any other job type (from a job id) is always rejected.
             bool IsOperationDisable = true;
             switch (_jobtype)
             {
@@ -62,7 +62,7 @@ namespace OsaSimulator.WS
                         IsOperationDisable = false;
                     break;
                 default:
-                    IsOperationDisable = true;
+                    IsOperationDisable = false;
                     break;
             }
             if (IsOperationDisable == false)
@@ -72,8 +72,8 @@ namespace OsaSimulator.WS
             }
 
             XML_DOC_DSC_TYPE job_settable;
-            // Only scan and print reach this call, because other job types either fault above or
-            // fall to the default branch.
+            // Only scan and print reach this call, because other job types fault above, in
+            // ValidateJobType or in the default branch.
             job_settable = GetSettableElementsFromFile(_jobtype);
 
             // Fill Meta data in settable element.
