@@ -1,3 +1,4 @@
+using System;
 using System.Web.Services.Protocols;
 using System.Globalization;
 using System.Net;
@@ -278,6 +279,8 @@ namespace OsaSimulator.WS
                     // Devices supporting OSA 3.2 and later also return the custom parameters of the user info, up to the supported limit.
                     UpdateCustomParametersToUserInfo(retUserInfo.metadata, userCredentialResult.metadata, iA);
                 }
+                // Slots left unfilled (no custom parameters, or entries without a sys-name) are dropped.
+                retUserInfo.metadata = Array.FindAll(retUserInfo.metadata, p => null != p);
 
                 if (log.IsInfoEnabled)
                 {
@@ -313,8 +316,7 @@ namespace OsaSimulator.WS
 
         /// <summary>
         /// Copies metadata entries that are not reserved into props, starting at index, until the
-        /// per-device custom limit is reached. Entries without a sys-name attribute are not handled
-        /// here.
+        /// per-device custom limit is reached. Entries without a sys-name attribute are skipped.
         /// </summary>
         private void UpdateCustomParametersToUserInfo(PROPERTY_TYPE[] props, OPAQUE_DATA_TYPE metadata, int index)
         {
@@ -324,6 +326,8 @@ namespace OsaSimulator.WS
                 if (i != loginIndex && i != dispIndex && i != emailIndex && i != chargecodeindex) // Exclude the reserved paramaters.
                 {
                     XmlAttribute objAttributeNode = metadata.Any[i].GetAttributeNode("sys-name");
+                    if (null == objAttributeNode)
+                        continue;
                     PROPERTY_TYPE propcustomParams = new PROPERTY_TYPE();
                     propcustomParams.sysname = objAttributeNode.Value;
                     propcustomParams.Value = metadata.Any[i].InnerText;
@@ -351,7 +355,7 @@ namespace OsaSimulator.WS
             for (int i = 0; i < metadata.Any.Length; i++)
             {
                 XmlAttribute objAttributeNode = metadata.Any[i].GetAttributeNode("sys-name");
-                if (propName == objAttributeNode.Value)
+                if (null != objAttributeNode && propName == objAttributeNode.Value)
                 {
                     if (null == retVal)
                     {
