@@ -376,7 +376,7 @@ namespace OsaSimulator.WS
                 }
 
                 // recurse in case the given <complex> element embeds other <complex> elements
-                if (complex.complex != null)
+                if (complex.complex != null && settableComplex != null)
                     CheckComplexToFind(complex, settableComplex);
             }
         }
@@ -690,9 +690,10 @@ namespace OsaSimulator.WS
         }
 
         /// <summary>
-        /// Returns false only for a failed integer range check or a failed string length check. A
-        /// list or bool value that is not allowed adds a fatal error and leaves through the break
-        /// with true. Types other than list, integer, bool and string are not checked.
+        /// Returns false for a list value that is not allowed, a failed integer range check or a
+        /// failed string length check. A bool value that is not allowed adds a fatal error and
+        /// leaves through the break with true. Types other than list, integer, bool and string are
+        /// not checked.
         /// </summary>
         private static bool ValidatorJobParameters(PROPERTY_DSC_TYPE settableProperty, PROPERTY_SET_TYPE setProperty)
         {
@@ -712,6 +713,7 @@ namespace OsaSimulator.WS
                                 }
                             }
                             PopulateJobParameterError(setProperty.sysname, setProperty.Value, Generic.JobParameterMsg_UndefinedValue, true);
+                            returnBoolean = false;
                         }
                         break;
                     case "integer":
