@@ -79,7 +79,7 @@ namespace OsaSimulator.WS
                         && (!(_screenaddr.Item is string)))
                     {
                         SCREEN_INFO_TYPE screenInfoObj = (SCREEN_INFO_TYPE)_screenaddr.Item;
-                        string mainMode = screenInfoObj.mainmode.ToLower(CultureInfo.InstalledUICulture);
+                        string mainMode = screenInfoObj.mainmode == null ? string.Empty : screenInfoObj.mainmode.ToLower(CultureInfo.InstalledUICulture);
                         // A mainmode without path separators that names one of these prefixes is a
                         // panel screen, for example "copy" or "image_send"; these are ignored
                         // while no user is logged in.
