@@ -280,9 +280,10 @@ namespace OsaSimulator.WS {
             }
             finally
             {
-                if( serverConnection != null && serverConnection.Connected )
+                if( serverConnection != null )
                 {
-                    serverConnection.Client.Close();
+                    if( serverConnection.Connected )
+                        serverConnection.Client.Close();
                     serverConnection.Close();
                 }
 
@@ -396,7 +397,7 @@ namespace OsaSimulator.WS {
             serverUri = new Uri( url );
 
             // Replace the absolute path in the request line
-            string serverHeader = requestFirstLine.Replace( clientURL, serverUri.AbsolutePath );
+            string serverHeader = requestFirstLine.Replace( clientURL, serverUri.PathAndQuery );
 
            
 
@@ -419,7 +420,7 @@ namespace OsaSimulator.WS {
                 methodTitleString = requestHeaders["SOAPAction"];
 
                 StringBuilder sb = new StringBuilder();
-                string titleString = methodTitleString;
+                string titleString = requestHeaders["SOAPAction"];
                 titleString = GetMethodName(titleString, Generic.WSCallLog_RequestString);
 
                 titleString += "[MFP >>>> " + serverUri.Host + "]";
@@ -428,7 +429,7 @@ namespace OsaSimulator.WS {
 
                 byte[] prefixBytes = System.Text.Encoding.ASCII.GetBytes(sb.ToString());
                 byte[] suffixBytes = System.Text.Encoding.ASCII.GetBytes("\r\n---\r\n");
-                byte[] logArray = MergeByteArrays(new object[] { prefixBytes, bytes, requestBody, suffixBytes });
+                byte[] logArray = MergeByteArrays(new object[] { prefixBytes, bytes, requestBody ?? new byte[0], suffixBytes });
                 simWsStub.LogData("WsLog", logArray);
 
             }
@@ -544,6 +545,8 @@ namespace OsaSimulator.WS {
             clientStream.Write( bytes, 0, bytes.Length );
 
             // Send the response body to the client
+            if (responseBody == null)
+                responseBody = new byte[0];
             if (responseHeaders["Transfer-Encoding"] == null)
                 clientStream.Write( responseBody, 0, responseBody.Length );
             else
@@ -562,7 +565,7 @@ namespace OsaSimulator.WS {
 
                 methodTitleString = requestHeaders["SOAPAction"];
                 StringBuilder sb = new StringBuilder();
-                string titleString = methodTitleString;
+                string titleString = requestHeaders["SOAPAction"];
                 titleString = GetMethodName(titleString, Generic.WSCallLog_ResponseString);
 
                 titleString += "[" + serverUri.Host + " >>>> MFP]";
@@ -699,7 +702,7 @@ namespace OsaSimulator.WS {
         private static string GetMethodName(string methodName,string message)
         {
             string startMessage = string.Empty;
-            methodName = methodName.Replace("urn:schemas-sc-jp:mfp:osa-1-1/", "");
+            methodName = (methodName ?? string.Empty).Replace("urn:schemas-sc-jp:mfp:osa-1-1/", "");
             DateTime dt = DateTime.Now;
             string date = dt.ToString("dd/MMM/yyyy", CultureInfo.InvariantCulture) + " " + dt.ToString("HH:mm:ss:fff", CultureInfo.InvariantCulture);
             startMessage += "\r\n\r\n";
