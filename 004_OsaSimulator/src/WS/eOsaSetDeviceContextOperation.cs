@@ -44,9 +44,11 @@ namespace OsaSimulator.WS
                       break;
              }
 
-             // IsEOsaJob is true only while the operation runs. If Execute_Impl throws, the flag
-             // stays true.
+             // IsEOsaJob is true only while the operation runs. It is cleared even if Execute_Impl
+             // throws.
              Core.Device.ControlPanel.IsEOsaJob = true;
+             try
+             {
 
             OSARemotableTypes.WSDL_BUILD_NUMBER_TYPE wsdlVersion=0;
             wsdlVersion = OSARemotableTypes.WSDL_BUILD_NUMBER_TYPE.Item10019;
@@ -54,8 +56,12 @@ namespace OsaSimulator.WS
 
              SetDeviceContextOperation oSetDeviceContextOperation = new SetDeviceContextOperation(null, string.Empty, paramList, ref wsdlVersion);
              oSetDeviceContextOperation.Execute_Impl();
+             }
 
+             finally
+             {
              Core.Device.ControlPanel.IsEOsaJob = false;
+             }
        
              var sData = new { result = true };
                 string strResult = oJSS.Serialize(sData);
