@@ -124,8 +124,17 @@ namespace SharpCircleControl
 				{
 					components.Dispose();
 				}
+				DisposeRegions();
 			}
 			base.Dispose( disposing );
+		}
+
+		private void DisposeRegions()
+		{
+			if (FirstQuadrgn != null) FirstQuadrgn.Dispose();
+			if (SecondQuadrgn != null) SecondQuadrgn.Dispose();
+			if (ThirdQuadrgn != null) ThirdQuadrgn.Dispose();
+			if (ForthQuadrgn != null) ForthQuadrgn.Dispose();
 		}
 
 		#region Component Designer generated code
@@ -171,6 +180,7 @@ namespace SharpCircleControl
 			g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 
 			Brush brush = new SolidBrush(Color.FromArgb(128,243,243,250));
+			DisposeRegions();
 			
 			System.Drawing.Drawing2D.GraphicsPath gp1 = new System.Drawing.Drawing2D.GraphicsPath();
 			// Angles run clockwise from the positive x axis because y points down. Sweeps of -45
@@ -243,6 +253,10 @@ namespace SharpCircleControl
 				ForthQuad = false;
 			}
 			g.Dispose();
+			brush.Dispose();
+			pen.Dispose();
+			gp1.Dispose(); gp2.Dispose(); gp3.Dispose(); gp4.Dispose();
+			gp5.Dispose(); gp6.Dispose(); gp7.Dispose(); gp8.Dispose();
 			return bmp;
 		}
 
