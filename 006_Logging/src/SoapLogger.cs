@@ -107,6 +107,14 @@ namespace Logging
             {
                 Trace.WriteLine(e.Message);
             }
+            catch (System.Runtime.Remoting.RemotingException e)
+            {
+                Trace.WriteLine(e.Message);
+            }
+            catch (System.Net.Sockets.SocketException e)
+            {
+                Trace.WriteLine(e.Message);
+            }
 
             return string.Empty;
         }
@@ -227,10 +235,9 @@ namespace Logging
 
         public override void ProcessMessage(SoapMessage message)
         {
-            // Logging is re-read on every stage, so switching it off mid-message stops logging; an
-            // empty status from a failed query does not equal "false" and lets processing
-            // continue.
-            if (null == TempStream || GetLogStatus().CompareTo("false") == 0)
+            // Logging is re-read within each stage, so switching it off mid-message stops logging
+            // while the copies between the real and temporary streams still happen.
+            if (null == TempStream)
             {
                 return;
             }
