@@ -43,8 +43,8 @@ namespace Logging
                 if (null != SoapLoggerInterface.OsaSimulatorWS)
                 {
                     // The first remote call happens here, so connection failures surface as
-                    // exceptions from this line; only the listed types are caught, and any other
-                    // type escapes the constructor.
+                    // exceptions from this line; remoting and socket failures are caught below with
+                    // the other listed types, and any other type escapes the constructor.
                     logFile = SoapLoggerInterface.OsaSimulatorWS.QueryConfig(WsLogLocation);
                     if (!string.IsNullOrEmpty(logFile))
                     {
@@ -81,6 +81,14 @@ namespace Logging
                 Trace.WriteLine(e.Message);
             }
             catch (System.Xml.XPath.XPathException e)
+            {
+                Trace.WriteLine(e.Message);
+            }
+            catch (System.Runtime.Remoting.RemotingException e)
+            {
+                Trace.WriteLine(e.Message);
+            }
+            catch (System.Net.Sockets.SocketException e)
             {
                 Trace.WriteLine(e.Message);
             }
