@@ -16,9 +16,9 @@ namespace Logging
         /// <returns>true if successful</returns>
         public static bool SimulatorWSStub(IOsaSimulatorWS stub)
         {
-            // Replaces the proxy only when one already exists; with no proxy the stub is ignored
-            // and false is returned.
-            if (null != OsaSimulatorWS)
+            // Replaces any existing proxy with the stub; false is returned only when there is
+            // neither a proxy nor a stub.
+            if (null != OsaSimulatorWS || null != stub)
             {
                 OsaSimulatorWS = stub;
                 return true;
