@@ -142,7 +142,7 @@ namespace OsaSimulator.Core
                 // no MessageBoxOptions.
                 MessageBox.Show(Device.ControlPanel, InternalErrors.AUTHENTICATE_FAILED_ERRORMSG + "\r\n\r\n" + ex.Message,
                     Generic.ApplicationTitle, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, 0);
-                Trace.WriteLine("Exception occured in AuthenticateUserCredentials is: {0}", ex.Message);
+                Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "Exception occured in AuthenticateUserCredentials is: {0}", ex.Message));
                 
                 return false;
             }
@@ -171,7 +171,7 @@ namespace OsaSimulator.Core
                 Device.ControlPanel.isJobNativeJob = false;
                 MessageBox.Show(Device.ControlPanel, InternalErrors.AUTHENTICATE_FAILED_ERRORMSG + "\r\n\r\n" + ex.Message,
                     Generic.ApplicationTitle, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, 0);
-                Trace.WriteLine("Exception occured in AuthenticateUserCredentials is: {0}", ex.Message);
+                Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "Exception occured in AuthenticateUserCredentials is: {0}", ex.Message));
                
                 return false;
             }
