@@ -610,10 +610,9 @@ namespace OsaSimulator.WS
 
 			if (settableProperty != null && ValidatorJobParameters(settableProperty, pair))
 				return true;
-			else
+			else if (settableProperties.complex.Length > 1)
 			{
-				// Falls back to the second complex block. This needs at least two blocks, or the
-				// index throws.
+				// Falls back to the second complex block, when there is one.
 				settableProperty = GetSettableProperty(settableProperties.complex[1].property, property.sysname);
 
 				if (settableProperty != null && ValidatorJobParameters(settableProperty, pair))
