@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Xml;
 using System.Xml.Serialization;
@@ -45,6 +46,15 @@ namespace Tests.OsaSimulator
                 client.Connect("127.0.0.1", Device.SimulatorConfig.RemotingPort);
                 Assert.True(client.Connected);
             }
+        }
+
+        [Fact]
+        public void IdsMadeOneAfterAnotherAreDistinct()
+        {
+            // Job and UI-session ids key the job manager and the event subscriptions.
+            string[] ids = Enumerable.Range(0, 10000).Select(i => Utils.GetNewIDString("JB")).ToArray();
+
+            Assert.Equal(ids.Length, ids.Distinct().Count());
         }
 
         [Fact]

@@ -196,6 +196,46 @@ namespace Tests.OsaSimulator
         }
 
         [Fact]
+        public void ADeviceContextWithNestedObjectsIsTakenAndAnswered()
+        {
+            IEOsaCoreWs eosa = Remote();
+
+            System.Threading.Tasks.Task<string> reply = System.Threading.Tasks.Task.Run(() => eosa.eOsaSetDeviceContext(1, "{\"ctx\":{\"a\":{\"b\":\"1\"}}}"));
+
+            Assert.True(reply.Wait(10000), "the parser did not return");
+            Assert.Equal("{\"result\":true}", reply.Result);
+        }
+
+        [Fact]
+        public void FreeSpaceCountsTheFreeFileSlotsAndADeletedFolderTakesItsFilesAlong()
+        {
+            IEOsaCoreWs eosa = Remote();
+            const int Plain = 1879048192;
+            // The seeded store holds two files in the main folder; each folder takes 1000.
+            Assert.Equal("{\"result\":true,\"main\":998,\"quick\":1000,\"user\":1000,\"mainArea\":1,\"quickArea\":2,\"userArea\":1}", eosa.eOsaGetFreeSpace(1));
+
+            Match id = Regex.Match(eosa.eOsaCreateFolder(1, "eosa-filled", "", "F"), "^\\{\"result\":true,\"folderId\":(\\d+)\\}$");
+            Assert.True(id.Success);
+            int folderId = int.Parse(id.Groups[1].Value);
+            try
+            {
+                Assert.Equal("{\"result\":true,\"fileId\":" + Plain + "}", eosa.eOsaMoveFile(1, Plain, 2, folderId, ""));
+                Assert.Equal("{\"result\":true,\"folderId\":" + folderId + "}", eosa.eOsaDeleteFolder(1, folderId, ""));
+                folderId = 0;
+
+                Assert.Equal("{\"result\":false,\"errCode\":\"FileNotFound\"}", eosa.eOsaGetFileAttributes(1, Plain, ""));
+            }
+            finally
+            {
+                if (folderId != 0)
+                {
+                    eosa.eOsaDeleteFolder(1, folderId, "");
+                }
+                File.Copy(Utils.AppDir + "\\data\\WS-VGA MX 40 Series\\file.xml", Utils.UserProfileDir + "file.xml", true);
+            }
+        }
+
+        [Fact]
         public void FolderIsCreatedListedRenamedAndDeletedBehindItsPassword()
         {
             IEOsaCoreWs eosa = Remote();

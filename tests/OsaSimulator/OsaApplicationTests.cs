@@ -233,6 +233,19 @@ namespace Tests.OsaSimulator
         }
 
         [Fact]
+        public void ThePageProxyKeepsEveryHeaderAndTakesTheBodyThatFollowsThem()
+        {
+            HTTPRequest request = new HTTPRequest("GET /a HTTP/1.1\r\nCookie: x=1\r\nCookie: y=2\r\nHost: h\r\n\r\n");
+            Assert.Equal("x=1, y=2", request.Headers["Cookie"]);
+            Assert.Equal("h", request.Headers["Host"]);
+
+            HTTPResponse sized = new HTTPResponse(System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 5\r\n\r\nhelloXYZ"));
+            Assert.Equal("hello", System.Text.Encoding.ASCII.GetString(sized.Body));
+            HTTPResponse chunked = new HTTPResponse(System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\ntransfer-encoding: chunked\r\n\r\n5\r\nhello\r\n0\r\n\r\n"));
+            Assert.Equal("hello", System.Text.Encoding.ASCII.GetString(chunked.Body));
+        }
+
+        [Fact]
         public void ARelativeLinkOfAnApplicationPageReachesItsServerThroughThePageProxy()
         {
             Get(AppPageThroughProxy());

@@ -279,6 +279,36 @@ namespace Tests.OsaSimulator
         }
 
         [Fact]
+        public void GetLoginUserSettingsSavesTheExtraLoginBoxUnticked()
+        {
+            bool extraBefore = Device.UserConfig.ExtraLoginInformationEnabled;
+            GetLoginUserSettings settings = null;
+            try
+            {
+                _fixture.OnUi(() =>
+                {
+                    settings = new GetLoginUserSettings();
+                    settings.Show();
+                    Find<DataGridView>(settings, "GetLoginUserSettingsGrid").Rows[0].Cells[1].Value = "alice";
+                    Find<CheckBox>(settings, "chkExtraLoginInfo").Checked = false;
+                    Find<Button>(settings, "buttonOK").PerformClick();
+                });
+
+                Assert.False(Device.UserConfig.ExtraLoginInformationEnabled);
+            }
+            finally
+            {
+                _fixture.OnUi(() =>
+                {
+                    settings?.Dispose();
+                    Device.ControlPanel.ExtraLoginItems.Clear();
+                    Device.UserConfig.ExtraLoginInformationEnabled = extraBefore;
+                    UserConfig.Save(Device.UserConfig);
+                });
+            }
+        }
+
+        [Fact]
         public void JobParameterValidationListsTheRefusedSettingsWhenTheMenuIsOn()
         {
             MenuItem validate = null;

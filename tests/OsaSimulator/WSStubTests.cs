@@ -39,6 +39,25 @@ namespace Tests.OsaSimulator
         }
 
         [Fact]
+        public void AJobOnceTheQueueIsAtItsLimitIsRefused()
+        {
+            int limit = Device.Config.ScanJobCountLimit;
+            int active = Device.JobManager.AciveScanJobCount;
+            Device.Config.ScanJobCountLimit = active + 1;
+            try
+            {
+                Device.JobManager.CreateJob(E_MFP_JOB_TYPE.SCAN);
+
+                Assert.ThrowsAny<ApplicationException>(() => Device.JobManager.CreateJob(E_MFP_JOB_TYPE.SCAN));
+            }
+            finally
+            {
+                Device.Config.ScanJobCountLimit = limit;
+                Device.JobManager.AciveScanJobCount = active;
+            }
+        }
+
+        [Fact]
         public void AnUnknownJobIdComesBackAsAClientFaultSurrogate()
         {
             OSA_JOB_ID_TYPE unknown = new OSA_JOB_ID_TYPE();
