@@ -4,12 +4,12 @@ namespace OsaSimulator.WS
     /// Two-value reply of the eOsa operations: result and errCode. JavaScriptSerializer writes
     /// the property names as the JSON keys the pages read.
     /// </summary>
-    internal sealed class f<TResult, TErrCode>
+    internal sealed class ErrCodeReply<TResult, TErrCode>
     {
         private readonly TResult _result;
         private readonly TErrCode _errCode;
 
-        public f(TResult result, TErrCode errCode)
+        public ErrCodeReply(TResult result, TErrCode errCode)
         {
             _result = result;
             _errCode = errCode;
@@ -29,12 +29,12 @@ namespace OsaSimulator.WS
     /// <summary>
     /// Reply carrying the job's uid with the result.
     /// </summary>
-    internal sealed class g<TResult, TUid>
+    internal sealed class UidReply<TResult, TUid>
     {
         private readonly TResult _result;
         private readonly TUid _uid;
 
-        public g(TResult result, TUid uid)
+        public UidReply(TResult result, TUid uid)
         {
             _result = result;
             _uid = uid;
@@ -54,12 +54,12 @@ namespace OsaSimulator.WS
     /// <summary>
     /// Reply carrying an XML document as text with the result.
     /// </summary>
-    internal sealed class h<TResult, TXmlData>
+    internal sealed class XmlDataReply<TResult, TXmlData>
     {
         private readonly TResult _result;
         private readonly TXmlData _xmlData;
 
-        public h(TResult result, TXmlData xmlData)
+        public XmlDataReply(TResult result, TXmlData xmlData)
         {
             _result = result;
             _xmlData = xmlData;
@@ -79,12 +79,12 @@ namespace OsaSimulator.WS
     /// <summary>
     /// Reply of a check: success and its error code.
     /// </summary>
-    internal sealed class i<TSuccess, TErrCode>
+    internal sealed class SuccessReply<TSuccess, TErrCode>
     {
         private readonly TSuccess _success;
         private readonly TErrCode _errCode;
 
-        public i(TSuccess success, TErrCode errCode)
+        public SuccessReply(TSuccess success, TErrCode errCode)
         {
             _success = success;
             _errCode = errCode;
@@ -104,12 +104,12 @@ namespace OsaSimulator.WS
     /// <summary>
     /// Reply carrying a count with the result.
     /// </summary>
-    internal sealed class k<TResult, TCount>
+    internal sealed class CountReply<TResult, TCount>
     {
         private readonly TResult _result;
         private readonly TCount _count;
 
-        public k(TResult result, TCount count)
+        public CountReply(TResult result, TCount count)
         {
             _result = result;
             _count = count;

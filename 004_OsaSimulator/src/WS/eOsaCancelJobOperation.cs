@@ -23,7 +23,7 @@ namespace OsaSimulator.WS
         string.IsNullOrEmpty(jobId))
             {
                 string errCode = InternalErrors.INVALID_ARGS;
-                f<bool, string> xCancelResult = new f<bool, string>(false, errCode);
+                ErrCodeReply<bool, string> xCancelResult = new ErrCodeReply<bool, string>(false, errCode);
                 jsonObj = new JavaScriptSerializer();
                 JSON = jsonObj.Serialize(xCancelResult);
                 return JSON;
@@ -36,7 +36,7 @@ namespace OsaSimulator.WS
             catch (ArgumentNullException)
             {
                 string errCode = InternalErrors.INVALID_ARGS;
-                f<bool, string> xCancelResult = new f<bool, string>(false, errCode);
+                ErrCodeReply<bool, string> xCancelResult = new ErrCodeReply<bool, string>(false, errCode);
                 jsonObj = new JavaScriptSerializer();
                 JSON = jsonObj.Serialize(xCancelResult);
                 return JSON;
@@ -44,7 +44,7 @@ namespace OsaSimulator.WS
             catch (OsaException)
             {
                 string errCode = InternalErrors.RESOURCE_NOT_FOUND;
-                f<bool, string> xCancelResult = new f<bool, string>(false, errCode);
+                ErrCodeReply<bool, string> xCancelResult = new ErrCodeReply<bool, string>(false, errCode);
                 jsonObj = new JavaScriptSerializer();
                 JSON = jsonObj.Serialize(xCancelResult); 
                 return JSON;
@@ -60,7 +60,7 @@ namespace OsaSimulator.WS
                 case E_JOB_STATUS_TYPE.CANCELED:
                     {
                         string errCode = InternalErrors.RESOURCE_NOT_FOUND;
-                        f<bool, string> xCancelResult = new f<bool, string>(false, errCode);
+                        ErrCodeReply<bool, string> xCancelResult = new ErrCodeReply<bool, string>(false, errCode);
                         jsonObj = new JavaScriptSerializer();
                         JSON = jsonObj.Serialize(xCancelResult);
                         return JSON;
@@ -74,8 +74,8 @@ namespace OsaSimulator.WS
                     {
                         job.ProcessJobCancel();
                     }
-                    // Success returns the job's uid, serialized through g rather than f.
-                    g<bool, string> xCancelJobResult = new g<bool, string>(true, job.JobId.uid);
+                    // Success returns the job's uid, serialized through UidReply rather than ErrCodeReply.
+                    UidReply<bool, string> xCancelJobResult = new UidReply<bool, string>(true, job.JobId.uid);
                     jsonObj = new JavaScriptSerializer();
                     JSON = jsonObj.Serialize(xCancelJobResult);
                     return JSON;

@@ -16,14 +16,14 @@ namespace OsaSimulator.WS
             // Any version other than 1 gets a JSON failure with "InvalidArgs".
             if (1 != eosaVersion)
             {
-                f<bool, string> xCap = new f<bool, string>(false, "InvalidArgs");
+                ErrCodeReply<bool, string> xCap = new ErrCodeReply<bool, string>(false, "InvalidArgs");
                 string JSON = jsonObj.Serialize(xCap);
                 return JSON;
             }
 
             string xmlFile = Utils.DataDir + @"\CapabilityResponse.xml";
             string xmlP = UtilityFunctions.GetXmlString(xmlFile);
-            h<bool, string> xCapOpResult = new h<bool, string>(true, xmlP);
+            XmlDataReply<bool, string> xCapOpResult = new XmlDataReply<bool, string>(true, xmlP);
             string jsonStr = jsonObj.Serialize(xCapOpResult);
             jsonStr = jsonStr.Replace("\\u003c", "<");
             jsonStr = jsonStr.Replace("\\u003e", ">");

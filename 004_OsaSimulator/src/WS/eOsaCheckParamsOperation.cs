@@ -38,7 +38,7 @@ namespace OsaSimulator.WS
             }
 
             // Return OK
-            i<bool, int> xCheckJobResult = new i<bool, int>(true, 0);
+            SuccessReply<bool, int> xCheckJobResult = new SuccessReply<bool, int>(true, 0);
             System.Web.Script.Serialization.JavaScriptSerializer jsonObj = new JavaScriptSerializer();
             JSON = jsonObj.Serialize(xCheckJobResult);
             return JSON;

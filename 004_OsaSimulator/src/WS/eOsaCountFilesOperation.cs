@@ -28,16 +28,16 @@ namespace OsaSimulator.WS
 			
 			DFOperation.CountFilesResult rc = _df.CountFiles(eOsaVersion, folderType, folderId, pwd);
 			JavaScriptSerializer jsonObj = new JavaScriptSerializer();
-			// Success returns the count through k; failure returns the error code through f, so
+			// Success returns the count through CountReply; failure returns the error code through ErrCodeReply, so
 			// callers must tell the two shapes apart by the first value.
 			if (rc.result)
 			{                                
-                                k<bool, int> xCountFilesOpRes = new k<bool, int>(rc.result, rc.count);
+                                CountReply<bool, int> xCountFilesOpRes = new CountReply<bool, int>(rc.result, rc.count);
                                 JSON = jsonObj.Serialize(xCountFilesOpRes);                                                                                                                               
 			}
 			else
 			{
-                                f<bool, string> xFailCountFiles = new f<bool, string>(rc.result, rc.errCode);
+                                ErrCodeReply<bool, string> xFailCountFiles = new ErrCodeReply<bool, string>(rc.result, rc.errCode);
                                 JSON = jsonObj.Serialize(xFailCountFiles);
                         }
                     return JSON;

@@ -26,18 +26,18 @@ namespace OsaSimulator.WS
 			
 			DFOperation.CountFoldersResult rc = _df.CountFolders(eOsaVersion, folderType, initial);
 			JavaScriptSerializer jsonObj = new JavaScriptSerializer();
-			// Same success and failure shapes as CountFiles: a count through k or an error code
-			// through f.
+			// Same success and failure shapes as CountFiles: a count through CountReply or an error
+			// code through ErrCodeReply.
 			if (rc.result)
 			{
-                                k<bool, int> xCountFilesOpRes = new k<bool, int>(rc.result, rc.count);
-                                JSON = jsonObj.Serialize(xCountFilesOpRes);
+                                CountReply<bool, int> xCountFoldersOpRes = new CountReply<bool, int>(rc.result, rc.count);
+                                JSON = jsonObj.Serialize(xCountFoldersOpRes);
                                 return JSON;
 			}
 			else
 			{
-                                f<bool, string> xFailCountFiles = new f<bool, string>(rc.result, rc.errCode);
-                                JSON = jsonObj.Serialize(xFailCountFiles);
+                                ErrCodeReply<bool, string> xFailCountFolders = new ErrCodeReply<bool, string>(rc.result, rc.errCode);
+                                JSON = jsonObj.Serialize(xFailCountFolders);
                                 return JSON;
                         }
 		}	
