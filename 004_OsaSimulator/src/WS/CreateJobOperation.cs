@@ -28,7 +28,7 @@ namespace OsaSimulator.WS
 			_sec = sec;
 			_jobtype = jobType;
 			_UISessionId = uiSessionId;
-			ae = generic;
+			_generic = generic;
 		}
 
 		#endregion

@@ -50,7 +50,7 @@ namespace OsaSimulator.WS
           string userInfoMessage;
           string consoleMessageText;
           string pinText;
-          GetLoginUserOperation onewOperation = new GetLoginUserOperation(_sec, null, ref ae, out userInfoMessage, out consoleMessageText, out pinText);
+          GetLoginUserOperation onewOperation = new GetLoginUserOperation(_sec, null, ref _generic, out userInfoMessage, out consoleMessageText, out pinText);
           Device.UserInfo = onewOperation.UserInfofromEA(false);
           Device.EnableDeviceCalled = true;
 		  if(log.IsInfoEnabled)

@@ -21,14 +21,14 @@ namespace OsaSimulator.WS
       private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType); 
   
       protected SecurityHeaderSurrogate _sec;
-      protected WSDL_BUILD_NUMBER_TYPE ae;
+      protected WSDL_BUILD_NUMBER_TYPE _generic;
 	  #endregion
 
 	  #region Constructor
 	  public Operation( SecurityHeaderSurrogate sec, WSDL_BUILD_NUMBER_TYPE generic )
       {
 		  _sec = sec;
-		  ae = generic;
+		  _generic = generic;
 	  }
 
 	  #endregion
@@ -42,7 +42,7 @@ namespace OsaSimulator.WS
 		  object obj = null;
 		  try
 		  {						
-			  ValidateVersion(ae);
+			  ValidateVersion(_generic);
 			  ValidateSecurityElems(_sec);
 			  obj = Execute_Impl();
 		  }

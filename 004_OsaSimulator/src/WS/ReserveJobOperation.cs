@@ -28,7 +28,7 @@ namespace OsaSimulator.WS
             this._sec = sec;
             this._emfpjobtype = jobtype;
             this._UISessionId = UISessionId;
-            this.ae = generic;
+            this._generic = generic;
         }
         public override object Execute_Impl()
         {

@@ -26,7 +26,7 @@ namespace OsaSimulator.WS
         {
             _UISessionId = UISessionId;
             _screenaddr = screenaddr;
-            ae = generic;
+            _generic = generic;
         }
 
         public override object Execute_Impl()
@@ -155,8 +155,8 @@ namespace OsaSimulator.WS
             { 
                 // SCREEN_INFO_TYPE is accepted only for V3 and V4 WSDL builds on OSA 3.5 or 4.0
                 // models. Other builds fall through with no screen change.
-                if((WSDL_BUILD_NUMBER_TYPE.Item10023 == ae
-                    || WSDL_BUILD_NUMBER_TYPE.Item10024 == ae) )
+                if((WSDL_BUILD_NUMBER_TYPE.Item10023 == _generic
+                    || WSDL_BUILD_NUMBER_TYPE.Item10024 == _generic) )
                 {
                     bool reg_osa35_or_osa4_model = Device.OSA35Model() || Device.OSA40Model();
 

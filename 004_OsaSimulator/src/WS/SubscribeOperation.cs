@@ -41,7 +41,7 @@ namespace OsaSimulator.WS
             {
                 // Long polling is refused for V1 WSDL builds, and for OSA 2.0 models unless
                 // application compatibility is enabled.
-                if (WSDL_BUILD_NUMBER_TYPE.Item10019 == ae)
+                if (WSDL_BUILD_NUMBER_TYPE.Item10019 == _generic)
                 {
                     string Message = Resource.ResourceManager.FormatMessage("INVALIDVERSION", "");
                     throw new OsaException(Message, SoapException.ClientFaultCode,
