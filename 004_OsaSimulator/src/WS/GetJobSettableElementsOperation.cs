@@ -47,25 +47,25 @@ namespace OsaSimulator.WS
                 throw new OsaException(exceptionMessage, SoapException.ClientFaultCode, Resource.ResourceManager.FormatMessage("INVARGS", new object[] { "" }));
             }
 
-            // Despite its name, false here means the request is rejected. Scan is rejected on
+            // False here means the request is rejected. Scan is rejected on
             // printer models and print on OSA20 models, both only when application compatibility
             // is off; any other job type (from a job id) is always rejected.
-            bool IsOperationDisable = true;
+            bool isOperationAllowed = true;
             switch (_jobtype)
             {
                 case E_MFP_JOB_TYPE.SCAN:
                     if (!Device.ControlPanel.EnableApplicationCompatibility && Device.OSAPrinterModel())
-                        IsOperationDisable = false;
+                        isOperationAllowed = false;
                     break;
                 case E_MFP_JOB_TYPE.PRINT:
                     if (!Device.ControlPanel.EnableApplicationCompatibility && Device.OSA20Model())
-                        IsOperationDisable = false;
+                        isOperationAllowed = false;
                     break;
                 default:
-                    IsOperationDisable = false;
+                    isOperationAllowed = false;
                     break;
             }
-            if (IsOperationDisable == false)
+            if (isOperationAllowed == false)
             {
                 throw new OsaException(Resource.ResourceManager.FormatMessage("OPERATIONNOTSUPPORT", new object[] { "" }),
                         SoapException.ClientFaultCode, "");
