@@ -143,11 +143,11 @@ namespace OsaSimulator.Core
         {
             // Convert msec to sec. It is better to keep information in DeviceConfig saved in seconds unit 
             // for user readability 
-            int msec = _uiTimeoutSeconds/1000;
+            int sec = _uiTimeoutSeconds/1000;
             // Values of at least 1000 are divided, so 120000 is saved as 120. Values under 1000
             // are taken as already in seconds and written unchanged. After Save the shared field
             // holds seconds.
-            if (msec > 0)
+            if (sec > 0)
             {
                 _uiTimeoutSeconds /= 1000;
             }

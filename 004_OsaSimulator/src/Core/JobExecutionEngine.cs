@@ -267,7 +267,7 @@ namespace OsaSimulator.Core
                     //Before we start processing this job we check if it has been canceled
 
                     if (currJob.IsCanceled) currJob.ProcessJobCancel();
-                    int temp = OsaSimulator.Utility.Utils.WaitTimebetweenJobStateTranstition(currJob);
+                    int msStateTrans = OsaSimulator.Utility.Utils.WaitTimebetweenJobStateTranstition(currJob);
                     while ((currJob.Status != E_JOB_STATUS_TYPE.FINISHED) &&
                         (currJob.Status != E_JOB_STATUS_TYPE.ERROR) &&
                         (currJob.Status != E_JOB_STATUS_TYPE.SUSPENDED) &&
@@ -280,7 +280,7 @@ namespace OsaSimulator.Core
                         {
                             if (currJob.Status != E_JOB_STATUS_TYPE.READY)
                             {
-                                Thread.Sleep(temp);
+                                Thread.Sleep(msStateTrans);
                             }
                         }
 
@@ -298,7 +298,7 @@ namespace OsaSimulator.Core
                                 {
                                     currJob.Status = E_JOB_STATUS_TYPE.QUEUED;
                                 }
-                                Thread.Sleep(temp);
+                                Thread.Sleep(msStateTrans);
                                 break;
                             case E_JOB_STATUS_TYPE.QUEUED:
                                 int executionStatus = currJob.ExecuteJob();

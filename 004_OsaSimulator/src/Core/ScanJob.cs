@@ -2093,7 +2093,7 @@ namespace OsaSimulator.Core
 
         public override int ExecuteJob()
         {
-            int secStateTrans = OsaSimulator.Utility.Utils.WaitTimebetweenJobStateTranstition(this);
+            int msStateTrans = OsaSimulator.Utility.Utils.WaitTimebetweenJobStateTranstition(this);
             if (log.IsInfoEnabled)
                 log.Info("JobExecutionEngine::_fakeExecuteScanJob() Begin");
 
@@ -2187,7 +2187,7 @@ namespace OsaSimulator.Core
                     }
                     else
                     {
-                        Thread.Sleep(secStateTrans);
+                        Thread.Sleep(msStateTrans);
                     }
                 }
             }
@@ -2213,7 +2213,7 @@ namespace OsaSimulator.Core
                         }
                         else
                         {
-                            Thread.Sleep(secStateTrans);
+                            Thread.Sleep(msStateTrans);
                         }
                     }
                 }
