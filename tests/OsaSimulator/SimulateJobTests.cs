@@ -54,7 +54,7 @@ namespace Tests.OsaSimulator
                     NativeJobSettings settings = (NativeJobSettings)WaitForForm(f => f is NativeJobSettings);
                     _fixture.OnUi(() =>
                     {
-                        Find<TextBox>(settings, "Login NameTextBox").Text = "jobs11";
+                        Find<TextBox>(settings, "Login NameTextBox").Text = "jobsim";
                         Find<Button>(settings, "OKBtn").PerformClick();
                     });
                     Device.ControlPanel.EndInvoke(settingsClick);
@@ -66,7 +66,7 @@ namespace Tests.OsaSimulator
                     });
 
                     job = (Job)Device.JobExecutionEngine.ExecutedJobs[Device.JobExecutionEngine.ExecutedJobs.Count - 1];
-                    Assert.Equal("jobs11", loginName);
+                    Assert.Equal("jobsim", loginName);
                     Assert.Equal(E_MFP_JOB_TYPE.COPY, job.JobId.jobtype);
                     Assert.True(WaitUntil(() => job.Status == E_JOB_STATUS_TYPE.FINISHED && !job.Executing), "job status " + job.Status);
                     Assert.True(WaitUntil(() => server.Get("/events").Contains("ON_JOB_COMPLETED " + job.Uid)), server.Get("/events"));
@@ -139,13 +139,13 @@ namespace Tests.OsaSimulator
                     long before = ScanCount(ws);
 
                     OSA_JOB_ID_TYPE jobId = Answer<OSA_JOB_ID_TYPE>(ws.CreateJob(new SecurityHeaderSurrogate(), E_MFP_JOB_TYPE.SCAN, UiSessionId(), ref generic));
-                    Answer<object>(ws.SetJobElements(new SecurityHeaderSurrogate(), jobId, HttpScanElements(server.Url("/upload"), "jobs11-scan"), ref generic));
+                    Answer<object>(ws.SetJobElements(new SecurityHeaderSurrogate(), jobId, HttpScanElements(server.Url("/upload"), "jobsim-scan"), ref generic));
                     Answer<object>(ws.ExecuteJob(new SecurityHeaderSurrogate(), jobId, ref generic));
 
                     job = Device.JobExecutionEngine.GetExecutedJob(jobId);
                     Assert.True(WaitUntil(() => job.Status == E_JOB_STATUS_TYPE.FINISHED && !job.Executing), "job status " + job.Status);
                     // The server files the upload once it has read it all, which may be after the job ends.
-                    Assert.True(WaitUntil(() => server.Get("/files").Contains("jobs11-scan.pdf")), "the scan file did not arrive");
+                    Assert.True(WaitUntil(() => server.Get("/files").Contains("jobsim-scan.pdf")), "the scan file did not arrive");
                     Assert.Equal(before + 1, ScanCount(ws));
                 }
                 finally

@@ -21,7 +21,7 @@ namespace Tests.OsaSimulator
         private const string ServiceUrl = "http://127.0.0.1:8089/MFPCoreWS.asmx";
 
         private readonly SimulatorFixture _fixture;
-        private readonly string _log = Path.Combine(Path.GetTempPath(), "log13-ws-" + Guid.NewGuid().ToString("N") + ".txt");
+        private readonly string _log = Path.Combine(Path.GetTempPath(), "log-ws-" + Guid.NewGuid().ToString("N") + ".txt");
 
         public SoapLoggingTests(SimulatorFixture fixture, WebServiceTests.Host host)
         {

@@ -254,7 +254,7 @@ namespace OsaSimulator.UI
                 }
             }
         }
- #region NFR-001 - Fix ISSUE-PL04-14 SECFIXES
+ #region URL mapping
         //Map the real url to the corresponding url in the proxy
         public static String MapUrl(String url)
         {

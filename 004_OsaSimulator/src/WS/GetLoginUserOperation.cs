@@ -152,10 +152,6 @@ namespace OsaSimulator.WS
             #region Generate password XML
             XmlElement xePassword = xmlDoc.CreateElement("password");
 
-            //Fix for bug 44561: Client sent an empty password if the 
-            //password was missing or a 0-length string. Here we cannot set 
-            //InnerText to string.Empty or null or the soap message will omit 
-            //the empty element.
             xePassword.InnerText = "1";
             // The password element must not be empty, or the SOAP message would leave it out; the
             // fixed text only keeps the element present.

@@ -229,7 +229,6 @@ namespace OsaSimulator.WS
                 originalSize.Value = configOriginalSize.Value;
             }
 
-            // Fix MR #210
             PROPERTY_SET_TYPE sndsz = navigator.LocateProperty("send-size", holdComplex, true);
             PROPERTY_SET_TYPE cfgsndsz = navigator.LocateProperty("send-size", configComplex, true);
             PROPERTY_DSC_TYPE sndProp = GetSettableProperty(settableProperties.complex[0].property, sndsz.sysname);
@@ -646,8 +645,6 @@ namespace OsaSimulator.WS
                         (String.IsNullOrEmpty(correspondingProperty.Value)))
                     {
 
-                        // Fix for #28 - Print Order: set-staple-position, set-staple-type and
-                        // set-handling are inconsistent behaviors
                         // SetDscOperation: minLength = 0 is not handled for parameter with minOccurs = 0
                         if (dscPropType.isType.ToString() == "string")
                         {
