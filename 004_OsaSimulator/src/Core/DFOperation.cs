@@ -719,9 +719,9 @@ namespace OsaSimulator.Core
         private int getNewFileId(FolderType ft, int folderId)
         {
             int ret = -1;
-            int maxfile = 1000;
+            int maxfile = USER_FOLDER_MAXFILE;
 
-            if ((FolderType)ft == FolderType.System)
+            if (ft == FolderType.System)
             {
                 if (folderId == QUICK_FOLDER_FOLDERID)
                 {

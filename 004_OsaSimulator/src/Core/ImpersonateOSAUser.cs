@@ -20,7 +20,7 @@ namespace OsaSimulator.Core
             // The remote name is the share path, and an empty local name means no drive letter
             // gets mapped.
             NETRESOURCE lpNetResource = new NETRESOURCE();
-            lpNetResource.dwType = 0x00000001;
+            lpNetResource.dwType = RESOURCETYPE_DISK;
             lpNetResource.lpLocalName = "";
             lpNetResource.lpRemoteName = folderpath;
             lpNetResource.lpProvider = null;

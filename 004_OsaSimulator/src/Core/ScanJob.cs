@@ -1938,7 +1938,7 @@ namespace OsaSimulator.Core
 
                 JobConfiguration.properties[count] = new OSARemotableTypes.PROPERTY_SET_TYPE();
                 JobConfiguration.properties[count].sysname = Job.ConvertToJobResultFormat(subKey);
-                JobConfiguration.properties[count++].Value = (String)Device.ControlPanel.PropertyJobLogItems.Get(subKey);
+                JobConfiguration.properties[count++].Value = Device.ControlPanel.PropertyJobLogItems.Get(subKey);
             }
 
               JobConfiguration.resources = new OSARemotableTypes.RESOURCE_LIST_SCAN_TYPE();
@@ -2055,10 +2055,10 @@ namespace OsaSimulator.Core
                     JobConfiguration.resources.paperout[2].property[0].Value = jobColormode;
                     JobConfiguration.resources.paperout[2].property[1] = new OSARemotableTypes.PROPERTY_SET_TYPE();
                     JobConfiguration.resources.paperout[2].property[1].sysname = "papersize";
-                    JobConfiguration.resources.paperout[2].property[1].Value = (String)Device.ControlPanel.ResourceJobLogItems.Get("Paper Size");
+                    JobConfiguration.resources.paperout[2].property[1].Value = Device.ControlPanel.ResourceJobLogItems.Get("Paper Size");
                     JobConfiguration.resources.paperout[2].property[2] = new OSARemotableTypes.PROPERTY_SET_TYPE();
                     JobConfiguration.resources.paperout[2].property[2].sysname = "papertype";
-                    JobConfiguration.resources.paperout[2].property[2].Value = (String)Device.ControlPanel.ResourceJobLogItems.Get("Paper Type");
+                    JobConfiguration.resources.paperout[2].property[2].Value = Device.ControlPanel.ResourceJobLogItems.Get("Paper Type");
                 }
             }
             

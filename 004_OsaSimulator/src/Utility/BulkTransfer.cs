@@ -32,7 +32,7 @@ namespace OsaSimulator.Utility
             Int32 bytesToRead = 4096;
             if (numBytes < 4096) 
             {
-                bytesToRead = (Int32) numBytes;
+                bytesToRead = numBytes;
             }
 
             Byte[] data = AssembleBlocks(buffers, 0, bytesToRead);
