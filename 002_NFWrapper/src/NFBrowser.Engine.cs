@@ -112,8 +112,7 @@ namespace NFWrapper
     {
       get
       {
-        string osaApptype = strOsaApptype;
-        return osaApptype;
+        return strOsaApptype;
       }
       set
       {

@@ -683,9 +683,7 @@ namespace NFWrapper
     {
       get
       {
-        string dataFolder = strDataFolder;
-        
-        return dataFolder;
+        return strDataFolder;
       }
       set
       {
@@ -697,9 +695,7 @@ namespace NFWrapper
     {
       get
       {
-        bool breakByName = bBreakByName;
-        
-        return breakByName;
+        return bBreakByName;
       }
       set
       {
@@ -711,9 +707,7 @@ namespace NFWrapper
     {
       get
       {
-        bool ret = bBreakByError;
-        
-        return ret;
+        return bBreakByError;
       }
       set
       {
@@ -725,9 +719,7 @@ namespace NFWrapper
     {
       get
       {
-        string ret = strBreakName;
-        
-        return ret;
+        return strBreakName;
       }
       set
       {
@@ -739,9 +731,7 @@ namespace NFWrapper
     {
       get
       {
-        int ret = nButonClicked;
-        
-        return ret;
+        return nButonClicked;
       }
       set
       {
@@ -753,9 +743,7 @@ namespace NFWrapper
     {
       get
       {
-        bool enableJsDebug = bEnableJsDebug;
-        
-        return enableJsDebug;
+        return bEnableJsDebug;
       }
       set
       {
@@ -767,9 +755,7 @@ namespace NFWrapper
     {
       get
       {
-        string proxyAddr = strProxyAddr;
-        
-        return proxyAddr;
+        return strProxyAddr;
       }
       set
       {
@@ -781,9 +767,7 @@ namespace NFWrapper
     {
       get
       {
-        int proxyPort = nProxyPort;
-        
-        return proxyPort;
+        return nProxyPort;
       }
       set
       {
@@ -795,9 +779,7 @@ namespace NFWrapper
     {
       get
       {
-        string retVal = noProxyIPs;
-        
-        return retVal;
+        return noProxyIPs;
       }
       set
       {
@@ -809,8 +791,7 @@ namespace NFWrapper
     {
       get
       {
-        int version = nOsaVersion;
-        return version;
+        return nOsaVersion;
       }
       set
       {
@@ -831,8 +812,7 @@ namespace NFWrapper
     {
       get
       {
-        string promptMessage = strPromptMessage;
-        return promptMessage;
+        return strPromptMessage;
       }
       set
       {
