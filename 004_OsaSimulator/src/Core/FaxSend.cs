@@ -482,12 +482,12 @@ namespace OsaSimulator.Core
             {
                 return false;
             }
-            bool flag = true;
+            bool valid = true;
             if (!CheckValidCombination())
-                flag = false;
+                valid = false;
             if (log.IsInfoEnabled)
                 log.Info("JobExecutionEngine::CheckInvalidArguments() END");
-            return flag;
+            return valid;
         }
 
         public bool CheckValidCombination()

@@ -24,14 +24,14 @@ namespace OsaSimulator.Core
             lpNetResource.lpLocalName = "";
             lpNetResource.lpRemoteName = folderpath;
             lpNetResource.lpProvider = null;
-            bool flag = false;
+            bool connected = false;
             // A null password always fails without calling the API, and only a zero result from
             // WNetAddConnection2A counts as success.
             if ((password != null) && (NativeMethods.WNetAddConnection2A(ref lpNetResource, password, userName, 0) == 0))
             {
-                flag = true;
+                connected = true;
             }
-            return flag;
+            return connected;
         }
 
         public void closeSMBsession(string folderpath)

@@ -116,7 +116,7 @@ namespace OsaSimulator.WS
 
             //fill wsa parameter
             USERINFO_TYPE userInfo = new USERINFO_TYPE();
-            int iA = 0;
+            int iKey = 0;
             int iCol = 0;
             // The array is sized after the empty entries are removed, so every slot gets filled.
             // Keys and values are read by the same position and stay paired.
@@ -124,7 +124,7 @@ namespace OsaSimulator.WS
             for (int i = 0; i <= userInfo.metadata.Length - 1; i++)
             {
                 userInfo.metadata[i] = new PROPERTY_TYPE();
-                userInfo.metadata[i].sysname = metaData.Keys[iA++];
+                userInfo.metadata[i].sysname = metaData.Keys[iKey++];
                 userInfo.metadata[i].Value = metaData[iCol++];
             }
 
@@ -183,7 +183,7 @@ namespace OsaSimulator.WS
                 // login-name.
                 OsaDevice.EaSession.UserCredentials = userCredentialResult;
 
-                int iA = 0;
+                int reservedCount = 0;
                 USERINFO_TYPE retUserInfo = null;
 
                 if (null != userCredentialResult && null != userCredentialResult.metadata)
@@ -237,19 +237,19 @@ namespace OsaSimulator.WS
                     PROPERTY_TYPE propLoginName = GetReservedParamater(userCredentialResult.metadata, "login-name");
                     if (null != propLoginName)
                     {
-                        retUserInfo.metadata[iA++] = propLoginName;
+                        retUserInfo.metadata[reservedCount++] = propLoginName;
                     }
                     //check and add display name
                     PROPERTY_TYPE propDisplayName = GetReservedParamater(userCredentialResult.metadata, "display-name");
                     if (null != propDisplayName)
                     {
-                        retUserInfo.metadata[iA++] = propDisplayName;
+                        retUserInfo.metadata[reservedCount++] = propDisplayName;
                     }
                     //check and add email address
                     PROPERTY_TYPE propEmailAddress = GetReservedParamater(userCredentialResult.metadata, "email-address");
                     if (null != propEmailAddress)
                     {
-                        retUserInfo.metadata[iA++] = propEmailAddress;
+                        retUserInfo.metadata[reservedCount++] = propEmailAddress;
                     }
                    
                     if (OsaDevice.UserConfig.ChargeCodeSupport)
@@ -258,7 +258,7 @@ namespace OsaSimulator.WS
                         PROPERTY_TYPE propChargeCode = GetReservedParamater(userCredentialResult.metadata, "class-code");
                         if (null != propChargeCode)
                         {
-                            retUserInfo.metadata[iA++] = propChargeCode;
+                            retUserInfo.metadata[reservedCount++] = propChargeCode;
                         }
                     }
                 }
@@ -273,7 +273,7 @@ namespace OsaSimulator.WS
                 else if (OsaDevice.OSA32Model() || OsaDevice.OSA35Model() || OsaDevice.OSA40Model())
                 {
                     // Devices supporting OSA 3.2 and later also return the custom parameters of the user info, up to the supported limit.
-                    UpdateCustomParametersToUserInfo(retUserInfo.metadata, userCredentialResult.metadata, iA);
+                    UpdateCustomParametersToUserInfo(retUserInfo.metadata, userCredentialResult.metadata, reservedCount);
                 }
                 // Slots left unfilled (no custom parameters, or entries without a sys-name) are dropped.
                 retUserInfo.metadata = Array.FindAll(retUserInfo.metadata, p => null != p);
@@ -316,7 +316,7 @@ namespace OsaSimulator.WS
         /// </summary>
         private void UpdateCustomParametersToUserInfo(PROPERTY_TYPE[] props, OPAQUE_DATA_TYPE metadata, int index)
         {
-            int iA = index;
+            int firstCustomIndex = index;
             for (int i = 0; i < metadata.Any.Length; i++)
             {
                 if (i != loginIndex && i != dispIndex && i != emailIndex && i != chargecodeindex) // Exclude the reserved paramaters.
@@ -335,7 +335,7 @@ namespace OsaSimulator.WS
                         param_count = 9;
                     else
                         param_count = 10; // for custom changecode is not user configurable
-                    if ((index - iA) >= param_count) // Return only to max limit.
+                    if ((index - firstCustomIndex) >= param_count) // Return only to max limit.
                         return;
                 }
             }

@@ -379,9 +379,9 @@ namespace OsaSimulator.WS
 			}
 			// The job runs on its own thread, so the reply carries only the job id. Errors raised
 			// while the job runs never reach the caller.
-			ParameterizedThreadStart e = new ParameterizedThreadStart(AsyncExecute);			
+			ParameterizedThreadStart start = new ParameterizedThreadStart(AsyncExecute);			
 
-			var thread = new Thread(e);
+			var thread = new Thread(start);
 			thread.Start(job);
 			var data3 = new
 			{
@@ -501,9 +501,9 @@ namespace OsaSimulator.WS
 		/// <param name="coll"></param>
 		public static XML_DOC_SET_TYPE SetJobSettings(string jobType, Job job, Dictionary<string, string> coll)
 		{
-			var _obj = new eOsaGetJobSettableElementsOperation();
-			string s = _obj.GetFilePath(jobType);
-			s = UtilityFunctions.GetXmlString(s);
+			var settablesOperation = new eOsaGetJobSettableElementsOperation();
+			string settablesXml = settablesOperation.GetFilePath(jobType);
+			settablesXml = UtilityFunctions.GetXmlString(settablesXml);
 			XML_DOC_DSC_TYPE xmlSettables;
 			XmlSerializer serializer;
 			GetJobSettableElementsResponse newSettings;
@@ -512,7 +512,7 @@ namespace OsaSimulator.WS
 				// The settable-elements document must be in the osa-1-1 namespace, or
 				// deserialization fails with InvalidOperationException and null is returned.
 				serializer = new XmlSerializer(typeof(GetJobSettableElementsResponse), "urn:schemas-sc-jp:mfp:osa-1-1");
-				var sr = new StringReader(s);
+				var sr = new StringReader(settablesXml);
 				var xmlSr = new XmlTextReader(sr);
 				newSettings = (GetJobSettableElementsResponse)serializer.Deserialize(xmlSr);
 				xmlSettables = newSettings.xmldocout;

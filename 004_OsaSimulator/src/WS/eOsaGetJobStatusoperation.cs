@@ -27,48 +27,48 @@ namespace OsaSimulator.WS
              }
              jobType = jType;
              jobId = jUid;
-             OSARemotableTypes.OSA_JOB_ID_TYPE odj = new OSARemotableTypes.OSA_JOB_ID_TYPE();
+             OSARemotableTypes.OSA_JOB_ID_TYPE osaJobId = new OSARemotableTypes.OSA_JOB_ID_TYPE();
 
              // Job type matching here is case-sensitive, unlike the settable-elements call. An
              // unknown type falls back to SCAN.
              switch (jobType)
              {
                  case "SCAN":
-                     odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.SCAN;
+                     osaJobId.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.SCAN;
                      break;
                  case "PRINT":
-                     odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.PRINT;
+                     osaJobId.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.PRINT;
                      break;
                  case "COPY":
-                     odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.COPY;
+                     osaJobId.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.COPY;
                      break;
                  // A document-filing request is resolved to the job type the device is currently
                  // running: fax or scan filing becomes SCAN, print filing becomes PRINT, and
                  // anything else stays DOCFILING.
                  case "DOCFILING":
                      if ((true == Core.Device.IsDFFaxjob) || (true == Core.Device.IsDFScanjob))
-                         odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.SCAN;
+                         osaJobId.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.SCAN;
                      else if (true == Core.Device.IsDFPrintjob)
-                         odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.PRINT;
+                         osaJobId.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.PRINT;
                      else
-                         odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.DOCFILING;
+                         osaJobId.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.DOCFILING;
                      break;
                  default:
-                     odj.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.SCAN;
+                     osaJobId.jobtype = OSARemotableTypes.E_MFP_JOB_TYPE.SCAN;
                      break;
              }
                 
 
-             odj.uid = jobId;
-             odj.UISessionId = Core.Device.UiSession.UISessionId;
+             osaJobId.uid = jobId;
+             osaJobId.UISessionId = Core.Device.UiSession.UISessionId;
 
              
-             OSARemotableTypes.WSDL_BUILD_NUMBER_TYPE irAtleast = 0;
-             GetJobStatusOperation oGetJobStatusOperation = new GetJobStatusOperation(null, odj, irAtleast);
+             OSARemotableTypes.WSDL_BUILD_NUMBER_TYPE wsdlVersion = 0;
+             GetJobStatusOperation oGetJobStatusOperation = new GetJobStatusOperation(null, osaJobId, wsdlVersion);
             
              // A job the job manager does not know is reported as RESOURCE_NOT_FOUND before the
              // status operation runs.
-             if ((null == odj) || (null == Core.Device.JobManager[odj]))
+             if ((null == osaJobId) || (null == Core.Device.JobManager[osaJobId]))
              {
                  string ret = InternalErrors.RESOURCE_NOT_FOUND;
                  var sData = new { result = false, errCode = ret };
