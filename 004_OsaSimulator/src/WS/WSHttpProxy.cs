@@ -22,8 +22,6 @@ namespace OsaSimulator.WS {
     public class WSHttpProxy : IDisposable {
         #region private/protected member varibles
 
-        // for WebService call log methodname
-        private static string methodTitleString = string.Empty;
         private static string reqURL;
 
         /// <summary>
@@ -417,8 +415,6 @@ namespace OsaSimulator.WS {
             if (!Device.DummyWebServiceCall)
             {
 
-                methodTitleString = requestHeaders["SOAPAction"];
-
                 StringBuilder sb = new StringBuilder();
                 string titleString = requestHeaders["SOAPAction"];
                 titleString = GetMethodName(titleString, Generic.WSCallLog_RequestString);
@@ -563,7 +559,6 @@ namespace OsaSimulator.WS {
             else
             {
 
-                methodTitleString = requestHeaders["SOAPAction"];
                 StringBuilder sb = new StringBuilder();
                 string titleString = requestHeaders["SOAPAction"];
                 titleString = GetMethodName(titleString, Generic.WSCallLog_ResponseString);
