@@ -847,18 +847,9 @@ namespace OsaSimulator.UI
 
 						if (AddLogItemforJobResults(property, b))
 						{
-							string propertyValue = localResourceJobLogItems[a];
-
-							if (String.IsNullOrEmpty(propertyValue))
-							{
-								// Unlike the other two groups, an empty value is stored here as
-								// well.
-								localResourceJobLogItems[a] = b;
-							}
-							else
-							{
-								localResourceJobLogItems[a] = b;
-							}
+							// Unlike the other two groups, an empty value is stored here as
+							// well.
+							localResourceJobLogItems[a] = b;
 						}
 					}
 				}
