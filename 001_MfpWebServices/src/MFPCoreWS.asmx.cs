@@ -260,7 +260,7 @@ namespace MfpWebServices
         [return: System.Xml.Serialization.XmlArrayItemAttribute("JobResults", IsNullable = false)]
         [System.Web.Services.WebMethod]
         [SoapLogger()]
-        public OSARemotableTypes.JOB_RESULTS_ABSTRACT_TYPE[] GetJobResults(OSARemotableTypes.SecurityHeaderSurrogate sec, OSARemotableTypes.GETJOBRESULTS_ARG1_TYPE arg, [System.Xml.Serialization.XmlAttributeAttribute()] ref OSARemotableTypes.WSDL_BUILD_NUMBER_TYPE generic, [System.Xml.Serialization.XmlElementAttribute("more-results")] out bool moreresults, [System.Xml.Serialization.XmlElementAttribute("more-results")] [System.Xml.Serialization.XmlIgnoreAttribute()] out bool moreresultsSpecified)
+        public OSARemotableTypes.JOB_RESULTS_ABSTRACT_TYPE[] GetJobResults(OSARemotableTypes.GETJOBRESULTS_ARG1_TYPE arg, [System.Xml.Serialization.XmlAttributeAttribute()] ref OSARemotableTypes.WSDL_BUILD_NUMBER_TYPE generic, [System.Xml.Serialization.XmlElementAttribute("more-results")] out bool moreresults, [System.Xml.Serialization.XmlElementAttribute("more-results")] [System.Xml.Serialization.XmlIgnoreAttribute()] out bool moreresultsSpecified)
         {
             // Both out values come from the simulator and are set before the fault check, so they
             // are assigned even when a fault is raised.

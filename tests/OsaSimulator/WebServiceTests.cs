@@ -224,6 +224,11 @@ namespace Tests.OsaSimulator
                 XmlDocument results = Call("GetJobResults", "<arg>" + jobId + "</arg>", "", "1.0.0.24");
                 Assert.Equal("1.0.0.24", Select(results, "//o:GetJobResultsResponse/@generic").Value);
                 Assert.True(Select(results, "//o:executed-jobs/o:JobResults/o:properties/o:property[@sys-name='color-mode']") != null, results.OuterXml);
+                // The request takes arg alone, as the contract has it.
+                using (WebClient client = new WebClient())
+                {
+                    Assert.DoesNotContain("name=\"sec\"", client.DownloadString(Url + "?wsdl"));
+                }
 
                 // Long polling is refused to the first interface version.
                 XmlDocument polling = Call("Subscribe", jobId + "<event-type>LONG_POLLING</event-type>"
