@@ -9,6 +9,7 @@ using System.Threading;
 using OSARemotableTypes;
 using OsaSimulator.Core;
 using OsaSimulator.UI;
+using OsaSimulator.WS;
 using OsaSimulator.Utility;
 using Xunit;
 
@@ -152,6 +153,34 @@ namespace Tests.OsaSimulator
             // The job's results were made once it finished, and it was closed; the simulator still answers.
             WaitFor(() => Device.JobManager[uid] == null);
             Assert.StartsWith("{\"result\":true", eosa.eOsaCapability(1));
+        }
+
+        [Fact]
+        public void AJobStartedWhileAJobBuildWaitsForItsNextReadRunsToFinished()
+        {
+            IEOsaCoreWs eosa = Remote();
+            WaitFor(() => !Enumerable.Range(0, Device.JobManager.Count).Any(i => Device.JobManager[i]?.IseOSA == true));
+
+            string reply = eosa.eOsaExecuteJob(1, "COPY", new string[] { "{\"SpecialMode\":\"JOB_BUILD\",\n\"NextScanDialog\":\"true\"}" });
+            Job build = Device.JobManager[Regex.Match(reply, "\"info\":\"([^\"]+)\"").Groups[1].Value];
+            try
+            {
+                // The first read ends the build's worker with the job scanned and still flagged executing.
+                WaitFor(() => build.Status == E_JOB_STATUS_TYPE.SCANNED);
+                Thread.Sleep(1000);
+
+                WaitUntilFinished(eosa, "COPY", eosa.eOsaExecuteJob(1, "COPY", new string[] { "{\"ColorMode\":\"AUTO\"}" }));
+            }
+            finally
+            {
+                // The build's own read never comes: cancel it as a SOAP application's CancelJob does, and close it.
+                build.ProcessJobCancel();
+                build.Executing = false;
+                if (Device.JobManager[build.JobId] != null)
+                {
+                    new CloseJobOperation(null, build.JobId, (WSDL_BUILD_NUMBER_TYPE)4).RemoveJob();
+                }
+            }
         }
 
         [Fact]

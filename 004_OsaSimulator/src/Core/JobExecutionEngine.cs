@@ -27,6 +27,12 @@ namespace OsaSimulator.Core
         /// </summary>
         private static ManualResetEvent jobExecutionComplete = new ManualResetEvent(true);
         private static readonly object jobWaitLock = new object();
+        /// <summary>
+        /// Workers between their start and their finally block. A job that returned early, such as
+        /// a job build waiting for its next read, stays flagged Executing but has no worker left to
+        /// set the event, so nothing waits for it.
+        /// </summary>
+        private static int runningWorkers;
         private bool jobBuildEnabled;
 
 
@@ -235,7 +241,7 @@ namespace OsaSimulator.Core
         {
             // A value of -1 makes WaitOne wait with no timeout.
             int waitTimeNextexec = -1;
-            if (ExecutingJob != null && !jobBuildEnabled)
+            if (ExecutingJob != null && !jobBuildEnabled && runningWorkers > 0)
             {
                 // Serializes jobs: the worker waits until the previous job's finally block sets
                 // the event.
@@ -247,6 +253,7 @@ namespace OsaSimulator.Core
             }
             Job currJob = incomingJob as Job;
             currJob.Executing = true;
+            Interlocked.Increment(ref runningWorkers);
             try
             {
                 if (log.IsInfoEnabled) log.Info("JobExecutionEngine::_fakeExecute() Begin");
@@ -368,6 +375,7 @@ namespace OsaSimulator.Core
                     }
                 }
 
+                Interlocked.Decrement(ref runningWorkers);
                 jobExecutionComplete.Set();
             }
             if (log.IsInfoEnabled) log.Info("JobExecutionEngine::_fakeExecute() End");
