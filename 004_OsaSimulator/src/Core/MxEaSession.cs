@@ -329,6 +329,21 @@ namespace OsaSimulator.Core
             // on. Slots whose condition is not met stay null.
             metadata1.Any = new XmlElement[6];
 
+            // Fetches user info when none is cached yet, before the metadata below reads it. The
+            // operation is constructed with null arguments, and UserInfofromEA is called only after
+            // a successful external login, so Device.UserInfo may stay null.
+            if (Device.UserInfo == null)
+            {
+                WSDL_BUILD_NUMBER_TYPE wsdlBuildNumber = WSDL_BUILD_NUMBER_TYPE.Item10019;
+                string loginWsdlVersion;
+                string strMfpStatus;
+                string optionExtensions;
+                GetLoginUserOperation getLogin = new GetLoginUserOperation(null, null, ref wsdlBuildNumber, out loginWsdlVersion, out strMfpStatus, out optionExtensions);
+                if (Device.ControlPanel.EALoginSuccess)
+                {
+                    Device.UserInfo = getLogin.UserInfofromEA(false);
+                }
+            }
             // AuthExEnabled is set by SendHello when the Hello reply lists AuthorizeEx. The same
             // test below chooses AuthorizeEx, so metadata is filled only when it will be sent.
             if (Device.EaSession.AuthExEnabled && Device.OSA40Model())
@@ -550,21 +565,6 @@ namespace OsaSimulator.Core
                             log.Info("MxEaSession::GetLimits() End");
                         }
                         return null;
-                }
-            }
-            // Fetches user info when none is cached yet. The operation is constructed with null
-            // arguments, and UserInfofromEA is called only after a successful external login, so
-            // Device.UserInfo may stay null.
-            if (Device.UserInfo == null)
-            {
-                WSDL_BUILD_NUMBER_TYPE wsdlBuildNumber = WSDL_BUILD_NUMBER_TYPE.Item10019;
-                string loginWsdlVersion;
-                string strMfpStatus;
-                string optionExtensions;
-                GetLoginUserOperation getLogin = new GetLoginUserOperation(null, null, ref wsdlBuildNumber, out loginWsdlVersion, out strMfpStatus, out optionExtensions);
-                if (Device.ControlPanel.EALoginSuccess)
-                {
-                    Device.UserInfo = getLogin.UserInfofromEA(false);
                 }
             }
             // Starts as an empty document so that, after a non-eOSA failure below, the method
