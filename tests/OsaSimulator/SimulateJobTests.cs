@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using OSARemotableTypes;
 using OsaSimulator.Core;
 using OsaSimulator.UI;
+using OsaSimulator.Utility;
 using OsaSimulator.WS;
 using Xunit;
 
@@ -155,6 +156,58 @@ namespace Tests.OsaSimulator
                     HTTPProxy._conversation = conversationBefore;
                     Close(job);
                 }
+            }
+        }
+
+        [Fact]
+        public void AScanPostedThroughTheProxyKeepsItsDestinationUrlAndOpensTheFilePartOnce()
+        {
+            string hostBefore = Device.UserConfig.ProxyHost;
+            int portBefore = Device.UserConfig.ProxyHttpPort;
+            string file = Path.GetTempFileName();
+            TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            try
+            {
+                File.WriteAllText(file, "scanned");
+                Device.UserConfig.ProxyHost = "127.0.0.1";
+                Device.UserConfig.ProxyHttpPort = ((IPEndPoint)proxy.LocalEndpoint).Port;
+                UserConfig.Save(Device.UserConfig);
+                System.Threading.Tasks.Task<string> received = System.Threading.Tasks.Task.Run(() =>
+                {
+                    using (TcpClient client = proxy.AcceptTcpClient())
+                    {
+                        NetworkStream stream = client.GetStream();
+                        string request = string.Empty;
+                        byte[] buffer = new byte[4096];
+                        while (!Regex.IsMatch(request, "--\r\n$"))
+                        {
+                            request += System.Text.Encoding.ASCII.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length));
+                        }
+                        byte[] reply = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                        stream.Write(reply, 0, reply.Length);
+                        return request;
+                    }
+                });
+                HTTPRequest upload = new HTTPRequest();
+                upload.Method = "POST";
+                upload.Url = "http://scans.example:8123/upload?folder=1";
+
+                new HTTPFileTransporter().PostHttpScanDataThruProxy(upload, file, "scan.pdf");
+
+                Assert.True(received.Wait(10000), "the proxy got no request");
+                Assert.StartsWith("POST http://scans.example:8123/upload?folder=1 HTTP/1.1\r\n", received.Result);
+                // Each boundary line opens one part: no empty part stands before the file's.
+                Assert.DoesNotMatch("(--+[0-9a-f]+)\r\n\\1\r\n", received.Result);
+                Assert.Contains("filename=\"scan.pdf\"\r\n\r\nscanned\r\n", received.Result);
+            }
+            finally
+            {
+                proxy.Stop();
+                File.Delete(file);
+                Device.UserConfig.ProxyHost = hostBefore;
+                Device.UserConfig.ProxyHttpPort = portBefore;
+                UserConfig.Save(Device.UserConfig);
             }
         }
 

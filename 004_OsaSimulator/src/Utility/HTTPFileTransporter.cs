@@ -506,7 +506,7 @@ namespace OsaSimulator.Utility
             UserConfig config = UserConfig.Load();
             Uri uri = new Uri(request.Url);
             string host = uri.Host + ":" + uri.Port;
-            string url = "http://" + uri.Host + uri.AbsolutePath;
+            string url = uri.AbsoluteUri;
             // The boundary is a run of dashes followed by the current tick count in lowercase hex,
             // so it is unlikely to appear in the file bytes.
             string boundary = "---------------------------";
@@ -587,8 +587,8 @@ namespace OsaSimulator.Utility
 				byte[] headerBytes = System.Text.Encoding.UTF8.GetBytes(headerItem);
 				postStream.Write(headerBytes, 0, headerBytes.Length);
 			}
-			// One more separator follows the last name/value part, before the file part header.
-			postStream.Write(boundarybytes, 0, boundarybytes.Length);
+			// The file part header that follows opens with its own boundary line.
+			postStream.Write(System.Text.Encoding.ASCII.GetBytes("\r\n"), 0, 2);
 
 
 			//ATTACHMENT.
@@ -630,6 +630,10 @@ namespace OsaSimulator.Utility
             }
             finally
             {
+                if (resp != null)
+                {
+                    resp.Close();
+                }
                 httpReq = null;
             }
 
