@@ -383,9 +383,8 @@ namespace OsaSimulator.Utility {
                 if (vvalue.Length > 1 && vvalue.StartsWith("\"") && vvalue.EndsWith("\"")) {
                     dictpair.Add(key, vvalue.Substring(1, vvalue.Length - 2));
                 } else if (vvalue.StartsWith("{") && vvalue.EndsWith("}")) {
-                    // The nested result is stored as the ToString of a Dictionary, that is its
-                    // type name, not its contents.
-                    dictpair.Add(key, ParseJsonToDictionary(vvalue).ToString());
+                    // The nested result is stored as JSON text, so its contents are kept.
+                    dictpair.Add(key, new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(ParseJsonToDictionary(vvalue)));
                 } else {
                     double val;//Since the double also parses integers...
                     // Numbers are normalised to invariant form. "1.50" becomes "1.5". Parsing uses
