@@ -212,6 +212,30 @@ namespace Tests.OsaSimulator
         }
 
         [Fact]
+        public void SetJobElementsGivesAComplexElementTheRequestLeavesOutItsDefaults()
+        {
+            IOsaCoreWs ws = Remote<IOsaCoreWs>();
+            WSDL_BUILD_NUMBER_TYPE generic = WSDL_BUILD_NUMBER_TYPE.Item10022;
+            OSA_JOB_ID_TYPE jobId = Answer<OSA_JOB_ID_TYPE>(ws.CreateJob(new SecurityHeaderSurrogate(), E_MFP_JOB_TYPE.SCAN, UiSessionId(), ref generic));
+            try
+            {
+                XML_DOC_SET_TYPE elements = HttpScanElements("http://127.0.0.1/upload", "defaults");
+                // special-settings without its preview-settings
+                elements.complex[0].complex[0].complex = null;
+
+                Answer<object>(ws.SetJobElements(new SecurityHeaderSurrogate(), jobId, elements, ref generic));
+
+                COMPLEX_SET_TYPE preview = Device.JobManager[jobId].Elements.complex[0].complex[0].complex.Single();
+                Assert.Equal("preview-settings", preview.sysname);
+                Assert.Equal("false", preview.property.Single(p => p.sysname == "preview").Value);
+            }
+            finally
+            {
+                Close(Device.JobManager[jobId]);
+            }
+        }
+
+        [Fact]
         public void JobLogDialogNamesEachInputWithALabelTallEnoughToShowIt()
         {
             string modeBefore = Device.ControlPanel.NativeJobModeSelected;

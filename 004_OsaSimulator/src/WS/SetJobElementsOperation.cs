@@ -550,9 +550,9 @@ namespace OsaSimulator.WS
                         transferProtocol = p.Value;
                     }
                 }
-                // CheckPropertiesAndAssign reads the property array of the result, so the request
-                // must contain every complex element that the description lists.
-                COMPLEX_SET_TYPE correspondingSetElement = navigator.LocateComplex(child.sysname, setElements);
+                // A complex element that the request leaves out is added empty, so it gets the
+                // description's defaults.
+                COMPLEX_SET_TYPE correspondingSetElement = LocateOrAddComplex(navigator, child.sysname, setElements);
                 CheckPropertiesAndAssign(child, correspondingSetElement);
 
                 if (child != null)
@@ -575,13 +575,33 @@ namespace OsaSimulator.WS
                         {
                             // recurse
                             COMPLEX_SET_TYPE correspondingSetElement2 =
-                                navigator.LocateComplex(grandchild.sysname, correspondingSetElement);
+                                LocateOrAddComplex(navigator, grandchild.sysname, correspondingSetElement);
                             CheckComplexAndAssign(grandchild, correspondingSetElement2);
                         }
 
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Returns the request's complex element with this name under parent. When the request
+        /// leaves it out, an empty one is appended to parent and returned.
+        /// </summary>
+        private static COMPLEX_SET_TYPE LocateOrAddComplex(SuperDuperComplexNestedStructureNavigationHelper navigator,
+            String sysname, COMPLEX_SET_TYPE parent)
+        {
+            COMPLEX_SET_TYPE complex = navigator.LocateComplex(sysname, parent);
+            if (complex == null)
+            {
+                complex = new COMPLEX_SET_TYPE();
+                complex.sysname = sysname;
+                COMPLEX_SET_TYPE[] children = parent.complex ?? new COMPLEX_SET_TYPE[0];
+                Array.Resize(ref children, children.Length + 1);
+                children[children.Length - 1] = complex;
+                parent.complex = children;
+            }
+            return complex;
         }
 
         /// <summary>
