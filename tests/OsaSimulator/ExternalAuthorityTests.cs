@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using OSARemotableTypes;
 using OsaSimulator.Core;
 using OsaSimulator.UI;
+using OsaSimulator.Utility;
 using Xunit;
 
 namespace Tests.OsaSimulator
@@ -143,6 +144,32 @@ namespace Tests.OsaSimulator
             finally
             {
                 Restore();
+            }
+        }
+
+        [Fact]
+        public void AnAclFileThatIsNotXmlIsReportedAndHelloStillGoesOut()
+        {
+            string broken = Utils.DataDir + "\\xml_doc_acl.xml";
+            using (OsaApplicationTests.AppServer authority = new OsaApplicationTests.AppServer())
+            {
+                try
+                {
+                    File.WriteAllText(broken, "<acl");
+                    Enable(authority.Url("/MFPCoreWS"), authority.Url("/app/"), false);
+                    List<Form> open = OpenForms();
+                    _fixture.OnUi(() => ((Button)Device.ControlPanel.Controls.Find("btnPower", true)[0]).PerformClick());
+
+                    Form box = WaitForForm("the file error box", f => IsMessageBox(f) && !open.Contains(f));
+                    _fixture.OnUi(() => box.DialogResult = DialogResult.OK);
+                    authority.WaitFor("Hello: ");
+                    Assert.True(Device.ControlPanel.helloResponse.WaitOne(Timeout));
+                }
+                finally
+                {
+                    File.Delete(broken);
+                    Restore();
+                }
             }
         }
 

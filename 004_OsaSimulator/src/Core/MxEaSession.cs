@@ -1615,6 +1615,16 @@ namespace OsaSimulator.Core
                 MessageBox.Show(Device.ControlPanel, Generic.Helloexception + "\r\n\r\n" + exArgNull.Message,
                      Generic.FILE_ERROR_ACLLIMITS, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, 0);
             }
+            catch (InvalidOperationException exInvalidXml)
+            {
+                // A data file that is not well-formed XML, as the serializer reports it.
+                if (log.IsErrorEnabled)
+                {
+                    log.Error(exInvalidXml.Message, exInvalidXml);
+                }
+                MessageBox.Show(Device.ControlPanel, Generic.Helloexception + "\r\n\r\n" + exInvalidXml.Message,
+                     Generic.FILE_ERROR_ACLLIMITS, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, 0);
+            }
 
 
              try
