@@ -1235,8 +1235,8 @@ namespace OsaSimulator.Core
             }
 
             // The document has to download first. Printing is simulated only after ReceiveFile
-            // returns true.
-            if (transporter.ReceiveFile(filePath, url.Value.ToString()) == true)
+            // returns true; without a transporter for the method, the download fails.
+            if (transporter != null && transporter.ReceiveFile(filePath, url.Value.ToString()) == true)
             {
 
                 // Print Loop. This loop is responsible for printing the book
