@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using OSARemotableTypes;
 using OsaSimulator.Core;
 using OsaSimulator.Events;
+using OsaSimulator.WS;
 using Xunit;
 
 namespace Tests.OsaSimulator
@@ -184,6 +185,20 @@ namespace Tests.OsaSimulator
             {
                 busy.Stop();
             }
+        }
+
+        [Fact]
+        public void AWriteThatFailsLeavesTheLogFreeForTheNextCall()
+        {
+            WithLogging(true, () =>
+            {
+                Device.SimulatorConfig.WSLogLocation = Path.Combine(_log + ".missing", "log.txt");
+                Assert.ThrowsAny<IOException>(() => new SimulatorWSStub().LogData("WsLog", "lost"));
+                Device.SimulatorConfig.WSLogLocation = _log;
+
+                Assert.Contains("GetTotalCountersResponse", CallGetTotalCounters());
+                Assert.Contains("GetTotalCountersResponse", WaitFor(ReadLog, "GetTotalCountersResponse"));
+            });
         }
 
         [Fact]

@@ -104,30 +104,34 @@ namespace OsaSimulator.WS
                 if (m != null)
                 {
                     string FILENAME = Device.SimulatorConfig.WSLogLocation;
-                    using (FileStream fs = new FileStream(FILENAME, FileMode.Append, FileAccess.Write))
+                    try
                     {
-                        // WSLogSize is in KB; for example, a size of 1024 caps the file at
-                        // 1,048,576. Data length is counted in characters or bytes, not encoded
-                        // size.
-                        if(fs.Length + data.Length > (long)(Device.UserConfig.WSLogSize*1024))
+                        using (FileStream fs = new FileStream(FILENAME, FileMode.Append, FileAccess.Write))
                         {
-                            // The warning box opens on its own thread so logging is not blocked
-                            // while the dialog is up.
-                            ThreadStart ts = new ThreadStart(ShowWsLogError);
-                            Thread t = new Thread(ts);
-                            t.Start();
-                            wsLogFull = true;
-                            fs.Close();
-                            // The mutex must be released on this early return too, or the other
-                            // process would wait on it.
-                            m.ReleaseMutex();
-                            return true;
+                            // WSLogSize is in KB; for example, a size of 1024 caps the file at
+                            // 1,048,576. Data length is counted in characters or bytes, not encoded
+                            // size.
+                            if(fs.Length + data.Length > (long)(Device.UserConfig.WSLogSize*1024))
+                            {
+                                // The warning box opens on its own thread so logging is not blocked
+                                // while the dialog is up.
+                                ThreadStart ts = new ThreadStart(ShowWsLogError);
+                                Thread t = new Thread(ts);
+                                t.Start();
+                                wsLogFull = true;
+                                fs.Close();
+                                // The finally block releases the mutex on this early return too.
+                                return true;
+                            }
+                            StreamWriter sw = new StreamWriter(fs);
+                            sw.Write(data);
+                            sw.Flush();
                         }
-                        StreamWriter sw = new StreamWriter(fs);
-                        sw.Write(data);
-                        sw.Flush();
                     }
-                    m.ReleaseMutex();
+                    finally
+                    {
+                        m.ReleaseMutex();
+                    }
                 }
             }
             return true;
@@ -145,25 +149,30 @@ namespace OsaSimulator.WS
                 if (m != null)
                 {
                     string FILENAME = Device.SimulatorConfig.WSLogLocation;
-                    using (FileStream fs = new FileStream(FILENAME, FileMode.Append, FileAccess.Write))
+                    try
                     {
-                        if (fs.Length + data.Length > (long)(Device.UserConfig.WSLogSize*1024))
+                        using (FileStream fs = new FileStream(FILENAME, FileMode.Append, FileAccess.Write))
                         {
-                            ThreadStart ts = new ThreadStart(ShowWsLogError);
-                            Thread t = new Thread(ts);
-                            t.Start();
-                            wsLogFull = true;
-                            fs.Close();
-                            m.ReleaseMutex();
-                            return true;
+                            if (fs.Length + data.Length > (long)(Device.UserConfig.WSLogSize*1024))
+                            {
+                                ThreadStart ts = new ThreadStart(ShowWsLogError);
+                                Thread t = new Thread(ts);
+                                t.Start();
+                                wsLogFull = true;
+                                fs.Close();
+                                return true;
+                            }
+                            StreamWriter sw = new StreamWriter(fs);
+                            // ASCII decoding turns any byte above 127 into '?'.
+                            string str = Encoding.ASCII.GetString(data);
+                            sw.Write(str);
+                            sw.Flush();
                         }
-                        StreamWriter sw = new StreamWriter(fs);
-                        // ASCII decoding turns any byte above 127 into '?'.
-                        string str = Encoding.ASCII.GetString(data);
-                        sw.Write(str);
-                        sw.Flush();
                     }
-                    m.ReleaseMutex();
+                    finally
+                    {
+                        m.ReleaseMutex();
+                    }
                 }
             }
             return true;
