@@ -356,6 +356,33 @@ namespace Tests.OsaSimulator
         }
 
         [Fact]
+        public void GetLoginUserAnswersAServerFaultWhenTheAuthorityCannotBeReached()
+        {
+            string addressBefore = Device.UserConfig.ExternalAuthorityWSAddress;
+            try
+            {
+                Device.UserConfig.ExternalAuthorityEnabled = true;
+                Device.UserConfig.ExternalAuthorityAuthenticationEnabled = true;
+                // Nothing listens on a port just released.
+                Device.UserConfig.ExternalAuthorityWSAddress = "http://127.0.0.1:" + OsaApplicationTests.AppServer.FreePort() + "/MFPCoreWS";
+                GETLOGINUSER_ARG_TYPE arg = new GETLOGINUSER_ARG_TYPE();
+                arg.UISessionId = UiSessionId();
+                WSDL_BUILD_NUMBER_TYPE generic = WSDL_BUILD_NUMBER_TYPE.Item10022;
+                string family, version, operation;
+
+                object result = Remote<IOsaCoreWs>().GetLoginUser(new SecurityHeaderSurrogate(), arg, ref generic, out family, out version, out operation);
+
+                Assert.Equal(FaultType.Server, Assert.IsType<SoapExceptionSurrogate>(result).Fault);
+            }
+            finally
+            {
+                Device.UserConfig.ExternalAuthorityEnabled = false;
+                Device.UserConfig.ExternalAuthorityAuthenticationEnabled = false;
+                Device.UserConfig.ExternalAuthorityWSAddress = addressBefore;
+            }
+        }
+
+        [Fact]
         public void GetLoginUserSettingsSavesTheExtraLoginBoxUnticked()
         {
             bool extraBefore = Device.UserConfig.ExtraLoginInformationEnabled;

@@ -133,8 +133,8 @@ namespace OsaSimulator.WS
 
         /// <summary>
         /// Asks the external authority for the user's credentials and maps the reserved and custom
-        /// properties into USERINFO_TYPE. SOAP and network failures are logged and give null
-        /// instead of being thrown.
+        /// properties into USERINFO_TYPE. SOAP and network failures are logged, and give a server
+        /// fault when throwExcpetion is set, or null otherwise.
         /// </summary>
         public USERINFO_TYPE UserInfofromEA(bool throwExcpetion)
         {
@@ -290,6 +290,11 @@ namespace OsaSimulator.WS
                 {
                     log.Error(soapEx.Message, soapEx);
                 }
+                if (throwExcpetion)
+                {
+                    string faultCode = Resource.ResourceManager.FormatMessage("GETUSERINFOFAILED", "");
+                    throw new OsaException(faultCode, SoapException.ServerFaultCode, Resource.ResourceManager.FormatMessage("GETUSERINFOFAILED", ""));
+                }
                 if (log.IsInfoEnabled)
                 {
                     log.Info("GetLoginUserOperation::UserInfofromEA() End ");
@@ -301,6 +306,11 @@ namespace OsaSimulator.WS
                 if (log.IsErrorEnabled)
                 {
                     log.Error(webEx.Message, webEx);
+                }
+                if (throwExcpetion)
+                {
+                    string faultCode = Resource.ResourceManager.FormatMessage("GETUSERINFOFAILED", "");
+                    throw new OsaException(faultCode, SoapException.ServerFaultCode, Resource.ResourceManager.FormatMessage("GETUSERINFOFAILED", ""));
                 }
                 if (log.IsInfoEnabled)
                 {
