@@ -184,39 +184,39 @@ namespace SharpCircleControl
 			
 			System.Drawing.Drawing2D.GraphicsPath gp1 = new System.Drawing.Drawing2D.GraphicsPath();
 			// Angles run clockwise from the positive x axis because y points down. Sweeps of -45
-			// and +45 around 0 together make the 90-degree right wedge. The regions use the
-			// control's Width and Height rather than RectWidth/RectHeight.
-			gp1.AddPie(0, 0,this.Width, this.Height, 0,-45);
+			// and +45 around 0 together make the 90-degree right wedge. The regions take the
+			// circle's RectWidth and RectHeight, so they match what is drawn.
+			gp1.AddPie(0, 0,RectWidth, RectHeight, 0,-45);
 			FirstQuadrgn = new Region(gp1);
 			
 			System.Drawing.Drawing2D.GraphicsPath gp2 = new System.Drawing.Drawing2D.GraphicsPath();
-			gp2.AddPie(0, 0,this.Width, this.Height, 0,45);
+			gp2.AddPie(0, 0,RectWidth, RectHeight, 0,45);
 			FirstQuadrgn.Union(gp2);
 			
 
 			System.Drawing.Drawing2D.GraphicsPath gp3 = new System.Drawing.Drawing2D.GraphicsPath();
-			gp3.AddPie(0, 0,this.Width, this.Height, 90,-45);
+			gp3.AddPie(0, 0,RectWidth, RectHeight, 90,-45);
 			SecondQuadrgn = new Region(gp3);
 			
 			System.Drawing.Drawing2D.GraphicsPath gp4 = new System.Drawing.Drawing2D.GraphicsPath();
-			gp4.AddPie(0, 0,this.Width, this.Height, 90,45);
+			gp4.AddPie(0, 0,RectWidth, RectHeight, 90,45);
 			SecondQuadrgn.Union(gp4);
 			
 
 			System.Drawing.Drawing2D.GraphicsPath gp5 = new System.Drawing.Drawing2D.GraphicsPath();
-			gp5.AddPie(0, 0,this.Width, this.Height, 180,-45);
+			gp5.AddPie(0, 0,RectWidth, RectHeight, 180,-45);
 			ThirdQuadrgn = new Region(gp5);
 			
 			System.Drawing.Drawing2D.GraphicsPath gp6 = new System.Drawing.Drawing2D.GraphicsPath();
-			gp6.AddPie(0, 0,this.Width, this.Height, 180,45);
+			gp6.AddPie(0, 0,RectWidth, RectHeight, 180,45);
 			ThirdQuadrgn.Union(gp6);
 			
 			System.Drawing.Drawing2D.GraphicsPath gp7 = new System.Drawing.Drawing2D.GraphicsPath();
-			gp7.AddPie(0, 0,this.Width, this.Height, 270,-45);
+			gp7.AddPie(0, 0,RectWidth, RectHeight, 270,-45);
 			ForthQuadrgn = new Region(gp7);
 			
 			System.Drawing.Drawing2D.GraphicsPath gp8 = new System.Drawing.Drawing2D.GraphicsPath();
-			gp8.AddPie(0, 0,this.Width, this.Height, 270,45);
+			gp8.AddPie(0, 0,RectWidth, RectHeight, 270,45);
 			ForthQuadrgn.Union(gp8);
 			
 			Pen pen = new Pen(Brushes.Gray, 1);

@@ -44,5 +44,24 @@ namespace Tests.SharpCircleControl
                 Assert.Equal(new[] { 1, 2, 3, 4 }, clicked);
             }
         }
+
+        [Fact]
+        public void TheWedgesFollowTheDrawnCircleWhenItIsSmallerThanTheControl()
+        {
+            using (PressableRectangleControl control = new PressableRectangleControl())
+            {
+                control.Size = new Size(200, 200);
+                control.RectWidth = 100;
+                control.RectHeight = 100;
+                control.PaintOnce();
+                List<int> clicked = new List<int>();
+                control.RegionClick += (sender, index) => clicked.Add(index);
+
+                control.Press(95, 50);
+                control.Press(150, 150);
+
+                Assert.Equal(new[] { 1 }, clicked);
+            }
+        }
     }
 }
